@@ -1,0 +1,241 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+using Microsoft.EntityFrameworkCore;
+
+namespace SELVANO.Shared.Models;
+
+[Table("ContactUdef", Schema = "crm")]
+public partial class ContactUdef
+{
+    /// <summary>
+    /// The primary key is the contact's id, so each contact has at most one row of extra fields;
+    /// the row is keyed by the contact's id rather than generated.
+    /// </summary>
+    [Key]
+    public Guid ContactId { get; set; }
+
+    /// <summary>
+    /// The numbered slots carry no fixed meaning here; which slot holds which user-defined field is
+    /// decided outside this class, so renumbering or reusing a slot changes what stored data means.
+    /// </summary>
+    [Column("Int01")]
+    public int? Int01 { get; set; }
+
+    [Column("Int02")]
+    public int? Int02 { get; set; }
+
+    [Column("Int03")]
+    public int? Int03 { get; set; }
+
+    [Column("Int04")]
+    public int? Int04 { get; set; }
+
+    [Column("Int05")]
+    public int? Int05 { get; set; }
+
+    [Column("Int06")]
+    public int? Int06 { get; set; }
+
+    [Column("Int07")]
+    public int? Int07 { get; set; }
+
+    [Column("Int08")]
+    public int? Int08 { get; set; }
+
+    [Column("Int09")]
+    public int? Int09 { get; set; }
+
+    [Column("Int10")]
+    public int? Int10 { get; set; }
+
+    [Column("Int11")]
+    public int? Int11 { get; set; }
+
+    [Column("Int12")]
+    public int? Int12 { get; set; }
+
+    [Column("Int13")]
+    public int? Int13 { get; set; }
+
+    [Column("Int14")]
+    public int? Int14 { get; set; }
+
+    [Column("Int15")]
+    public int? Int15 { get; set; }
+
+    [Column("Int16")]
+    public int? Int16 { get; set; }
+
+    [Column("Int17")]
+    public int? Int17 { get; set; }
+
+    [Column("Int18")]
+    public int? Int18 { get; set; }
+
+    [Column("Int19")]
+    public int? Int19 { get; set; }
+
+    /// <summary>
+    /// The column name is lower-case "int20", unlike Int01 to Int19; the mapping must keep that
+    /// spelling or queries will target a column that is not there.
+    /// </summary>
+    [Column("int20")]
+    public int? Int20 { get; set; }
+
+    /// <summary>
+    /// Unicode(false) maps the string slots to non-Unicode columns, so characters outside the
+    /// column's code page may not survive a round trip.
+    /// </summary>
+    [Column("String01")]
+    [Unicode(false)]
+    public string? String01 { get; set; }
+
+    [Column("String02")]
+    [Unicode(false)]
+    public string? String02 { get; set; }
+
+    [Column("String03")]
+    [Unicode(false)]
+    public string? String03 { get; set; }
+
+    [Column("String04")]
+    [Unicode(false)]
+    public string? String04 { get; set; }
+
+    [Column("String05")]
+    [Unicode(false)]
+    public string? String05 { get; set; }
+
+    [Column("String06")]
+    [Unicode(false)]
+    public string? String06 { get; set; }
+
+    [Column("String07")]
+    [Unicode(false)]
+    public string? String07 { get; set; }
+
+    [Column("String08")]
+    [Unicode(false)]
+    public string? String08 { get; set; }
+
+    [Column("String09")]
+    [Unicode(false)]
+    public string? String09 { get; set; }
+
+    [Column("String10")]
+    [Unicode(false)]
+    public string? String10 { get; set; }
+
+    [Column("String11")]
+    [Unicode(false)]
+    public string? String11 { get; set; }
+
+    [Column("String12")]
+    [Unicode(false)]
+    public string? String12 { get; set; }
+
+    [Column("String13")]
+    [Unicode(false)]
+    public string? String13 { get; set; }
+
+    [Column("String14")]
+    [Unicode(false)]
+    public string? String14 { get; set; }
+
+    [Column("String15")]
+    [Unicode(false)]
+    public string? String15 { get; set; }
+
+    [Column("String16")]
+    [Unicode(false)]
+    public string? String16 { get; set; }
+
+    [Column("String17")]
+    [Unicode(false)]
+    public string? String17 { get; set; }
+
+    [Column("String18")]
+    [Unicode(false)]
+    public string? String18 { get; set; }
+
+    [Column("String19")]
+    [Unicode(false)]
+    public string? String19 { get; set; }
+
+    /// <summary>
+    /// As with int20, this column is spelled "string20" in lower case, and the attribute must keep
+    /// that exact name.
+    /// </summary>
+    [Column("string20")]
+    [Unicode(false)]
+    public string? String20 { get; set; }
+
+    /// <summary>
+    /// The double slots are floating point, so amounts stored here can pick up rounding error; they
+    /// are not suited to exact money values.
+    /// </summary>
+    [Column("Float01")]
+    public double? Float01 { get; set; }
+
+    [Column("Float02")]
+    public double? Float02 { get; set; }
+
+    [Column("Float03")]
+    public double? Float03 { get; set; }
+
+    [Column("Float04")]
+    public double? Float04 { get; set; }
+
+    [Column("Float05")]
+    public double? Float05 { get; set; }
+
+    [Column("Float06")]
+    public double? Float06 { get; set; }
+
+    [Column("Float07")]
+    public double? Float07 { get; set; }
+
+    [Column("Float08")]
+    public double? Float08 { get; set; }
+
+    [Column("Float09")]
+    public double? Float09 { get; set; }
+
+    [Column("Float10")]
+    public double? Float10 { get; set; }
+
+    /// <summary>
+    /// The date slots have no column type set, so they take the provider's default date-time
+    /// mapping rather than date only.
+    /// </summary>
+    [Column("Datetime01")]
+    public DateTime? Datetime01 { get; set; }
+
+    [Column("Datetime02")]
+    public DateTime? Datetime02 { get; set; }
+
+    [Column("Datetime03")]
+    public DateTime? Datetime03 { get; set; }
+
+    [Column("Datetime04")]
+    public DateTime? Datetime04 { get; set; }
+
+    [Column("Datetime05")]
+    public DateTime? Datetime05 { get; set; }
+
+    [Column("Datetime06")]
+    public DateTime? Datetime06 { get; set; }
+
+    [Column("Datetime07")]
+    public DateTime? Datetime07 { get; set; }
+
+    [Column("Datetime08")]
+    public DateTime? Datetime08 { get; set; }
+
+    [Column("Datetime09")]
+    public DateTime? Datetime09 { get; set; }
+
+    [Column("Datetime10")]
+    public DateTime? Datetime10 { get; set; }
+}
