@@ -182,6 +182,20 @@ namespace SELVANO.Shared.Models
 
         public virtual ICollection<Lead> Leads { get; set; }
         public virtual ICollection<KpiResult> KpiResults { get; set; }
+        [InverseProperty("EmployeeNavigation")]
+        public virtual ICollection<ActivityLevel> ActivityLevels { get; set; }
+        [InverseProperty("EmployeeNavigation")]
+        public virtual ICollection<ActivityOnCompany> ActivityOnCompanies { get; set; }
+        [InverseProperty("EmployeeNavigation")]
+        public virtual ICollection<LeadActivityLevel> LeadActivityLevels { get; set; }
+        [InverseProperty("EmployeeNavigation")]
+        public virtual ICollection<ContactActivityLevel> ContactActivityLevels { get; set; }
+        [InverseProperty("RecipientNavigation")]
+        public virtual ICollection<CRMMessage> CRMMessageRecipientNavigations { get; set; }
+        [InverseProperty("SenderNavigation")]
+        public virtual ICollection<CRMMessage> CRMMessageSenderNavigations { get; set; }
+        [InverseProperty("EmployeeNavigation")]
+        public virtual ICollection<Rolling> Rollings { get; set; }
     }
 
     /// <summary>
