@@ -236,7 +236,7 @@ namespace SELVANO.Client.Pages.Browse
             // A fresh context replaces any stored activity and row index before going to the
             // editor.
             appData.crmContext = new CrmContext();
-            appData.crmContext.activityType = enumActivityType.Todo;
+            appData.crmContext.activityType = enumActivityType.Task;
             // A new to-do starts at the next half-hour slot from local now. Duration zero gives it
             // no span.
             appData.crmContext.activityLocalStart = Utils.GetNextHalfHourSlotStart(DateTime.Now);

@@ -128,7 +128,7 @@ namespace SELVANO.Client.Pages.CampaignViews
         {
             // Save param for new page
             appData.crmContext = new Services.CrmContext();
-            appData.crmContext.activityType = enumActivityType.Journal;
+            appData.crmContext.activityType = enumActivityType.Note;
             // The activity starts at the next half-hour slot after now, with zero duration.
             appData.crmContext.activityLocalStart = Utils.GetNextHalfHourSlotStart(DateTime.Now);
             appData.crmContext.activityDuration = 0;

@@ -216,7 +216,7 @@ namespace SELVANO.Client.Pages.Scheduler
         {
             appData.crmContext = new CrmContext();
             appData.crmContext.activity.Start = args.Event.Start;
-            appData.crmContext.activityType = enumActivityType.Debrief;
+            appData.crmContext.activityType = enumActivityType.Note;
             appData.crmContext.activityLocalStart = GetNextHalfHourSlotStart(DateTime.Now);    // activity( param is local time slot - CE-645
             appData.crmContext.employee = appData.CurrentEmployee;
             // With replace false, a history entry is kept so Back returns here.

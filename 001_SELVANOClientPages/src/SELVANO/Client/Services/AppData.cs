@@ -108,8 +108,8 @@ namespace SELVANO.Client.Services
         {
             new ActivityTypeData { Class = "sf-icon-documents", TypeName = "File", Id = ((int)enumActivityType.File).ToString() },
             new ActivityTypeData { Class = "sf-icon-task", TypeName = "Task", Id = ((int)enumActivityType.Task).ToString() },
-            new ActivityTypeData { Class = "sf-icon-phone", TypeName = "Phone", Id = ((int)enumActivityType.Phone).ToString() },
-            new ActivityTypeData { Class = "sf-icon-mail", TypeName = "Email", Id = ((int)enumActivityType.Mail).ToString() },
+            new ActivityTypeData { Class = "sf-icon-phone", TypeName = "Phone", Id = ((int)enumActivityType.PhoneCall).ToString() },
+            new ActivityTypeData { Class = "sf-icon-mail", TypeName = "Email", Id = ((int)enumActivityType.Email).ToString() },
             new ActivityTypeData { Class = "sf-icon-letter", TypeName = "Document", Id = ((int)enumActivityType.Document).ToString() },
             new ActivityTypeData { Class = "sf-icon-meeting", TypeName = "Meeting", Id = ((int)enumActivityType.Meeting).ToString() },
             new ActivityTypeData { Class = "sf-icon-analytics", TypeName = "Service", Id = ((int)enumActivityType.Service).ToString() },
@@ -118,7 +118,7 @@ namespace SELVANO.Client.Services
             new ActivityTypeData { Class = "sf-icon-prepare", TypeName = "Plan", Id = ((int)enumActivityType.Plan).ToString() },
             new ActivityTypeData { Class = "sf-icon-meeting", TypeName = "Internal Meeting", Id = ((int)enumActivityType.InternalMeeting).ToString() },
             new ActivityTypeData { Class = "sf-icon-holiday", TypeName = "Holiday", Id = ((int)enumActivityType.Holiday).ToString() },
-            new ActivityTypeData { Class = "sf-icon-outlook", TypeName = "Outlook", Id = ((int)enumActivityType.Outlook).ToString() }
+            new ActivityTypeData { Class = "sf-icon-outlook", TypeName = "Outlook", Id = ((int)enumActivityType.Exchange).ToString() }
         };
         public class ActivityTypeData
         {
