@@ -15,7 +15,7 @@ using Microsoft.Extensions.Localization;
 using Syncfusion.Blazor.Popups;
 using Syncfusion.Blazor.Spinner;
 using SELVANO.Client.Services;
-using SELVANO.Client.Helpers.Utils;
+using static SELVANO.Client.Helpers.Utils;
 using SELVANO.Client.Resources;
 using SELVANO.Client.Shared;
 using SELVANO.Shared.Models;

@@ -1,7 +1,7 @@
 using Blazored.LocalStorage;
 using BlazorDialog;
 using SELVANO.Client;
-using SELVANO.Client.Helpers.Utils;
+using static SELVANO.Client.Helpers.Utils;
 using SELVANO.Client.Services;
 using SELVANO.Client.Services.Authorization;
 using SELVANO.Client.Services.Toasts;
@@ -76,8 +76,8 @@ public class Program
             // configuration section.
             options.ProviderOptions.ResponseType = "code";
 
-            options.ProviderOptions.Authority = "https://auth.example";
-            options.ProviderOptions.ClientId = "YOUR_CLIENT_ID";
+            options.ProviderOptions.Authority = tenant.authority;
+            options.ProviderOptions.ClientId = tenant.clientid;
             options.ProviderOptions.AdditionalProviderParameters.Add("connection_id", "YOUR_CONNECTION_ID");
             options.ProviderOptions.AdditionalProviderParameters.Add("audience", tenant.audience);
             options.ProviderOptions.AdditionalProviderParameters.Add("organization", tenant.organization);

@@ -1,0 +1,8 @@
+// Stand-in for BlazorDialog.DialogAnimation: how a Dialog appears.
+namespace BlazorDialog
+{
+    public enum DialogAnimation
+    {
+        Zoom
+    }
+}

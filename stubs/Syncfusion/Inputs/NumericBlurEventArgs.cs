@@ -1,0 +1,7 @@
+// Stand-in for Syncfusion.Blazor.Inputs.NumericBlurEventArgs<T>: raised when an SfNumericTextBox loses focus.
+namespace Syncfusion.Blazor.Inputs
+{
+    public class NumericBlurEventArgs<T>
+    {
+    }
+}
