@@ -21,6 +21,8 @@ namespace SELVANO.Server.Identity
         /// <summary>
         /// An authorization code waiting to be exchanged at the token endpoint.
         /// </summary>
+        private const string SignedOutCookie = "signin.signedout";
+
         public record Grant(string UserName, string RedirectUri, string CodeChallenge, string Nonce, string Scope, DateTime Expires);
 
         public class Grants : ConcurrentDictionary<string, Grant>
@@ -106,6 +108,12 @@ namespace SELVANO.Server.Identity
                 {
                     return Results.BadRequest("Only the code flow with PKCE (S256) is served");
                 }
+                // After a sign-out the silent sign-in (prompt=none) is refused until the user signs in again.
+                if (query["prompt"] == "none" && request.Cookies.ContainsKey(SignedOutCookie))
+                {
+                    return Results.Redirect(QueryHelpers.AddQueryString(redirectUri, new Dictionary<string, string> { ["error"] = "login_required", ["state"] = query["state"] }));
+                }
+                request.HttpContext.Response.Cookies.Delete(SignedOutCookie);
                 string code = Base64UrlEncoder.Encode(RandomNumberGenerator.GetBytes(32));
                 grants[code] = new Grant(config["SignIn:UserName"], redirectUri, query["code_challenge"], query["nonce"], query["scope"], DateTime.UtcNow.AddMinutes(5));
                 var answer = new Dictionary<string, string> { ["code"] = code };
@@ -147,9 +155,10 @@ namespace SELVANO.Server.Identity
             app.MapGet("/connect/userinfo", (ClaimsPrincipal user, IConfiguration config, CrmStore store) =>
                 Results.Json(UserClaims(store, config, user.Identity.Name))).RequireAuthorization();
 
-            // Nothing is kept here between requests, so signing out only sends the browser back.
+            // Signing out leaves a cookie that refuses silent sign-ins, then sends the browser back.
             app.MapGet("/connect/endsession", (HttpRequest request) =>
             {
+                request.HttpContext.Response.Cookies.Append(SignedOutCookie, "1");
                 string target = request.Query["post_logout_redirect_uri"];
                 if (!SameOrigin(request, target))
                 {
@@ -162,6 +171,7 @@ namespace SELVANO.Server.Identity
             // The client's sign-out page sends the browser to {authority}/v2/logout?client_id=..&returnTo=..
             app.MapGet("/v2/logout", (HttpRequest request) =>
             {
+                request.HttpContext.Response.Cookies.Append(SignedOutCookie, "1");
                 string target = request.Query["returnTo"];
                 return Results.Redirect(SameOrigin(request, target) ? target : BaseAddress(request) + "/");
             });
