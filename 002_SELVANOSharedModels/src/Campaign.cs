@@ -28,6 +28,12 @@ namespace SELVANO.Shared.Models
         public DateTime? CompleteDate { get; set; }
         public bool Completed { get; set; }
         public Guid? Owner { get; set; }
+        [StringLength(256)]
+        public string CreatedBy { get; set; }
+        public DateTime? CreatedOn { get; set; }
+        [StringLength(256)]
+        public string ChangedBy { get; set; }
+        public DateTime? ChangedOn { get; set; }
 
         [ForeignKey(nameof(Owner))]
         [InverseProperty(nameof(Employee.Campaigns))]
