@@ -38,6 +38,8 @@ app.MapGet("/configuration", (HttpRequest request, IConfiguration config) => Res
 }));
 
 app.MapStartApi();
+app.MapCrud();
+app.MapODataSets();
 
 // Page addresses get the client's index.html; an unknown address under these answers 404.
 foreach (string prefix in new[] { "api", "odata", "connect", "configuration" })

@@ -1,4 +1,3 @@
-using SELVANO.Client.Businesslogic.Browse;
 using SELVANO.Client.Helpers;
 using SELVANO.Client.Pages.Editors;
 using SELVANO.Client.Pages.Selectors;

@@ -40,7 +40,7 @@ namespace SELVANO.Client.Pages.Browse
 
         // custom fields and udefs
         List<CustomFields> ContractCustomFields;
-        Contract contractUdefValues = new Contract();
+        ContractUdef contractUdefValues = new ContractUdef();
         List<ContractUdef> udefValuesList = new List<ContractUdef>();
         List<Field> contractCustomFieldsWithValues;
         Field fields = new Field();

@@ -1,6 +1,5 @@
 using Blazored.LocalStorage;
 using SELVANO.Client.Helpers;
-using SELVANO.Client.Pages.Dialog;
 using SELVANO.Client.Resources;
 using SELVANO.Client.Services;
 using SELVANO.Client.Services.Toasts;

@@ -12,7 +12,6 @@ using Syncfusion.Blazor.Navigations;
 using Syncfusion.Blazor.Popups;
 using System.Net.Http.Json;
 using Microsoft.Extensions.Localization;
-using SELVANO.Client.Pages.FirmaBlocks;
 using SELVANO.Client.Services;
 
 namespace SELVANO.Client.Pages.CVR
@@ -128,7 +127,7 @@ namespace SELVANO.Client.Pages.CVR
 
         public async Task RecordClickHandler(RecordClickEventArgs<cvrFindCompaniesResult> args)
         {
-            string ID = args.RowData.ID;
+            string ID = args.RowData.ID.ToString();
             bool confirm = true;
             int PNo = 0;
             if (args.RowData.produktionsenhed != null)

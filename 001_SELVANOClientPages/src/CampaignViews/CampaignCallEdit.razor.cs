@@ -5,7 +5,6 @@ using SELVANO.Client.Pages.Dialogs;
 using SELVANO.Client.Pages.Selectors;
 using SELVANO.Client.Resources;
 using SELVANO.Client.Services;
-using SELVANO.Shared.Helpers;
 using SELVANO.Shared.Models;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;

@@ -153,7 +153,7 @@ public class ContactsFrame :ComponentBase
         builder.AddAttribute(19, "class");
         builder.OpenElement(20, "button");
         builder.AddAttribute(21, "class", "btn btn-outline-secondary");
-        builder.AddAttribute(22, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, new Action(AddContact)));
+        builder.AddAttribute(22, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, new System.Action(AddContact)));
         builder.AddMarkupContent(23, "<i class=\"me-2 mdi mdi-plus-circle-outline\"></i> ");
         builder.AddContent(24, Loc["Add Contact"].Value);
         builder.CloseElement();

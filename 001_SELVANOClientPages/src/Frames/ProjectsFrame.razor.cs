@@ -14,11 +14,8 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using Syncfusion.Blazor.Navigations;
 using Syncfusion.Blazor.Popups;
-using SELVANO.Client.Extensions;
 using SELVANO.Client.Services;
-using SELVANO.Client.DataManagers;
 using Blazored.LocalStorage;
-using SELVANO.Shared.Models.WapiAggregates;
 
 namespace SELVANO.Client.Pages.Frames
 {

@@ -3,6 +3,7 @@ using SELVANO.Client.Services;
 using SELVANO.Shared.Models;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
+using System.Net.Http.Json;
 
 namespace SELVANO.Client.Pages.Reports
 {

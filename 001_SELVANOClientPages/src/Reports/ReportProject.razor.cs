@@ -34,7 +34,7 @@ public partial class ReportProject
     private bool IsInitialRender = false;
 
     // Report specific parameters
-    public Shared.Models.Report report;
+    public SELVANO.Shared.Models.Report report;
     public string ParamInfoText;
     public Guid? ParamKAM;
     public bool? ParamOpen;

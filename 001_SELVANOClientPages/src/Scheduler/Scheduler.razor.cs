@@ -8,7 +8,6 @@ using System.Net.Http.Json;
 using Syncfusion.Blazor.DropDowns;
 using SELVANO.Client.Pages.Editors.ActivityViews;
 using Syncfusion.Blazor.Popups;
-using SELVANO.Shared.Helpers;
 using SELVANO.Shared.Enum;
 using static SELVANO.Client.Helpers.Utils;
 using SELVANO.Client.Resources;
@@ -68,7 +67,7 @@ namespace SELVANO.Client.Pages.Scheduler
             {
                 // The event's own color becomes the background, and the text uses its contrast
                 // color so it stays readable. Events without a color keep the default style.
-                var htmlAttribs = new Dictionary<string, object>() { { "style", "background:" + args.Data.Color + "; color:" + args.Data.Color.GetContrastColor() } };
+                var htmlAttribs = new Dictionary<string, object>() { { "style", "background:" + args.Data.Color + "; color:" + SELVANO.Client.Helpers.Utils.GetContrastColor(args.Data.Color) } };
                 args.Attributes = htmlAttribs;
             }
         }

@@ -1,4 +1,3 @@
-using SELVANO.Shared.JsRuntime;
 using SELVANO.Shared.Models;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -19,7 +18,6 @@ using System.Net.Http;
 using System.Net.Http.Json;
 using System.Text.Json;
 using System.Threading.Tasks;
-using SELVANO.Client.JsRuntime;
 using SELVANO.Client.Resources;
 using SELVANO.Client.Services;
 using SELVANO.Client.Shared;

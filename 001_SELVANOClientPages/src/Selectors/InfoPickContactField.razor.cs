@@ -15,10 +15,8 @@ using Syncfusion.Blazor.Inputs;
 using Syncfusion.Blazor.Data;
 using SELVANO.Client.Resources;
 using SELVANO.Client.Services;
-using SELVANO.Client.Model;
 using SELVANO.Shared.Models;
 using SELVANO.Shared;
-using SELVANO.Shared.Accounts;
 
 namespace SELVANO.Client.Pages.Selectors
 {

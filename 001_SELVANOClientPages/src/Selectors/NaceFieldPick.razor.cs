@@ -12,8 +12,6 @@ using Syncfusion.Blazor.Inputs;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
-using static SELVANO.Shared.Improve;
-using static SELVANO.Client.Extensions;
 using Dialog = Syncfusion.Blazor.Popups.SfDialog;
 
 

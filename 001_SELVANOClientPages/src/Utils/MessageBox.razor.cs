@@ -9,7 +9,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Syncfusion.Blazor.Popups;
 
-namespace SELVANO.Client.Pages.Utils
+namespace SELVANO.Client.Pages.Dialogs
 {
     public class MessageBox : ComponentBase
     {

@@ -565,7 +565,7 @@ namespace SELVANO.Client.Pages.Editors.ActivityViews
                     {
                         await Save();
                     }
-                    await UploadDlg.ShowDlg(activity.ID);
+                    await UploadDlg.ShowDlg(activity.ID, activity.Company, activity.Contact, activity.Project, activity.Opportunity, null, activity.Contract);
                     break;
                 case "refresh":
                     await Save();

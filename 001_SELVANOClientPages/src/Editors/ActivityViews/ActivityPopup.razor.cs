@@ -2,10 +2,8 @@ namespace SELVANO.Client.Pages.Editors.ActivityViews
 {
     using SELVANO.Client;
     using SELVANO.Client.Helpers;
-    using SELVANO.Client.Pages.Media;
     using SELVANO.Client.Resources;
     using SELVANO.Client.Services;
-    using SELVANO.Client.Services.DataAccess;
     using SELVANO.Shared.Models;
     using Microsoft.AspNetCore.Components;
     using Microsoft.AspNetCore.Components.Forms;
@@ -14,6 +12,7 @@ namespace SELVANO.Client.Pages.Editors.ActivityViews
     using Syncfusion.Blazor.Grids;
     using Syncfusion.Blazor.Navigations;
     using System.Linq;
+    using System.Net.Http.Json;
 
     public partial class ActivityPopup
     {

@@ -9,7 +9,6 @@ using SELVANO.Client.Pages.Documents;
 using SELVANO.Client.Pages.Frames;
 using SELVANO.Client.Resources;
 using SELVANO.Client.Services;
-using SELVANO.Client.Shared.Alert;
 using SELVANO.Shared;
 using SELVANO.Shared.Enum;
 using SELVANO.Shared.Models;

@@ -1,7 +1,6 @@
 using SELVANO.Client.Pages.Documents;
 using SELVANO.Client.Resources;
 using SELVANO.Client.Services;
-using SELVANO.Shared.Enums;
 using SELVANO.Shared.Models;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
@@ -499,7 +498,7 @@ namespace SELVANO.Client.Pages.Editors.ContractViews
             builder.CloseRegion();
         }
 
-        private void RenderButton(RenderTreeBuilder builder, int sequence, string cssClass, Action onClick, bool isPrimary, string text)
+        private void RenderButton(RenderTreeBuilder builder, int sequence, string cssClass, System.Action onClick, bool isPrimary, string text)
         {
             builder.OpenRegion(sequence);
             builder.OpenElement(0, "div");

@@ -1,5 +1,4 @@
 using BlazorDialog;
-using SELVANO.Client.Pages.Componentdata;
 using SELVANO.Client.Resources;
 using SELVANO.Client.Services;
 using SELVANO.Shared.Models;

@@ -3,7 +3,6 @@ using SELVANO.Client.Resources;
 using SELVANO.Client.Services;
 using SELVANO.Shared;
 using SELVANO.Shared.Models;
-using SELVANO.Shared.ViewModels;
 using Flurl.Util;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;

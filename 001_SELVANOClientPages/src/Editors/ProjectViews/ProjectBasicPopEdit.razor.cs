@@ -1,5 +1,4 @@
 using SELVANO.Client.Pages.Selectors;
-using SELVANO.Client.Pages.Shared;
 using SELVANO.Client.Services;
 using SELVANO.Shared.Models;
 using Microsoft.AspNetCore.Components;

@@ -1,9 +1,7 @@
 #pragma warning disable CS4014
 #pragma warning disable CS8618
 
-using SELVANO.Shared.Entities;
 using SELVANO.Shared.Models;
-using SELVANO.Shared.Responses;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
@@ -14,10 +12,8 @@ using Microsoft.Extensions.Localization;
 using SELVANO.Client.Pages.Documents;
 using SELVANO.Shared.Enum;
 using System.Collections.Generic;
-using SELVANO.Client.Pages.Editors.EmployeeViews;
 using SELVANO.Client.Pages.Editors.ProjectViews;
 using SELVANO.Client.Pages.Frames;
-using SELVANO.Client.Pages.Modals;
 using SELVANO.Client.Pages.Editors.CompanyViews;
 using BlazorDialog;
 

@@ -38,7 +38,7 @@ namespace SELVANO.Client.Pages.Management.ProductMgmt
                 try
                 {
                     // use http call to get price.
-                    price = await Http.GetFromJsonAsync<Shared.Models.Price>($"/api/prices/{ PricelistId }/{ PriceId }");
+                    price = await Http.GetFromJsonAsync<SELVANO.Shared.Models.Price>($"/api/prices/{ PricelistId }/{ PriceId }");
 
                 }
                 catch (Exception ex)
@@ -54,7 +54,7 @@ namespace SELVANO.Client.Pages.Management.ProductMgmt
                 PriceId = Id!;
                 // The id is generated here on the client. Product stays null until one is picked,
                 // and every number starts at zero.
-                price = new Shared.Models.Price()
+                price = new SELVANO.Shared.Models.Price()
                 {
                     ID = Guid.NewGuid(),
                     Product = null,
@@ -79,13 +79,13 @@ namespace SELVANO.Client.Pages.Management.ProductMgmt
             // replaced by PUT at its own id.
             if (PriceId != "new")
             {
-                await Http.PutAsJsonAsync<Shared.Models.Price>($"/api/prices/{ PriceId }", price);
+                await Http.PutAsJsonAsync<SELVANO.Shared.Models.Price>($"/api/prices/{ PriceId }", price);
 
                 await DataChanged.InvokeAsync();
             }
             else
             {
-                var responseMessage = await Http.PostAsJsonAsync<Shared.Models.Price>("api/prices", price);
+                var responseMessage = await Http.PostAsJsonAsync<SELVANO.Shared.Models.Price>("api/prices", price);
                 // The parent is only told to reload when the server accepted the new price.
                 if (responseMessage.IsSuccessStatusCode == true)
                 {
@@ -128,7 +128,7 @@ namespace SELVANO.Client.Pages.Management.ProductMgmt
 
         public string PriceId { get; set; } = null!;
 
-        private Shared.Models.Price price { get; set; } = null!;
+        private SELVANO.Shared.Models.Price price { get; set; } = null!;
 
         private void cancel()
         {

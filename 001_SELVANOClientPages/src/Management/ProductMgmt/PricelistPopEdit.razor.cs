@@ -2,7 +2,6 @@ using BlazorDialog;
 using SELVANO.Client.Pages.Selectors;
 using SELVANO.Client.Services;
 using SELVANO.Client.Shared;
-using SELVANO.Shared.DTOs;
 using SELVANO.Shared.Models;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;

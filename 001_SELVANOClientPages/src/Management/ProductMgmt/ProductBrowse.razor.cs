@@ -1,6 +1,5 @@
 using SELVANO.Client.Resources;
 using SELVANO.Shared.Models;
-using SELVANO.Shared.Models.ODataModels;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;

@@ -1,6 +1,5 @@
 using Blazored.LocalStorage;
 using SELVANO.Shared.Models;
-using SELVANO.Shared.ViewModels;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;

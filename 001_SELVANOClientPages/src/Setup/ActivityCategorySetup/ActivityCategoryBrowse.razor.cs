@@ -7,6 +7,7 @@ using Microsoft.Extensions.Localization;
 using Syncfusion.Blazor.Grids;
 using Syncfusion.Blazor.Popups;
 using Syncfusion.Blazor.Inputs;
+using System.Net.Http.Json;
 
 namespace SELVANO.Client.Pages.Setup.ActivityCategorySetup
 {

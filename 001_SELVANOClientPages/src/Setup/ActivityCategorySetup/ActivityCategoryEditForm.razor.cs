@@ -5,6 +5,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.Extensions.Localization;
 using System.Text.Json;
+using System.Net.Http.Json;
 using Syncfusion.Blazor.Popups;
 
 namespace SELVANO.Client.Pages.Setup.ActivityCategorySetup

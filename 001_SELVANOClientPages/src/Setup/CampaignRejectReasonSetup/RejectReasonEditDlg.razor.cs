@@ -2,7 +2,6 @@ using Blazored.LocalStorage;
 using SELVANO.Client.Services;
 using SELVANO.Shared;
 using SELVANO.Shared.Models;
-using SELVANO.Shared.Models.Telephony;
 using Flurl;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;

@@ -4,9 +4,7 @@ using Syncfusion.Blazor.Buttons;
 using Syncfusion.Blazor.Grids;
 
 using SELVANO.Shared.Models;
-using SELVANO.Client.Pages.Company.View;
 using Syncfusion.Blazor.Notifications;
-using static SELVANO.Client.Pages.Company.View.CompanyEmployees;
 using Syncfusion.Blazor;
 
 using Syncfusion.Blazor.Popups;
@@ -22,7 +20,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using SELVANO.Client.Services;
 using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Components.Forms;
-using SELVANO.Client.Pages.Company;
 using SELVANO.Client.Pages;
 
 namespace SELVANO.Client.Pages.Setup.CustomSetup

@@ -36,10 +36,10 @@ namespace SELVANO.Client.Pages.Setup.CustomSetup
         NavigationManager navigationManager { get; set; }
         [Inject]
         HttpClient Http { get; set; }
-        private SfGrid<Shared.Models.CustomTabs> GridCustomTab { get; set; }
+        private SfGrid<SELVANO.Shared.Models.CustomTabs> GridCustomTab { get; set; }
 
-        private Shared.Models.CustomTabs[] allCustomTabs { get; set; }
-        private Shared.Models.CustomTabs customTab { get; set; } = new Shared.Models.CustomTabs();
+        private SELVANO.Shared.Models.CustomTabs[] allCustomTabs { get; set; }
+        private SELVANO.Shared.Models.CustomTabs customTab { get; set; } = new SELVANO.Shared.Models.CustomTabs();
         /// <summary>
         /// These strings are what gets stored in TabPlacement, and the combo box allows no custom
         /// entries, so only these five can be chosen.
@@ -49,7 +49,7 @@ namespace SELVANO.Client.Pages.Setup.CustomSetup
         private SfDialog deleteConfirmationDialog { get; set; }
         private bool isDeleteConfirmationVisible { get; set; } = false;
         private int deleteConfirmationTabId { get; set; } = 0;
-        private Shared.Models.CustomTabs selectedTab { get; set; }
+        private SELVANO.Shared.Models.CustomTabs selectedTab { get; set; }
         private SfToast ToastObj;
         private string ToastContent;
         private bool ShowTabDialog = false;
@@ -62,7 +62,7 @@ namespace SELVANO.Client.Pages.Setup.CustomSetup
         protected override async Task OnInitializedAsync()
         {
             // Fetch custom tabs
-            var fetchedTabs1 = await Http.GetFromJsonAsync<Shared.Models.CustomTabs[]>("api/customtabs");
+            var fetchedTabs1 = await Http.GetFromJsonAsync<SELVANO.Shared.Models.CustomTabs[]>("api/customtabs");
             if(fetchedTabs1 != null)
                 allCustomTabs = fetchedTabs1;
             else
@@ -85,7 +85,7 @@ namespace SELVANO.Client.Pages.Setup.CustomSetup
         /// </summary>
         protected async void RefreshGrid()
         {
-            var fetchedCustomTabs = await Http.GetFromJsonAsync<Shared.Models.CustomTabs[]>("api/CustomTabs");
+            var fetchedCustomTabs = await Http.GetFromJsonAsync<SELVANO.Shared.Models.CustomTabs[]>("api/CustomTabs");
             allCustomTabs = fetchedCustomTabs;
             await this.GridCustomTab.Refresh();
             StateHasChanged();
@@ -170,7 +170,7 @@ namespace SELVANO.Client.Pages.Setup.CustomSetup
             this.ShowTabDialog = true;
         }
 
-        public async Task RecordClickHandlerAsync(RecordClickEventArgs<Shared.Models.CustomTabs> args)
+        public async Task RecordClickHandlerAsync(RecordClickEventArgs<SELVANO.Shared.Models.CustomTabs> args)
         {
             // Row clicks open the dialog only after a 200 ms pause.
             await Task.Delay(200);

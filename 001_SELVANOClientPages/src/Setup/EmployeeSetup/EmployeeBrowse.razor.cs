@@ -10,7 +10,6 @@ using System.Net.Http.Json;
 using System.Threading.Tasks;
 using Syncfusion.Blazor.Navigations;
 using Syncfusion.Blazor.Popups;
-using SELVANO.Client.Pages.Setup.InvoiceSetup;
 using System.Collections.Generic;
 using Syncfusion.Blazor.Buttons;
 using SELVANO.Client.Resources;
@@ -40,11 +39,11 @@ namespace SELVANO.Client.Pages.Setup.EmployeeSetup
             // visits reuse them; an empty array counts as loaded and is never refetched.
             if (AppData.EmployeeRoleCache == null)
             {
-                AppData.EmployeeRoleCache = await Http.GetFromJsonAsync<Shared.Models.EmployeeRole[]>("api/employeesroles");
+                AppData.EmployeeRoleCache = await Http.GetFromJsonAsync<SELVANO.Shared.Models.EmployeeRole[]>("api/employeesroles");
             }
             if (AppData.BusinessUnitCache == null)
             {
-                AppData.BusinessUnitCache = await Http.GetFromJsonAsync<Shared.Models.BusinessUnit[]>("api/BusinessUnits");
+                AppData.BusinessUnitCache = await Http.GetFromJsonAsync<SELVANO.Shared.Models.BusinessUnit[]>("api/BusinessUnits");
             }
         }
         /// <summary>

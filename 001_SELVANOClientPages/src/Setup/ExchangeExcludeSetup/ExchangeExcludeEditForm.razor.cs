@@ -1,7 +1,6 @@
 using SELVANO.Client.Helpers;
 using SELVANO.Client.Resources;
 using SELVANO.Client.Services;
-using SELVANO.Shared.Helpers;
 using SELVANO.Shared.Models;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;

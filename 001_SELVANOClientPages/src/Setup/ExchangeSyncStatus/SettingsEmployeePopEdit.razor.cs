@@ -1,6 +1,5 @@
 using SELVANO.Client.Resources;
 using SELVANO.Shared.Models;
-using SELVANO.Shared.ModelsOther;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
@@ -8,7 +7,6 @@ using Microsoft.Extensions.Localization;
 using Syncfusion.Blazor;
 using Syncfusion.Blazor.Navigations;
 using System.Net.Http.Json;
-using SELVANO.Client.Js;
 using BlazorDialog;
 using Syncfusion.Blazor.Popups;
 using Syncfusion.Blazor.Notifications;

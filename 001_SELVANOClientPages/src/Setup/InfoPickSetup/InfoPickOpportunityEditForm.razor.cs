@@ -5,7 +5,6 @@ using SELVANO.Client.Resources;
 using System.Net.Http.Json;
 using SELVANO.Shared.Models;
 using Syncfusion.Blazor.Popups;
-using SELVANO.Shared.Util;
 using System.Web;
 
 namespace SELVANO.Client.Pages.Setup.InfoPickSetup

@@ -4,7 +4,6 @@ using SELVANO.Client.Helpers;
 using SELVANO.Client.Resources;
 using SELVANO.Client.Services;
 using SELVANO.Shared.Models;
-using SELVANO.Shared.Services;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;

@@ -39,14 +39,14 @@ namespace SELVANO.Client.Pages.Setup.LeadIncomingSetup
         [Parameter]
         public LeadIncomingEdit LeadIncomingEditParent { get; set; }
 
-        private Shared.Models.CaptureCommand captures = new Shared.Models.CaptureCommand();
+        private SELVANO.Shared.Models.CaptureCommand captures = new SELVANO.Shared.Models.CaptureCommand();
 
         /// <summary>
         /// Swaps in the rule to edit. A null argument gets a fresh empty rule, so the form never
         /// binds to null. Nothing here triggers a render, so the form shows the new rule only on
         /// its next render.
         /// </summary>
-        public void GrapCaptureCommand(Shared.Models.CaptureCommand curcap)
+        public void GrapCaptureCommand(SELVANO.Shared.Models.CaptureCommand curcap)
         {
             if (curcap != null)
             {
@@ -54,7 +54,7 @@ namespace SELVANO.Client.Pages.Setup.LeadIncomingSetup
             }
             else
             {
-                captures = new Shared.Models.CaptureCommand();
+                captures = new SELVANO.Shared.Models.CaptureCommand();
             }
         }
 

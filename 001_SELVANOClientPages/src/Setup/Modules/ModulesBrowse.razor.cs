@@ -12,8 +12,8 @@ namespace SELVANO.Client.Pages.Setup.Modules
 {
     public partial class ModulesBrowse
     {
-        private SfGrid<Shared.Models.CrmModule> Grid;
-        private Shared.Models.CrmModule[] modules;
+        private SfGrid<SELVANO.Shared.Models.CrmModule> Grid;
+        private SELVANO.Shared.Models.CrmModule[] modules;
 
         public string culture;
 
@@ -24,7 +24,7 @@ namespace SELVANO.Client.Pages.Setup.Modules
 
         protected override async Task OnInitializedAsync()
         {
-            modules = await Http.GetFromJsonAsync<Shared.Models.CrmModule[]>("api/modules");
+            modules = await Http.GetFromJsonAsync<SELVANO.Shared.Models.CrmModule[]>("api/modules");
             // Save and Back stay disabled until the list has loaded, so Save never sends an
             // unloaded array.
             DisableAddUserButton = false;
@@ -62,14 +62,14 @@ namespace SELVANO.Client.Pages.Setup.Modules
         protected async Task RefreshGrid()
         {
             // Reloading from the server discards toggles that have not been saved.
-            modules = await Http.GetFromJsonAsync<Shared.Models.CrmModule[]>("api/modules");
+            modules = await Http.GetFromJsonAsync<SELVANO.Shared.Models.CrmModule[]>("api/modules");
 
             StateHasChanged();
 
             await Grid.Refresh();
         }
 
-        public async Task RecordClickHandler(RecordClickEventArgs<Shared.Models.CrmModule> args)
+        public async Task RecordClickHandler(RecordClickEventArgs<SELVANO.Shared.Models.CrmModule> args)
         {
             // Anything not true becomes true.
             if (args.RowData.Enabled == true)
@@ -85,7 +85,7 @@ namespace SELVANO.Client.Pages.Setup.Modules
             await Grid.Refresh();
         }
 
-        protected void RowBound(RowDataBoundEventArgs<Shared.Models.CrmModule> args)
+        protected void RowBound(RowDataBoundEventArgs<SELVANO.Shared.Models.CrmModule> args)
         {
             if (args.Data.Enabled == true)
             {

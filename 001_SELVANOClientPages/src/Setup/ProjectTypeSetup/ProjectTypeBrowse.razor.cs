@@ -7,7 +7,6 @@ using Microsoft.AspNetCore.Components.Web;
 using Syncfusion.Blazor.Grids;
 using Syncfusion.Blazor.InPlaceEditor;
 using SELVANO.Shared.Models;
-using SELVANO.Shared.Services;
 using System;
 using System.Threading.Tasks;
 using System.Net.Http;

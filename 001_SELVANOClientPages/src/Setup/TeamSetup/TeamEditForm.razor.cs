@@ -13,7 +13,6 @@ using SELVANO.Shared.Models;
 using SELVANO.Client.Services;
 using Microsoft.Extensions.Localization;
 using SELVANO.Client.Resources;
-using SELVANO.Shared.Libraries;
 using BlazorDialog;
 namespace SELVANO.Client.Pages.Setup.TeamSetup;
 public class TeamEditForm : ComponentBase
