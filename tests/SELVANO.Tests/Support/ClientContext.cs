@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using System.Net.Http;
 using System.Security.Claims;
 using System.Text.Json;
@@ -8,12 +10,15 @@ using Bunit;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
+using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
+using SELVANO.Client;
 using SELVANO.Client.Services;
 using SELVANO.Client.Services.Authorization;
 using SELVANO.Client.Services.Toasts;
 using Syncfusion.Blazor;
 using Syncfusion.Blazor.Popups;
+using Xunit;
 
 namespace SELVANO.Tests.Support
 {
@@ -61,6 +66,38 @@ namespace SELVANO.Tests.Support
             };
             ClaimsPrincipal user = await new CustomUserFactory(null).CreateUserAsync(account, options);
             return new ClientContext(server.CreateApiClient(token), user);
+        }
+
+        /// <summary>
+        /// Renders the app as the browser starts it, waits until its start-up has filled AppData, then
+        /// goes to the page at <paramref name="route"/> as a link in the layout would.
+        /// </summary>
+        public IRenderedComponent<App> OpenPage(string route)
+        {
+            IRenderedComponent<App> app = Render<App>();
+            AppData appData = Services.GetRequiredService<AppData>();
+            app.WaitForAssertion(() => Assert.NotNull(appData.CustomLists), Wait);
+            app.InvokeAsync(() => Services.GetRequiredService<NavigationManager>().NavigateTo(route));
+            return app;
+        }
+
+        public static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+
+        /// <summary>
+        /// Clicks the element once it is there and its handler is current (a render may replace it between
+        /// finding and clicking).
+        /// </summary>
+        public static void Click(IRenderedComponent<App> app, string selector)
+        {
+            app.WaitForAssertion(() => app.Find(selector).Click(), Wait);
+        }
+
+        /// <summary>
+        /// Clicks the grid cell that shows exactly <paramref name="text"/>, as a user picks a row.
+        /// </summary>
+        public static void ClickCell(IRenderedComponent<App> app, string grid, string text)
+        {
+            app.WaitForAssertion(() => app.FindAll(grid + " tbody td").Single(c => c.TextContent.Trim() == text).Click(), Wait);
         }
 
         private class SignedIn : AuthenticationStateProvider
