@@ -2,7 +2,6 @@
 // event callbacks, and where its events come from (the SfDataManager child, read with Query plus the visible range).
 using System;
 using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Components.Rendering;
 using Syncfusion.Blazor.Data;
 
 namespace Syncfusion.Blazor.Schedule
@@ -26,53 +25,20 @@ namespace Syncfusion.Blazor.Schedule
         }
     }
 
-    public class ScheduleEventSettings<TValue> : ComponentBase, IDataManagerHost
+    public class ScheduleEventSettings<TValue> : DataManagerHost
     {
         [CascadingParameter] internal SfSchedule<TValue> Schedule { get; set; }
 
         [Parameter] public bool EnableTooltip { get; set; }
-        [Parameter] public Query Query { get; set; }
-        [Parameter] public RenderFragment ChildContent { get; set; }
 
-        internal SfDataManager Manager { get; private set; }
-
-        private Query shownQuery;
-
-        protected override void OnInitialized()
+        protected override void Attach()
         {
             if (Schedule != null)
             {
                 Schedule.EventSettings = this;
             }
-            shownQuery = Query;
         }
 
-        protected override void OnParametersSet()
-        {
-            // A new Query makes the schedule read its events again.
-            if (!ReferenceEquals(shownQuery, Query))
-            {
-                shownQuery = Query;
-                Schedule?.Reload();
-            }
-        }
-
-        void IDataManagerHost.SetDataManager(SfDataManager manager)
-        {
-            if (Manager != manager)
-            {
-                Manager = manager;
-                Schedule?.Reload();
-            }
-        }
-
-        protected override void BuildRenderTree(RenderTreeBuilder builder)
-        {
-            builder.OpenComponent<CascadingValue<IDataManagerHost>>(0);
-            builder.AddComponentParameter(1, "Value", this);
-            builder.AddComponentParameter(2, "IsFixed", true);
-            builder.AddComponentParameter(3, "ChildContent", ChildContent);
-            builder.CloseComponent();
-        }
+        protected override void Reload() => Schedule?.Reload();
     }
 }
