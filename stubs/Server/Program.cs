@@ -38,6 +38,7 @@ app.MapGet("/configuration", (HttpRequest request, IConfiguration config) => Res
 }));
 
 app.MapStartApi();
+app.MapSetupApi();
 app.MapCrud();
 app.MapODataSets();
 

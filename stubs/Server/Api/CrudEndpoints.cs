@@ -206,6 +206,11 @@ namespace SELVANO.Server.Api
                     {
                         return Results.Json(Guid.Empty.ToString(), json);
                     }
+                    if (KeyOf(entityType, row).Contains(null))
+                    {
+                        // A key the client left empty and the store cannot make (e.g. a currency code).
+                        return Results.BadRequest("The key is missing.");
+                    }
                     if (set.Find(KeyOf(entityType, row)) != null)
                     {
                         return Results.Conflict();

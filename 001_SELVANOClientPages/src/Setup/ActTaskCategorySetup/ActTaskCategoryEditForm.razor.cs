@@ -35,7 +35,7 @@ namespace SELVANO.Client.Pages.Setup.ActTaskCategorySetup
             if (ActTaskCategoryId != "")
             {
                 // The doubled braces are literal, so id "5" requests "/api/ActTaskCategories/{5}".
-                var ret = await Http.GetFromJsonAsync<ActTaskCategory>($"/api/ActTaskCategories/{{" + id + "}}");
+                var ret = await Http.GetFromJsonAsync<ActTaskCategory>($"/api/ActTaskCategories/{{" + id + "}");
                 actTaskCategory = ret;
                 StateHasChanged();
             }
