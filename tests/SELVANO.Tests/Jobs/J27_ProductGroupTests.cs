@@ -20,15 +20,15 @@ namespace SELVANO.Tests.Jobs
             foreach (string name in new[] { "Hardware", "Software" })
             {
                 Click(app, "input[value='Add']");
-                app.WaitForElement("#name").Change(name);
-                Click(app, "input[type='submit']");
+                Change(app, "#name", name);
+                await ClickAndWaitAsync(app, "input[type='submit']");
                 app.WaitForAssertion(() => Assert.Contains(name, app.Find("#Grid").TextContent), Wait);
             }
 
             ClickCell(app, "#Grid", "Hardware");
             app.WaitForAssertion(() => Assert.Equal("Hardware", app.Find("#name").GetAttribute("value")), Wait);
-            app.Find("#name").Change("Hardware and parts");
-            Click(app, "input[type='submit']");
+            Change(app, "#name", "Hardware and parts");
+            await ClickAndWaitAsync(app, "input[type='submit']");
             app.WaitForAssertion(() => Assert.Contains("Hardware and parts", app.Find("#Grid").TextContent), Wait);
 
             ClickCell(app, "#Grid", "Software");

@@ -91,7 +91,7 @@ namespace SELVANO.Tests.Start
 
             app.WaitForAssertion(() => Assert.Equal("Warning", app.Find("#confirm-dialog h4").TextContent), Wait);
             Assert.Equal("Delete the row?", app.Find("#confirm-dialog p").TextContent);
-            app.Find("#confirm-dialog .btn-primary").Click();
+            ClientContext.Click(app, "#confirm-dialog .btn-primary");
             Assert.Equal("ok", await answer);
             Assert.Empty(app.FindAll("#confirm-dialog"));
         }

@@ -4,6 +4,7 @@ using System.Net.Http;
 using System.Security.Claims;
 using System.Text.Json;
 using System.Threading.Tasks;
+using AngleSharp.Dom;
 using Blazored.LocalStorage;
 using BlazorDialog;
 using Bunit;
@@ -11,6 +12,7 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.DependencyInjection;
 using SELVANO.Client;
 using SELVANO.Client.Services;
@@ -84,12 +86,22 @@ namespace SELVANO.Tests.Support
         public static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
 
         /// <summary>
-        /// Clicks the element once it is there and its handler is current (a render may replace it between
-        /// finding and clicking).
+        /// Clicks the element once it is there (given <paramref name="text"/>, the one of them showing exactly that
+        /// text). Returns when the click has been dispatched and rendered; its handler may still be awaiting.
         /// </summary>
-        public static void Click(IRenderedComponent<App> app, string selector)
+        public static void Click(IRenderedComponent<App> app, string selector, string text = null)
         {
-            app.WaitForAssertion(() => app.Find(selector).Click(), Wait);
+            Raise(app, () => text == null ? app.Find(selector) : app.FindAll(selector).Single(e => e.TextContent.Trim() == text), e => e.ClickAsync(new MouseEventArgs()));
+        }
+
+        /// <summary>
+        /// Clicks as <see cref="Click"/> does and completes when the click's handler has finished, e.g. an Add whose
+        /// page gives the form its blank record 200 ms after opening the dialog, or a Save. Not for a handler that
+        /// waits for an answer from a dialog.
+        /// </summary>
+        public static Task ClickAndWaitAsync(IRenderedComponent<App> app, string selector)
+        {
+            return Raise(app, () => app.Find(selector), e => e.ClickAsync(new MouseEventArgs()));
         }
 
         /// <summary>
@@ -97,7 +109,27 @@ namespace SELVANO.Tests.Support
         /// </summary>
         public static void ClickCell(IRenderedComponent<App> app, string grid, string text)
         {
-            app.WaitForAssertion(() => app.FindAll(grid + " tbody td").Single(c => c.TextContent.Trim() == text).Click(), Wait);
+            Click(app, grid + " tbody td", text);
+        }
+
+        /// <summary>
+        /// Changes the value of the element (the <paramref name="index"/>th of those matching) once it is there.
+        /// </summary>
+        public static void Change(IRenderedComponent<App> app, string selector, object value, int index = 0)
+        {
+            Raise(app, () => app.FindAll(selector)[index], e => e.ChangeAsync(value));
+        }
+
+        /// <summary>
+        /// Waits until the element is there, then finds it and raises its event in one step on the renderer's
+        /// dispatcher, so no render comes between finding and raising. Gives the handler's task.
+        /// </summary>
+        private static Task Raise(IRenderedComponent<App> app, Func<IElement> find, Func<IElement, Task> raise)
+        {
+            app.WaitForAssertion(() => find(), Wait);
+            Task handler = null;
+            app.InvokeAsync(() => { handler = raise(find()); }).GetAwaiter().GetResult();
+            return handler;
         }
 
         private class SignedIn : AuthenticationStateProvider
