@@ -17,25 +17,7 @@ namespace SELVANO.Tests.Jobs
             await using ClientContext client = await SignInAsync(server);
             IRenderedComponent<App> app = client.OpenPage("productgroup/browse");
 
-            foreach (string name in new[] { "Hardware", "Software" })
-            {
-                Click(app, "input[value='Add']");
-                Change(app, "#name", name);
-                await ClickAndWaitAsync(app, "input[type='submit']");
-                app.WaitForAssertion(() => Assert.Contains(name, app.Find("#Grid").TextContent), Wait);
-            }
-
-            ClickCell(app, "#Grid", "Hardware");
-            app.WaitForAssertion(() => Assert.Equal("Hardware", app.Find("#name").GetAttribute("value")), Wait);
-            Change(app, "#name", "Hardware and parts");
-            await ClickAndWaitAsync(app, "input[type='submit']");
-            app.WaitForAssertion(() => Assert.Contains("Hardware and parts", app.Find("#Grid").TextContent), Wait);
-
-            ClickCell(app, "#Grid", "Software");
-            app.WaitForAssertion(() => Assert.Equal("Software", app.Find("#name").GetAttribute("value")), Wait);
-            Click(app, "input[value='Delete']");
-            Click(app, "#confirm-dialog .btn-primary");
-            app.WaitForAssertion(() => Assert.DoesNotContain("Software", app.Find("#Grid").TextContent), Wait);
+            await AddEditDeleteAsync(app, "input[value='Add']", new[] { "Hardware", "Software" }, "Hardware and parts");
 
             Assert.Equal(new[] { "Hardware and parts" }, server.ReadStore(s => s.ProductGroups.Select(g => g.GroupName).ToArray()));
         }

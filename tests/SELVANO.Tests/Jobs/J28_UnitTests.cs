@@ -17,25 +17,7 @@ namespace SELVANO.Tests.Jobs
             await using ClientContext client = await SignInAsync(server);
             IRenderedComponent<App> app = client.OpenPage("unit/browse");
 
-            foreach (string name in new[] { "Piece", "Hour" })
-            {
-                Click(app, "input[value='AddUnit']");
-                Change(app, "#name", name);
-                await ClickAndWaitAsync(app, "input[type='submit']");
-                app.WaitForAssertion(() => Assert.Contains(name, app.Find("#Grid").TextContent), Wait);
-            }
-
-            ClickCell(app, "#Grid", "Piece");
-            app.WaitForAssertion(() => Assert.Equal("Piece", app.Find("#name").GetAttribute("value")), Wait);
-            Change(app, "#name", "Pieces");
-            await ClickAndWaitAsync(app, "input[type='submit']");
-            app.WaitForAssertion(() => Assert.Contains("Pieces", app.Find("#Grid").TextContent), Wait);
-
-            ClickCell(app, "#Grid", "Hour");
-            app.WaitForAssertion(() => Assert.Equal("Hour", app.Find("#name").GetAttribute("value")), Wait);
-            Click(app, "input[value='Delete']");
-            Click(app, "#confirm-dialog .btn-primary");
-            app.WaitForAssertion(() => Assert.DoesNotContain("Hour", app.Find("#Grid").TextContent), Wait);
+            await AddEditDeleteAsync(app, "input[value='AddUnit']", new[] { "Piece", "Hour" }, "Pieces");
 
             Assert.Equal(new[] { "Pieces" }, server.ReadStore(s => s.Units.Select(u => u.Name).ToArray()));
 
@@ -51,11 +33,7 @@ namespace SELVANO.Tests.Jobs
             await using ClientContext client = await SignInAsync(server);
             IRenderedComponent<App> app = client.OpenPage("unit/browse");
 
-            Click(app, "input[value='AddUnit']");
-            app.WaitForElement("#name");
-            Click(app, "input[type='submit']");
-
-            app.WaitForAssertion(() => Assert.Contains("The Name field is required.", app.Find(".validation-message").TextContent), Wait);
+            await SaveEmptyAsync(app, "input[value='AddUnit']", "The Name field is required.");
             Assert.Empty(server.ReadStore(s => s.Units.ToArray()));
         }
     }

@@ -17,27 +17,7 @@ namespace SELVANO.Tests.Jobs
             await using ClientContext client = await SignInAsync(server);
             IRenderedComponent<App> app = client.OpenPage("activitycategory/browse");
 
-            foreach (string name in new[] { "Meeting", "Call" })
-            {
-                // The page gives the form its blank category 200 ms after the dialog opens: wait for its handler.
-                await ClickAndWaitAsync(app, "input[value='AddActivityCategory']");
-                Change(app, "#name", name);
-                await ClickAndWaitAsync(app, "input[type='submit']");
-                app.WaitForAssertion(() => Assert.Contains(name, app.Find("#Grid").TextContent), Wait);
-            }
-
-            ClickCell(app, "#Grid", "Meeting");
-            app.WaitForAssertion(() => Assert.Equal("Meeting", app.Find("#name").GetAttribute("value")), Wait);
-            Change(app, "#name", "Customer meeting");
-            Change(app, "input[type='color']", "#ff0000");
-            await ClickAndWaitAsync(app, "input[type='submit']");
-            app.WaitForAssertion(() => Assert.Contains("Customer meeting", app.Find("#Grid").TextContent), Wait);
-
-            ClickCell(app, "#Grid", "Call");
-            app.WaitForAssertion(() => Assert.Equal("Call", app.Find("#name").GetAttribute("value")), Wait);
-            Click(app, "input[value='Delete']");
-            Click(app, ".e-dlg-container .btn-primary");
-            app.WaitForAssertion(() => Assert.DoesNotContain("Call", app.Find("#Grid").TextContent), Wait);
+            await AddEditDeleteAsync(app, "input[value='AddActivityCategory']", new[] { "Meeting", "Call" }, "Customer meeting", confirm: ".e-dlg-container .btn-primary", edit: () => Change(app, "input[type='color']", "#ff0000"));
 
             Assert.Equal(new[] { "Customer meeting #ff0000" }, server.ReadStore(s => s.ActivityCategories.Select(c => c.Name + " " + c.Color).ToArray()));
         }

@@ -19,27 +19,7 @@ namespace SELVANO.Tests.Jobs
             await using ClientContext client = await SignInAsync(server);
             IRenderedComponent<App> app = client.OpenPage("relation/browse");
 
-            foreach (string name in new[] { "Reseller", "Supplier" })
-            {
-                // The page gives the form its blank relation 200 ms after the dialog opens: wait for its handler.
-                await ClickAndWaitAsync(app, "input[value='AddRelation']");
-                Change(app, "#name", name);
-                await ClickAndWaitAsync(app, "input[type='submit']");
-                app.WaitForAssertion(() => Assert.Contains(name, app.Find("#Grid").TextContent), Wait);
-            }
-
-            ClickCell(app, "#Grid", "Reseller");
-            app.WaitForAssertion(() => Assert.Equal("Reseller", app.Find("#name").GetAttribute("value")), Wait);
-            Change(app, "#name", "Partner");
-            Change(app, "#ischannel", true);
-            await ClickAndWaitAsync(app, "input[type='submit']");
-            app.WaitForAssertion(() => Assert.Contains("Partner", app.Find("#Grid").TextContent), Wait);
-
-            ClickCell(app, "#Grid", "Supplier");
-            app.WaitForAssertion(() => Assert.Equal("Supplier", app.Find("#name").GetAttribute("value")), Wait);
-            Click(app, "input[value='Delete']");
-            Click(app, ".e-dlg-container .btn-primary");
-            app.WaitForAssertion(() => Assert.DoesNotContain("Supplier", app.Find("#Grid").TextContent), Wait);
+            await AddEditDeleteAsync(app, "input[value='AddRelation']", new[] { "Reseller", "Supplier" }, "Partner", confirm: ".e-dlg-container .btn-primary", edit: () => Change(app, "#ischannel", true));
 
             Assert.Equal(new[] { "Partner True" }, server.ReadStore(s => s.Relations.Select(r => r.Name + " " + r.IsChannel).ToArray()));
         }
@@ -57,8 +37,7 @@ namespace SELVANO.Tests.Jobs
             await using ClientContext client = await SignInAsync(server);
             IRenderedComponent<App> app = client.OpenPage("relation/browse");
 
-            ClickCell(app, "#Grid", "Customer");
-            app.WaitForAssertion(() => Assert.Equal("Customer", app.Find("#name").GetAttribute("value")), Wait);
+            OpenRow(app, "#Grid", "Customer");
             Click(app, "input[value='Delete']");
 
             app.WaitForAssertion(() => Assert.Contains("'Customer' is assigned to companies and cannot be deleted.", app.Find(".e-dlg-container").TextContent), Wait);

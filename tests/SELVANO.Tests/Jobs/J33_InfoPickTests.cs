@@ -27,25 +27,7 @@ namespace SELVANO.Tests.Jobs
             await using ClientContext client = await SignInAsync(server);
             IRenderedComponent<App> app = client.OpenPage("infopick/browse");
 
-            foreach (string text in new[] { "VIP", "Old" })
-            {
-                Click(app, "input[value='Add Infotag']");
-                Change(app, "#name", text);
-                await ClickAndWaitAsync(app, "input[type='submit']");
-                app.WaitForAssertion(() => Assert.Contains(text, app.Find("#GridCompany").TextContent), Wait);
-            }
-
-            ClickCell(app, "#GridCompany", "VIP");
-            app.WaitForAssertion(() => Assert.Equal("VIP", app.Find("#name").GetAttribute("value")), Wait);
-            Change(app, "#name", "Key account");
-            await ClickAndWaitAsync(app, "input[type='submit']");
-            app.WaitForAssertion(() => Assert.Contains("Key account", app.Find("#GridCompany").TextContent), Wait);
-
-            ClickCell(app, "#GridCompany", "Old");
-            app.WaitForAssertion(() => Assert.Equal("Old", app.Find("#name").GetAttribute("value")), Wait);
-            Click(app, "input[value='Delete']");
-            Click(app, ".e-dlg-container .btn-primary");
-            app.WaitForAssertion(() => Assert.DoesNotContain("Old", app.Find("#GridCompany").TextContent), Wait);
+            await AddEditDeleteAsync(app, "input[value='Add Infotag']", new[] { "VIP", "Old" }, "Key account", grid: "#GridCompany", confirm: ".e-dlg-container .btn-primary");
 
             Assert.Equal(new[] { "Key account" }, server.ReadStore(s => s.InfoPickCompanies.Select(p => p.Text).ToArray()));
             Assert.Equal(new[] { "Key account", "Key account", "Other" }, server.ReadStore(s => s.InfoTags.Select(t => t.Text).OrderBy(t => t).ToArray()));

@@ -17,25 +17,7 @@ namespace SELVANO.Tests.Jobs
             await using ClientContext client = await SignInAsync(server);
             IRenderedComponent<App> app = client.OpenPage("projecttype/browse");
 
-            foreach (string name in new[] { "Internal", "Customer" })
-            {
-                await ClickAndWaitAsync(app, "input[value='AddProjectType']");
-                Change(app, "#name", name);
-                await ClickAndWaitAsync(app, "input[type='submit']");
-                app.WaitForAssertion(() => Assert.Contains(name, app.Find("#Grid").TextContent), Wait);
-            }
-
-            ClickCell(app, "#Grid", "Internal");
-            app.WaitForAssertion(() => Assert.Equal("Internal", app.Find("#name").GetAttribute("value")), Wait);
-            Change(app, "#name", "Internal development");
-            await ClickAndWaitAsync(app, "input[type='submit']");
-            app.WaitForAssertion(() => Assert.Contains("Internal development", app.Find("#Grid").TextContent), Wait);
-
-            ClickCell(app, "#Grid", "Customer");
-            app.WaitForAssertion(() => Assert.Equal("Customer", app.Find("#name").GetAttribute("value")), Wait);
-            Click(app, "input[value='Delete']");
-            Click(app, "#confirm-dialog .btn-primary");
-            app.WaitForAssertion(() => Assert.DoesNotContain("Customer", app.Find("#Grid").TextContent), Wait);
+            await AddEditDeleteAsync(app, "input[value='AddProjectType']", new[] { "Internal", "Customer" }, "Internal development");
 
             Assert.Equal(new[] { "Internal development" }, server.ReadStore(s => s.ProjectTypes.Select(r => r.Name).ToArray()));
         }
@@ -47,10 +29,7 @@ namespace SELVANO.Tests.Jobs
             await using ClientContext client = await SignInAsync(server);
             IRenderedComponent<App> app = client.OpenPage("projecttype/browse");
 
-            await ClickAndWaitAsync(app, "input[value='AddProjectType']");
-            Click(app, "input[type='submit']");
-
-            app.WaitForAssertion(() => Assert.Contains("The Name field is required.", app.Find(".validation-message").TextContent), Wait);
+            await SaveEmptyAsync(app, "input[value='AddProjectType']", "The Name field is required.");
             Assert.Empty(server.ReadStore(s => s.ProjectTypes.ToArray()));
         }
     }

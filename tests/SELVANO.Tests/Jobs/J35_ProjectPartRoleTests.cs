@@ -17,25 +17,7 @@ namespace SELVANO.Tests.Jobs
             await using ClientContext client = await SignInAsync(server);
             IRenderedComponent<App> app = client.OpenPage("projectpartrole/browse");
 
-            foreach (string name in new[] { "Architect", "Tester" })
-            {
-                await ClickAndWaitAsync(app, "input[value='Add Project Participant Role']");
-                Change(app, "#name", name);
-                await ClickAndWaitAsync(app, "input[type='submit']");
-                app.WaitForAssertion(() => Assert.Contains(name, app.Find(".sf-grid").TextContent), Wait);
-            }
-
-            ClickCell(app, ".sf-grid", "Architect");
-            app.WaitForAssertion(() => Assert.Equal("Architect", app.Find("#name").GetAttribute("value")), Wait);
-            Change(app, "#name", "Lead architect");
-            await ClickAndWaitAsync(app, "input[type='submit']");
-            app.WaitForAssertion(() => Assert.Contains("Lead architect", app.Find(".sf-grid").TextContent), Wait);
-
-            ClickCell(app, ".sf-grid", "Tester");
-            app.WaitForAssertion(() => Assert.Equal("Tester", app.Find("#name").GetAttribute("value")), Wait);
-            Click(app, "input[value='Delete']");
-            Click(app, "#confirm-dialog .btn-primary");
-            app.WaitForAssertion(() => Assert.DoesNotContain("Tester", app.Find(".sf-grid").TextContent), Wait);
+            await AddEditDeleteAsync(app, "input[value='Add Project Participant Role']", new[] { "Architect", "Tester" }, "Lead architect", grid: ".sf-grid");
 
             Assert.Equal(new[] { "Lead architect" }, server.ReadStore(s => s.ProjectPartRoles.Select(r => r.RoleName).ToArray()));
         }
@@ -47,10 +29,7 @@ namespace SELVANO.Tests.Jobs
             await using ClientContext client = await SignInAsync(server);
             IRenderedComponent<App> app = client.OpenPage("projectpartrole/browse");
 
-            await ClickAndWaitAsync(app, "input[value='Add Project Participant Role']");
-            Click(app, "input[type='submit']");
-
-            app.WaitForAssertion(() => Assert.Contains("The RoleName field is required.", app.Find(".validation-message").TextContent), Wait);
+            await SaveEmptyAsync(app, "input[value='Add Project Participant Role']", "The RoleName field is required.");
             Assert.Empty(server.ReadStore(s => s.ProjectPartRoles.ToArray()));
         }
     }

@@ -17,25 +17,7 @@ namespace SELVANO.Tests.Jobs
             await using ClientContext client = await SignInAsync(server);
             IRenderedComponent<App> app = client.OpenPage("projectpartphase/browse");
 
-            foreach (string name in new[] { "Design", "Build" })
-            {
-                await ClickAndWaitAsync(app, "input[value='Add Project Participant Phase']");
-                Change(app, "#name", name);
-                await ClickAndWaitAsync(app, "input[type='submit']");
-                app.WaitForAssertion(() => Assert.Contains(name, app.Find("#Grid").TextContent), Wait);
-            }
-
-            ClickCell(app, "#Grid", "Design");
-            app.WaitForAssertion(() => Assert.Equal("Design", app.Find("#name").GetAttribute("value")), Wait);
-            Change(app, "#name", "Detailed design");
-            await ClickAndWaitAsync(app, "input[type='submit']");
-            app.WaitForAssertion(() => Assert.Contains("Detailed design", app.Find("#Grid").TextContent), Wait);
-
-            ClickCell(app, "#Grid", "Build");
-            app.WaitForAssertion(() => Assert.Equal("Build", app.Find("#name").GetAttribute("value")), Wait);
-            Click(app, "input[value='Delete']");
-            Click(app, "#confirm-dialog .btn-primary");
-            app.WaitForAssertion(() => Assert.DoesNotContain("Build", app.Find("#Grid").TextContent), Wait);
+            await AddEditDeleteAsync(app, "input[value='Add Project Participant Phase']", new[] { "Design", "Build" }, "Detailed design");
 
             Assert.Equal(new[] { "Detailed design" }, server.ReadStore(s => s.ProjectPartPhases.Select(r => r.Phase).ToArray()));
         }
@@ -47,10 +29,7 @@ namespace SELVANO.Tests.Jobs
             await using ClientContext client = await SignInAsync(server);
             IRenderedComponent<App> app = client.OpenPage("projectpartphase/browse");
 
-            await ClickAndWaitAsync(app, "input[value='Add Project Participant Phase']");
-            Click(app, "input[type='submit']");
-
-            app.WaitForAssertion(() => Assert.Contains("The Phase field is required.", app.Find(".validation-message").TextContent), Wait);
+            await SaveEmptyAsync(app, "input[value='Add Project Participant Phase']", "The Phase field is required.");
             Assert.Empty(server.ReadStore(s => s.ProjectPartPhases.ToArray()));
         }
     }

@@ -17,25 +17,7 @@ namespace SELVANO.Tests.Jobs
             await using ClientContext client = await SignInAsync(server);
             IRenderedComponent<App> app = client.OpenPage("leadsource/browse");
 
-            foreach (string name in new[] { "Website", "Fair" })
-            {
-                await ClickAndWaitAsync(app, "input[value='Add Lead Source']");
-                Change(app, "#name", name);
-                await ClickAndWaitAsync(app, "input[type='submit']");
-                app.WaitForAssertion(() => Assert.Contains(name, app.Find("#Grid").TextContent), Wait);
-            }
-
-            ClickCell(app, "#Grid", "Website");
-            app.WaitForAssertion(() => Assert.Equal("Website", app.Find("#name").GetAttribute("value")), Wait);
-            Change(app, "#name", "Website form");
-            await ClickAndWaitAsync(app, "input[type='submit']");
-            app.WaitForAssertion(() => Assert.Contains("Website form", app.Find("#Grid").TextContent), Wait);
-
-            ClickCell(app, "#Grid", "Fair");
-            app.WaitForAssertion(() => Assert.Equal("Fair", app.Find("#name").GetAttribute("value")), Wait);
-            Click(app, "input[value='Delete']");
-            Click(app, "#confirm-dialog .btn-primary");
-            app.WaitForAssertion(() => Assert.DoesNotContain("Fair", app.Find("#Grid").TextContent), Wait);
+            await AddEditDeleteAsync(app, "input[value='Add Lead Source']", new[] { "Website", "Fair" }, "Website form");
 
             Assert.Equal(new[] { "Website form" }, server.ReadStore(s => s.LeadSources.Select(r => r.name).ToArray()));
         }
@@ -47,10 +29,7 @@ namespace SELVANO.Tests.Jobs
             await using ClientContext client = await SignInAsync(server);
             IRenderedComponent<App> app = client.OpenPage("leadsource/browse");
 
-            await ClickAndWaitAsync(app, "input[value='Add Lead Source']");
-            Click(app, "input[type='submit']");
-
-            app.WaitForAssertion(() => Assert.Contains("The name field is required.", app.Find(".validation-message").TextContent), Wait);
+            await SaveEmptyAsync(app, "input[value='Add Lead Source']", "The name field is required.");
             Assert.Empty(server.ReadStore(s => s.LeadSources.ToArray()));
         }
     }

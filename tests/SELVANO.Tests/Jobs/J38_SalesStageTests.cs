@@ -33,15 +33,13 @@ namespace SELVANO.Tests.Jobs
                 app.WaitForAssertion(() => Assert.Contains(name, app.Find("#Grid").TextContent), Wait);
             }
 
-            ClickCell(app, "#Grid", "Prospect");
-            app.WaitForAssertion(() => Assert.Equal("Prospect", app.Find("#name").GetAttribute("value")), Wait);
+            OpenRow(app, "#Grid", "Prospect");
             Change(app, "#name", "Qualified");
             Change(app, ".e-dialog .e-numerictextbox", "0.25");
             await ClickAndWaitAsync(app, "input[type='submit']");
             app.WaitForAssertion(() => Assert.Contains("Qualified", app.Find("#Grid").TextContent), Wait);
 
-            ClickCell(app, "#Grid", "Signed");
-            app.WaitForAssertion(() => Assert.Equal("Signed", app.Find("#name").GetAttribute("value")), Wait);
+            OpenRow(app, "#Grid", "Signed");
             Click(app, "input[value='Delete']");
             Click(app, ".e-dlg-container .btn-primary");
             app.WaitForAssertion(() => Assert.DoesNotContain("Signed", app.Find("#Grid").TextContent), Wait);
@@ -57,10 +55,7 @@ namespace SELVANO.Tests.Jobs
             await using ClientContext client = await SignInAsync(server);
             IRenderedComponent<App> app = client.OpenPage("salesmodelstage/browse");
 
-            await ClickAndWaitAsync(app, "input[value='AddSalesStage']");
-            Click(app, "input[type='submit']");
-
-            app.WaitForAssertion(() => Assert.Contains("The Name field is required.", app.Find(".validation-message").TextContent), Wait);
+            await SaveEmptyAsync(app, "input[value='AddSalesStage']", "The Name field is required.");
             Assert.Empty(server.ReadStore(s => s.SalesModelStages.ToArray()));
         }
     }

@@ -26,14 +26,12 @@ namespace SELVANO.Tests.Jobs
                 app.WaitForAssertion(() => Assert.Contains(question, app.Find("#Grid").TextContent), Wait);
             }
 
-            ClickCell(app, "#Grid", "Budget known?");
-            app.WaitForAssertion(() => Assert.Equal("Budget known?", app.Find("#name").GetAttribute("value")), Wait);
+            OpenRow(app, "#Grid", "Budget known?");
             Change(app, "#name", "Budget approved?");
             await ClickAndWaitAsync(app, "input[type='submit']");
             app.WaitForAssertion(() => Assert.Contains("Budget approved?", app.Find("#Grid").TextContent), Wait);
 
-            ClickCell(app, "#Grid", "Decision maker met?");
-            app.WaitForAssertion(() => Assert.Equal("Decision maker met?", app.Find("#name").GetAttribute("value")), Wait);
+            OpenRow(app, "#Grid", "Decision maker met?");
             Click(app, "input[value='Delete']");
             Click(app, "#confirm-dialog .btn-primary");
             app.WaitForAssertion(() => Assert.DoesNotContain("Decision maker met?", app.Find("#Grid").TextContent), Wait);
@@ -48,10 +46,7 @@ namespace SELVANO.Tests.Jobs
             await using ClientContext client = await SignInAsync(server);
             IRenderedComponent<App> app = client.OpenPage("salesmodelqq/browse");
 
-            await ClickAndWaitAsync(app, "input[value='Add Qualifying Question']");
-            Click(app, "input[type='submit']");
-
-            app.WaitForAssertion(() => Assert.Contains("The Question field is required.", app.Find(".validation-message").TextContent), Wait);
+            await SaveEmptyAsync(app, "input[value='Add Qualifying Question']", "The Question field is required.");
             Assert.Empty(server.ReadStore(s => s.SalesModelQQs.ToArray()));
         }
     }

@@ -17,25 +17,7 @@ namespace SELVANO.Tests.Jobs
             await using ClientContext client = await SignInAsync(server);
             IRenderedComponent<App> app = client.OpenPage("acceptreason/browse");
 
-            foreach (string reason in new[] { "Price", "Service" })
-            {
-                Click(app, "input[value='AddAcceptReason']");
-                Change(app, "#name", reason);
-                await ClickAndWaitAsync(app, "input[type='submit']");
-                app.WaitForAssertion(() => Assert.Contains(reason, app.Find("#Grid").TextContent), Wait);
-            }
-
-            ClickCell(app, "#Grid", "Price");
-            app.WaitForAssertion(() => Assert.Equal("Price", app.Find("#name").GetAttribute("value")), Wait);
-            Change(app, "#name", "Best price");
-            await ClickAndWaitAsync(app, "input[type='submit']");
-            app.WaitForAssertion(() => Assert.Contains("Best price", app.Find("#Grid").TextContent), Wait);
-
-            ClickCell(app, "#Grid", "Service");
-            app.WaitForAssertion(() => Assert.Equal("Service", app.Find("#name").GetAttribute("value")), Wait);
-            Click(app, "input[value='Delete']");
-            Click(app, "#confirm-dialog .btn-primary");
-            app.WaitForAssertion(() => Assert.DoesNotContain("Service", app.Find("#Grid").TextContent), Wait);
+            await AddEditDeleteAsync(app, "input[value='AddAcceptReason']", new[] { "Price", "Service" }, "Best price");
 
             Assert.Equal(new[] { "Best price" }, server.ReadStore(s => s.CampaignAcceptReasons.Select(r => r.Reason).ToArray()));
         }
@@ -47,11 +29,7 @@ namespace SELVANO.Tests.Jobs
             await using ClientContext client = await SignInAsync(server);
             IRenderedComponent<App> app = client.OpenPage("acceptreason/browse");
 
-            Click(app, "input[value='AddAcceptReason']");
-            app.WaitForElement("#name");
-            Click(app, "input[type='submit']");
-
-            app.WaitForAssertion(() => Assert.Contains("The Reason field is required.", app.Find(".validation-message").TextContent), Wait);
+            await SaveEmptyAsync(app, "input[value='AddAcceptReason']", "The Reason field is required.");
             Assert.Empty(server.ReadStore(s => s.CampaignAcceptReasons.ToArray()));
         }
     }

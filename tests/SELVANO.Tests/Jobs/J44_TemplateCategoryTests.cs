@@ -17,25 +17,7 @@ namespace SELVANO.Tests.Jobs
             await using ClientContext client = await SignInAsync(server);
             IRenderedComponent<App> app = client.OpenPage("templatecategory/browse");
 
-            foreach (string name in new[] { "Letters", "Offers" })
-            {
-                await ClickAndWaitAsync(app, "input[value='AddTemplateCategory']");
-                Change(app, "#name", name);
-                await ClickAndWaitAsync(app, "input[type='submit']");
-                app.WaitForAssertion(() => Assert.Contains(name, app.Find("#Grid").TextContent), Wait);
-            }
-
-            ClickCell(app, "#Grid", "Letters");
-            app.WaitForAssertion(() => Assert.Equal("Letters", app.Find("#name").GetAttribute("value")), Wait);
-            Change(app, "#name", "Letters and mails");
-            await ClickAndWaitAsync(app, "input[type='submit']");
-            app.WaitForAssertion(() => Assert.Contains("Letters and mails", app.Find("#Grid").TextContent), Wait);
-
-            ClickCell(app, "#Grid", "Offers");
-            app.WaitForAssertion(() => Assert.Equal("Offers", app.Find("#name").GetAttribute("value")), Wait);
-            Click(app, "input[value='Delete']");
-            Click(app, "#confirm-dialog .btn-primary");
-            app.WaitForAssertion(() => Assert.DoesNotContain("Offers", app.Find("#Grid").TextContent), Wait);
+            await AddEditDeleteAsync(app, "input[value='AddTemplateCategory']", new[] { "Letters", "Offers" }, "Letters and mails");
 
             Assert.Equal(new[] { "Letters and mails" }, server.ReadStore(s => s.MergeTemplateCategories.Select(c => c.Name).ToArray()));
         }
@@ -47,10 +29,7 @@ namespace SELVANO.Tests.Jobs
             await using ClientContext client = await SignInAsync(server);
             IRenderedComponent<App> app = client.OpenPage("templatecategory/browse");
 
-            await ClickAndWaitAsync(app, "input[value='AddTemplateCategory']");
-            Click(app, "input[type='submit']");
-
-            app.WaitForAssertion(() => Assert.Contains("The Name field is required.", app.Find(".validation-message").TextContent), Wait);
+            await SaveEmptyAsync(app, "input[value='AddTemplateCategory']", "The Name field is required.");
             Assert.Empty(server.ReadStore(s => s.MergeTemplateCategories.ToArray()));
         }
     }

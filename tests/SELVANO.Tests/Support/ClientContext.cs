@@ -121,6 +121,54 @@ namespace SELVANO.Tests.Support
         }
 
         /// <summary>
+        /// A set-up list as a user runs it: adds a row for each of <paramref name="names"/> with the page's Add button
+        /// and its dialog's name field, opens the first again, renames it to <paramref name="renamed"/> (after
+        /// <paramref name="edit"/> has filled any other field) and saves, then opens the last and deletes it through
+        /// the confirm dialog. Each step is awaited in the grid.
+        /// </summary>
+        public static async Task AddEditDeleteAsync(IRenderedComponent<App> app, string add, string[] names, string renamed,
+            string grid = "#Grid", string confirm = "#confirm-dialog .btn-primary", Action edit = null)
+        {
+            foreach (string name in names)
+            {
+                await ClickAndWaitAsync(app, add);
+                Change(app, "#name", name);
+                await ClickAndWaitAsync(app, "input[type='submit']");
+                app.WaitForAssertion(() => Assert.Contains(name, app.Find(grid).TextContent), Wait);
+            }
+
+            OpenRow(app, grid, names[0]);
+            Change(app, "#name", renamed);
+            edit?.Invoke();
+            await ClickAndWaitAsync(app, "input[type='submit']");
+            app.WaitForAssertion(() => Assert.Contains(renamed, app.Find(grid).TextContent), Wait);
+
+            OpenRow(app, grid, names[^1]);
+            Click(app, "input[value='Delete']");
+            Click(app, confirm);
+            app.WaitForAssertion(() => Assert.DoesNotContain(names[^1], app.Find(grid).TextContent), Wait);
+        }
+
+        /// <summary>
+        /// Clicks the row showing <paramref name="name"/> and waits until the dialog's name field holds it.
+        /// </summary>
+        public static void OpenRow(IRenderedComponent<App> app, string grid, string name)
+        {
+            ClickCell(app, grid, name);
+            app.WaitForAssertion(() => Assert.Equal(name, app.Find("#name").GetAttribute("value")), Wait);
+        }
+
+        /// <summary>
+        /// Opens the dialog with Add and saves it empty: the form shows <paramref name="message"/>.
+        /// </summary>
+        public static async Task SaveEmptyAsync(IRenderedComponent<App> app, string add, string message)
+        {
+            await ClickAndWaitAsync(app, add);
+            Click(app, "input[type='submit']");
+            app.WaitForAssertion(() => Assert.Contains(message, app.Find(".validation-message").TextContent), Wait);
+        }
+
+        /// <summary>
         /// Waits until the element is there, then finds it and raises its event in one step on the renderer's
         /// dispatcher, so no render comes between finding and raising. Gives the handler's task.
         /// </summary>
