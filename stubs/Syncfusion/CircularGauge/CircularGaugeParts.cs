@@ -1,29 +1,19 @@
 // Stand-in for the containers and events of Syncfusion.Blazor.CircularGauge (axes, pointers, ranges, events).
 // The stand-in never resizes itself, so Resizing is accepted and not raised.
 using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Components.Rendering;
 
 namespace Syncfusion.Blazor.CircularGauge
 {
-    public class CircularGaugeAxes : ComponentBase
+    public class CircularGaugeAxes : ChildContentHost
     {
-        [Parameter] public RenderFragment ChildContent { get; set; }
-
-        protected override void BuildRenderTree(RenderTreeBuilder builder) => builder.AddContent(0, ChildContent);
     }
 
-    public class CircularGaugePointers : ComponentBase
+    public class CircularGaugePointers : ChildContentHost
     {
-        [Parameter] public RenderFragment ChildContent { get; set; }
-
-        protected override void BuildRenderTree(RenderTreeBuilder builder) => builder.AddContent(0, ChildContent);
     }
 
-    public class CircularGaugeRanges : ComponentBase
+    public class CircularGaugeRanges : ChildContentHost
     {
-        [Parameter] public RenderFragment ChildContent { get; set; }
-
-        protected override void BuildRenderTree(RenderTreeBuilder builder) => builder.AddContent(0, ChildContent);
     }
 
     public class CircularGaugeEvents : ComponentBase

@@ -38,18 +38,12 @@ namespace Syncfusion.Blazor.Grids
         }
     }
 
-    public class GridSortSettings : ComponentBase
+    public class GridSortSettings : ChildContentHost
     {
-        [Parameter] public RenderFragment ChildContent { get; set; }
-
-        protected override void BuildRenderTree(RenderTreeBuilder builder) => builder.AddContent(0, ChildContent);
     }
 
-    public class GridSortColumns : ComponentBase
+    public class GridSortColumns : ChildContentHost
     {
-        [Parameter] public RenderFragment ChildContent { get; set; }
-
-        protected override void BuildRenderTree(RenderTreeBuilder builder) => builder.AddContent(0, ChildContent);
     }
 
     // An initial sort: taken when the grid first loads.
@@ -70,11 +64,8 @@ namespace Syncfusion.Blazor.Grids
         protected override void BuildRenderTree(RenderTreeBuilder builder) => builder.AddContent(0, ChildContent);
     }
 
-    public class GridFilterColumns : ComponentBase
+    public class GridFilterColumns : ChildContentHost
     {
-        [Parameter] public RenderFragment ChildContent { get; set; }
-
-        protected override void BuildRenderTree(RenderTreeBuilder builder) => builder.AddContent(0, ChildContent);
     }
 
     // An initial filter: taken when the grid first loads.

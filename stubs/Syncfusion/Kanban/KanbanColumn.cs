@@ -4,15 +4,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Components.Rendering;
 
 namespace Syncfusion.Blazor.Kanban
 {
-    public class KanbanColumns : ComponentBase
+    public class KanbanColumns : ChildContentHost
     {
-        [Parameter] public RenderFragment ChildContent { get; set; }
-
-        protected override void BuildRenderTree(RenderTreeBuilder builder) => builder.AddContent(0, ChildContent);
     }
 
     public class KanbanColumn : ComponentBase, IDisposable

@@ -2,7 +2,6 @@
 // containers): each field hands itself to the enclosing PivotViewDataSourceSettings.
 using System;
 using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Components.Rendering;
 
 namespace Syncfusion.Blazor.PivotView
 {
@@ -43,31 +42,19 @@ namespace Syncfusion.Blazor.PivotView
         [Parameter] public string Format { get; set; }
     }
 
-    public class PivotViewRows : ComponentBase
+    public class PivotViewRows : ChildContentHost
     {
-        [Parameter] public RenderFragment ChildContent { get; set; }
-
-        protected override void BuildRenderTree(RenderTreeBuilder builder) => builder.AddContent(0, ChildContent);
     }
 
-    public class PivotViewColumns : ComponentBase
+    public class PivotViewColumns : ChildContentHost
     {
-        [Parameter] public RenderFragment ChildContent { get; set; }
-
-        protected override void BuildRenderTree(RenderTreeBuilder builder) => builder.AddContent(0, ChildContent);
     }
 
-    public class PivotViewValues : ComponentBase
+    public class PivotViewValues : ChildContentHost
     {
-        [Parameter] public RenderFragment ChildContent { get; set; }
-
-        protected override void BuildRenderTree(RenderTreeBuilder builder) => builder.AddContent(0, ChildContent);
     }
 
-    public class PivotViewFormatSettings : ComponentBase
+    public class PivotViewFormatSettings : ChildContentHost
     {
-        [Parameter] public RenderFragment ChildContent { get; set; }
-
-        protected override void BuildRenderTree(RenderTreeBuilder builder) => builder.AddContent(0, ChildContent);
     }
 }

@@ -21,11 +21,8 @@ namespace Syncfusion.Blazor.Schedule
         [Parameter] public double Interval { get; set; }
     }
 
-    public class ScheduleViews : ComponentBase
+    public class ScheduleViews : ChildContentHost
     {
-        [Parameter] public RenderFragment ChildContent { get; set; }
-
-        protected override void BuildRenderTree(RenderTreeBuilder builder) => builder.AddContent(0, ChildContent);
     }
 
     /// <summary>A view the schedule offers in its view list.</summary>
@@ -52,11 +49,8 @@ namespace Syncfusion.Blazor.Schedule
         protected override void OnParametersSet() => Host?.SetGroup(this);
     }
 
-    public class ScheduleResources : ComponentBase
+    public class ScheduleResources : ChildContentHost
     {
-        [Parameter] public RenderFragment ChildContent { get; set; }
-
-        protected override void BuildRenderTree(RenderTreeBuilder builder) => builder.AddContent(0, ChildContent);
     }
 
     /// <summary>A resource: its DataSource items (IdField, TextField) and the event Field that names them.</summary>
