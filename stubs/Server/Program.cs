@@ -39,6 +39,14 @@ app.MapGet("/configuration", (HttpRequest request, IConfiguration config) => Res
 
 app.MapStartApi();
 app.MapSetupApi();
+app.MapCompanyApi();
+app.MapActivityApi();
+app.MapSalesApi();
+app.MapProjectApi();
+app.MapCampaignApi();
+app.MapDashboardApi();
+app.MapOrganisationApi();
+app.MapIntegrationApi();
 app.MapCrud();
 app.MapODataSets();
 

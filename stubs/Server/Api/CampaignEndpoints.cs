@@ -1,0 +1,13 @@
+// Stand-in for the CRM server's  routes, computed from the store.
+using SELVANO.Server.Store;
+
+namespace SELVANO.Server.Api
+{
+    public static class CampaignEndpoints
+    {
+        public static void MapCampaignApi(this IEndpointRouteBuilder app)
+        {
+            RouteGroupBuilder api = app.MapGroup("/api").RequireAuthorization();
+        }
+    }
+}
