@@ -126,6 +126,7 @@ namespace SELVANO.Server.Store
         public DbSet<UconTemplateDebtor> UconTemplateDebtors { get; set; }
         public DbSet<Unit> Units { get; set; }
         public DbSet<VersionUpdate> VersionUpdates { get; set; }
+        public DbSet<Zipcode> Zipcodes { get; set; }
 
         /// <summary>
         /// EF takes no composite key from two [Key] attributes: every model found (the sets above and
@@ -147,6 +148,14 @@ namespace SELVANO.Server.Store
                     modelBuilder.Entity(entityType.ClrType).HasKey(keys);
                 }
             }
+            // The post-code table of the post-code service's stand-in, keyed by the code; the service's
+            // nested parts are not kept.
+            modelBuilder.Entity<Zipcode>(z =>
+            {
+                z.HasKey(c => c.nr);
+                z.Ignore(c => c.stormodtageradresser);
+                z.Ignore(c => c.kommuner);
+            });
         }
     }
 }

@@ -29,6 +29,9 @@ public class CompanyBasicPopEdit : ComponentBase
     AppData appData { get; set; }
     [Inject]
     private HttpClient Http { get; set; }
+    // The post-code service's address (PostCodes:Address in wwwroot/appsettings.json).
+    [Inject]
+    private Microsoft.Extensions.Configuration.IConfiguration Configuration { get; set; }
     private Company company { get; set; } = new Company();
 
     private bool IsLoadingSave = false;
@@ -90,7 +93,7 @@ public class CompanyBasicPopEdit : ComponentBase
                 {
                     // EscapeDataString keeps spaces or '&' in the input from breaking the query
                     // string. When several entries match, the first one wins.
-                    Zipcode[] test = await Http.GetFromJsonAsync<Zipcode[]>("https://api.dataforsyningen.dk/postnumre?nr=" + Uri.EscapeDataString(company.Zip));
+                    Zipcode[] test = await Http.GetFromJsonAsync<Zipcode[]>(Configuration["PostCodes:Address"] + "?nr=" + Uri.EscapeDataString(company.Zip));
                     // With no match, City stays empty.
                     if (test != null && test.Length > 0)
                         company.City = test[0].navn;
@@ -115,7 +118,7 @@ public class CompanyBasicPopEdit : ComponentBase
             {
                 if (company.City != "")
                 {
-                    Zipcode[] test = await Http.GetFromJsonAsync<Zipcode[]>("https://api.dataforsyningen.dk/postnumre?q=" + Uri.EscapeDataString(company.City));
+                    Zipcode[] test = await Http.GetFromJsonAsync<Zipcode[]>(Configuration["PostCodes:Address"] + "?q=" + Uri.EscapeDataString(company.City));
                     if (test != null && test.Length > 0)
                         company.Zip = test[0].nr;
                 }

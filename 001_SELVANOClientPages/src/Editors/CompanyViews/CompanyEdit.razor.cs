@@ -31,6 +31,8 @@ namespace SELVANO.Client.Pages.Editors.CompanyViews
         [Inject] NavigationManager navigationManager { get; set; } = default!;
         [Inject] private AppData appData { get; set; }
         [Inject] HttpClient Http { get; set; }
+        // The post-code service's address (PostCodes:Address in wwwroot/appsettings.json).
+        [Inject] private Microsoft.Extensions.Configuration.IConfiguration Configuration { get; set; }
 
         private Field fields = new Field();
 
@@ -162,7 +164,7 @@ namespace SELVANO.Client.Pages.Editors.CompanyViews
                         // The postcode service may return several entries; only the first one's
                         // name is used. An unknown postcode returns no entries and leaves City
                         // unchanged.
-                        var adresser = await Http.GetFromJsonAsync<Zipcode[]>("https://api.dataforsyningen.dk/postnumre?nr=" + company.Zip);
+                        var adresser = await Http.GetFromJsonAsync<Zipcode[]>(Configuration["PostCodes:Address"] + "?nr=" + company.Zip);
                         if (adresser != null && adresser.Length > 0)
                         {
                             company.City = adresser[0].navn;
@@ -194,7 +196,7 @@ namespace SELVANO.Client.Pages.Editors.CompanyViews
                     {
                         // The city text is sent as a free-text search, so a partial or ambiguous
                         // name can match several postcodes; the first hit is taken.
-                        var adresser = await Http.GetFromJsonAsync<Zipcode[]>("https://api.dataforsyningen.dk/postnumre?q=" + company.City);
+                        var adresser = await Http.GetFromJsonAsync<Zipcode[]>(Configuration["PostCodes:Address"] + "?q=" + company.City);
                         if (adresser != null && adresser.Length > 0)
                         {
                             company.Zip = adresser[0].nr;
