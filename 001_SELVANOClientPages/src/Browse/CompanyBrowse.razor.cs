@@ -949,9 +949,9 @@ namespace SELVANO.Client.Pages.Browse
             AddMenuButton(builder, EventCallback.Factory.Create<MouseEventArgs>(this, ExportToCsv), !ExportCheck || ExportingToCsv, "mdi-file-delimited-outline", "Export to Csv");
             AddMenuButton(builder, EventCallback.Factory.Create<MouseEventArgs>(this, ExportToPdf), !ExportCheck || ExportingToPdf, "mdi-file-pdf-box", "Export to Pdf");
             AddMenuButton(builder, EventCallback.Factory.Create<MouseEventArgs>(this, ChangeRelations), null, "mdi-account-key-outline", "Change Relation on selected companies");
-            AddMenuButton(builder, EventCallback.Factory.Create<MouseEventArgs>(this, () => KAMSelectDialog.ShowPickDialog = true), !SelectCheck, "mdi-account-key-outline", "Change KAM on selected companies");
+            AddMenuButton(builder, EventCallback.Factory.Create<MouseEventArgs>(this, () => KAMSelectDialog.Show()), !SelectCheck, "mdi-account-key-outline", "Change KAM on selected companies");
             AddMenuButton(builder, EventCallback.Factory.Create<MouseEventArgs>(this, () => InfoTagSelectDialog.Show()), !SelectCheck, "mdi-tag-plus-outline", "Add InfoTag to selected companies");
-            AddMenuButton(builder, EventCallback.Factory.Create<MouseEventArgs>(this, () => CampaignSelectDlg.ShowPickDialog = true), !SelectCheck, "mdi-bullhorn-outline", "Add selected companies to campaign");
+            AddMenuButton(builder, EventCallback.Factory.Create<MouseEventArgs>(this, () => CampaignSelectDlg.Show()), !SelectCheck, "mdi-bullhorn-outline", "Add selected companies to campaign");
 
             builder.CloseElement();
             builder.CloseElement();

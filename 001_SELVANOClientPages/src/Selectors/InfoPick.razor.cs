@@ -276,9 +276,9 @@ namespace SELVANO.Client.Pages.Selectors
                         filterColumnBuilder.AddAttribute(58, "Operator", Operator.Equal);
                         filterColumnBuilder.AddAttribute(59, "Predicate", "and");
                         // The initial filter compares this value with the lowercase Entity stored
-                        // on each item, and filtering is case-sensitive. Rows only show when
-                        // Entity is passed in lowercase.
-                        filterColumnBuilder.AddAttribute(60, "Value", (object)Entity);
+                        // on each item, and filtering is case-sensitive, so it is lowercased as
+                        // RefreshCache does.
+                        filterColumnBuilder.AddAttribute(60, "Value", (object)Entity.ToLower());
                         filterColumnBuilder.CloseComponent();
                     }));
                     filterBuilder.CloseComponent();

@@ -129,6 +129,29 @@ namespace SELVANO.Server.Store
         public DbSet<Zipcode> Zipcodes { get; set; }
 
         /// <summary>
+        /// The database computes a contact's FullName from its first and last names; so does the stand-in.
+        /// </summary>
+        public override int SaveChanges(bool acceptAllChangesOnSuccess)
+        {
+            ComputeColumns();
+            return base.SaveChanges(acceptAllChangesOnSuccess);
+        }
+
+        public override Task<int> SaveChangesAsync(bool acceptAllChangesOnSuccess, CancellationToken cancellationToken = default)
+        {
+            ComputeColumns();
+            return base.SaveChangesAsync(acceptAllChangesOnSuccess, cancellationToken);
+        }
+
+        private void ComputeColumns()
+        {
+            foreach (var entry in ChangeTracker.Entries<Contact>().Where(e => e.State == EntityState.Added || e.State == EntityState.Modified))
+            {
+                entry.Entity.FullName = string.Join(" ", new[] { entry.Entity.FirstNames, entry.Entity.LastNames }.Where(n => !string.IsNullOrWhiteSpace(n)).Select(n => n.Trim()));
+            }
+        }
+
+        /// <summary>
         /// EF takes no composite key from two [Key] attributes: every model found (the sets above and
         /// what their navigations reach) that marks more than one property gets HasKey, in the order
         /// the model declares them.
