@@ -296,6 +296,8 @@ namespace SELVANO.Client.Pages.Management.ProductMgmt
         /// </summary>
         public async Task Refresh()
         {
+            // The custom-field cells look values up in udefValuesList, so it is read again with the rows.
+            udefValuesList = (await Http.GetFromJsonAsync<ProductUdef[]>("api/productudef"))?.ToList() ?? udefValuesList;
             await Grid.Refresh();
             await RefreshDocumentStoreList();
             StateHasChanged();

@@ -157,6 +157,7 @@ namespace SELVANO.Client.Pages.Management.ProductMgmt
                 product.CostBase = 0;
                 // A new product's ID is generated on the client, so its udef row can be created
                 // before the product itself is posted on save.
+                product.ID = Guid.NewGuid();
                 guid = product.ID;
                 newUdef.ProductId = guid;
                 await Http.PostAsJsonAsync("api/productudef", newUdef);
