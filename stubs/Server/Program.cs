@@ -47,6 +47,7 @@ app.MapCampaignApi();
 app.MapDashboardApi();
 app.MapOrganisationApi();
 app.MapIntegrationApi();
+app.MapCommands();
 app.MapCrud();
 app.MapODataSets();
 
