@@ -89,6 +89,9 @@ public partial class PanelModelLayout : ComponentBase
     protected override void OnAfterRender(bool firstRender)
     {
         if (firstRender)
+        {
             SetPanelTitle();
+            StateHasChanged();
+        }
     }
 }

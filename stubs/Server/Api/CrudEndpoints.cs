@@ -100,7 +100,7 @@ namespace SELVANO.Server.Api
             ["infopickopportunities"] = R<InfoPickOpportunity>(keys: "Text"),
             ["infopickprojects"] = R<InfoPickProject>(keys: "Text"),
             ["infotags"] = R<InfoTag>(),
-            ["kpirules"] = R<KpiRule>(include: "TemplateNavigation"),
+            ["kpirules"] = R<KpiRule>(include: "TemplateNavigation ProfileNavigation CompanyRelationNavigation ActivityCategoryNavigation"),
             ["leadincoming"] = R<LeadIncomingMail>(),
             ["leads"] = R<Lead>(Answer.Id, "ownerNavigation"),
             ["leadsource"] = R<LeadSource>(),

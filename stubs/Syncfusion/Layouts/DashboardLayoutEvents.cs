@@ -1,6 +1,6 @@
 // Stand-in for Syncfusion.Blazor.Layouts.DashboardLayoutEvents: hands its callbacks to the enclosing SfDashboardLayout.
-// Created is raised after the layout's first render; the stand-in's panels are never resized, so OnResizeStop and
-// OnWindowResize are accepted and not raised.
+// Created is raised after the layout's first render, OnResizeStop after a panel's size buttons; the window is not
+// watched, so OnWindowResize is accepted and not raised.
 using Microsoft.AspNetCore.Components;
 
 namespace Syncfusion.Blazor.Layouts

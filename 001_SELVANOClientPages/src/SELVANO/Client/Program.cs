@@ -135,6 +135,7 @@ public class Program
         var sci2 = await jsInterop.InvokeAsync<string>("cultureUIInfo.get");
         if (sci2 != null)
             CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo(sci2);
+        CultureInfo.DefaultThreadCurrentUICulture ??= CultureInfo.CurrentUICulture;
 
         // The culture defaults must be set before RunAsync so that components render with them.
         await host.RunAsync();
