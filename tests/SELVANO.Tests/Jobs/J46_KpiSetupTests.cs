@@ -27,7 +27,7 @@ namespace SELVANO.Tests.Jobs
             Change(app, ".e-dialog .e-numerictextbox", "30", 1);
             await ClickAndWaitAsync(app, "input[type='submit']");
 
-            app.WaitForAssertion(() => Assert.Contains("Meetings in the last {days} days", app.Find(".sf-grid").TextContent), Wait);
+            app.WaitForAssertion(() => Assert.Contains("Meetings in the period", app.Find(".sf-grid").TextContent), Wait);
             Assert.Equal(new[] { "MEETINGS 6 30 kpi" }, server.ReadStore(s => s.KpiRules.Select(r => $"{r.Name} {r.Goal:0} {r.NumDays} {r.TemplateNavigation.Category}").ToArray()));
         }
     }
