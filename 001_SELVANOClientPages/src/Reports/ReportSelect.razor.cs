@@ -72,8 +72,8 @@ namespace SELVANO.Client.Pages.Reports
 
         protected bool GetRolesVisibility(AuthenticationState context)
         {
-            // Only a user in the Admin role sees the Roles and Edit columns.
-            if (context.User.IsInRole("Admin"))
+            // Only a claim of type "Role" with value "Admin" shows the Roles and Edit columns.
+            if (context.User.HasClaim("Role", "Admin"))
                 return true;
             else
                 return false;

@@ -96,9 +96,9 @@ namespace SELVANO.Client.Helpers
 
         public static string SetLanguagePostfix(string s)
         {
-            // The UI culture the start set, or the browser's while none is stored. Every culture
-            // other than Danish falls back to the "_us" suffix.
-            if (CultureInfo.CurrentUICulture.Name.ToLower().StartsWith("da"))
+            // Throws if no default UI culture has been set for the thread. Every culture other
+            // than Danish falls back to the "_us" suffix.
+            if (CultureInfo.DefaultThreadCurrentUICulture.Name.ToLower().StartsWith("da"))
             {
                 return s + "_da";
             }

@@ -7,7 +7,8 @@ namespace SELVANO.Client.Services.Authorization
 {
     /// <summary>
     /// Builds the signed-in user from the token's claims; the role claim comes as an array and becomes
-    /// one role claim per role, which [Authorize(Roles = ...)] and App read.
+    /// one role claim per role, which [Authorize(Roles = ...)] and App read, and one claim of type "Role" per role,
+    /// which ReportSelect reads.
     /// </summary>
     public class CustomUserFactory : AccountClaimsPrincipalFactory<RemoteUserAccount>
     {
@@ -31,6 +32,7 @@ namespace SELVANO.Client.Services.Authorization
                 foreach (JsonElement role in array.EnumerateArray())
                 {
                     identity.AddClaim(new Claim(RoleClaim, role.GetString()));
+                    identity.AddClaim(new Claim("Role", role.GetString()));
                 }
             }
             return user;
