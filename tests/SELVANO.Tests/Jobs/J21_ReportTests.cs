@@ -21,12 +21,6 @@ namespace SELVANO.Tests.Jobs
     {
         private static readonly Guid Kim = new Guid("8e3f2a10-4b7c-4d2e-9f61-2c5a7b9e1001");
 
-        public J21_ReportTests()
-        {
-            // As the client's start does when the browser has no culture stored.
-            CultureInfo.DefaultThreadCurrentUICulture ??= CultureInfo.CurrentUICulture;
-        }
-
         [Fact]
         public async Task J21_Reports_a_company_report_with_a_country_shows_its_companies_and_opens_one()
         {

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Net.Http;
+using System.Globalization;
 using System.Security.Claims;
 using System.Text.Json;
 using System.Threading.Tasks;
@@ -36,6 +37,8 @@ namespace SELVANO.Tests.Support
         public ClientContext(HttpClient api, ClaimsPrincipal user)
         {
             JSInterop.Mode = JSRuntimeMode.Loose;
+            // As the client's start does when the browser has no culture stored.
+            CultureInfo.DefaultThreadCurrentUICulture ??= CultureInfo.CurrentUICulture;
             Services.AddSyncfusionBlazor();
             Services.AddSingleton(api);
             Services.AddScoped<AppData>();
