@@ -185,9 +185,14 @@ namespace SELVANO.Server.Api
             IEntityType target = store.Model.FindEntityType(typeof(T));
             foreach (IEntityType type in store.Model.GetEntityTypes())
             {
-                foreach (IForeignKey key in type.GetForeignKeys().Where(k => k.PrincipalEntityType == target && k.Properties.Count == 1))
+                // The foreign keys to the set, and key parts named after it that have none (e.g. CompanyUdef.CompanyId,
+                // CompanyNace.Company).
+                var references = type.GetForeignKeys().Where(k => k.PrincipalEntityType == target && k.Properties.Count == 1).Select(k => k.Properties[0])
+                    .Concat(type.FindPrimaryKey().Properties.Where(p => p.ClrType == typeof(Guid) && type != target
+                        && (p.Name == typeof(T).Name || string.Equals(p.Name, typeof(T).Name + "Id", StringComparison.OrdinalIgnoreCase))))
+                    .Distinct();
+                foreach (IProperty property in references.ToList())
                 {
-                    IProperty property = key.Properties[0];
                     bool inKey = type.FindPrimaryKey().Properties.Contains(property);
                     foreach (object row in await Rows(store, type.ClrType, property.Name, redundant))
                     {

@@ -13,6 +13,7 @@ using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using SELVANO.Client;
 using SELVANO.Client.Services;
@@ -51,6 +52,18 @@ namespace SELVANO.Tests.Support
             Services.AddTransient<IAuthorizationService, DefaultAuthorizationService>();
             Services.AddSingleton<IAuthorizationPolicyProvider, DefaultAuthorizationPolicyProvider>();
             Services.AddSingleton<AuthenticationStateProvider>(new SignedIn(user));
+            // The client's own settings (wwwroot/appsettings.json), as the browser host loads them.
+            Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().AddJsonFile(ClientSettings()).Build());
+        }
+
+        private static string ClientSettings()
+        {
+            var folder = new System.IO.DirectoryInfo(AppContext.BaseDirectory);
+            while (!System.IO.File.Exists(System.IO.Path.Combine(folder.FullName, "SELVANO.sln")))
+            {
+                folder = folder.Parent;
+            }
+            return System.IO.Path.Combine(folder.FullName, "001_SELVANOClientPages", "wwwroot", "appsettings.json");
         }
 
         /// <summary>

@@ -1,0 +1,71 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Bunit;
+using Microsoft.AspNetCore.Components.Web;
+using SELVANO.Client;
+using SELVANO.Shared.Models;
+using SELVANO.Tests.Support;
+using Xunit;
+using static SELVANO.Tests.Support.ClientContext;
+
+namespace SELVANO.Tests.Jobs
+{
+    public class J01_CompanyTests
+    {
+        [Fact]
+        public async Task J01_Companies_add_one_whose_city_comes_from_its_post_code()
+        {
+            using var server = new ServerFixture();
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("company/browse");
+
+            Click(app, "a.dropdown-item", "Add Company");
+            Change(app, "#companyname", "Acme A/S");
+            Change(app, "input[placeholder='Zip']", "8000");
+            await app.InvokeAsync(() => app.FindAll("input[placeholder='Zip']")[0].BlurAsync(new FocusEventArgs()));
+            app.WaitForAssertion(() => Assert.Equal("Aarhus C", app.FindAll("input[placeholder='City']")[0].GetAttribute("value")), Wait);
+            await ClickAndWaitAsync(app, "button[type='submit']");
+
+            app.WaitForAssertion(() => Assert.Single(server.ReadStore(s => s.Companies.Select(c => c.Name + " " + c.Zip + " " + c.City).ToArray()), "Acme A/S 8000 Aarhus C"), Wait);
+        }
+
+        [Fact]
+        public async Task J01_Companies_a_company_without_a_name_is_not_saved()
+        {
+            using var server = new ServerFixture();
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("company/edit/new");
+            // The new company is ready when its KAM shows the signed-in employee.
+            app.WaitForAssertion(() => Assert.Equal("Kim Berg", app.Find("#employeefullnameid").GetAttribute("value")), TimeSpan.FromSeconds(30));
+
+            Click(app, "button[type='submit']");
+
+            app.WaitForAssertion(() => Assert.Contains("The Name field is required.", app.Find(".validation-message").TextContent), Wait);
+            Assert.Empty(server.ReadStore(s => s.Companies.ToArray()));
+        }
+
+        [Fact]
+        public async Task J01_Companies_change_the_KAM_of_the_ticked_rows()
+        {
+            using var server = new ServerFixture();
+            Guid other = Guid.NewGuid();
+            server.ChangeStore(s => s.Employees.Add(new Employee { ID = other, FirstNames = "Lis", LastNames = "Dahl", FullName = "Lis Dahl", IsVisible = true }));
+            CompanySteps.AddCompany(server, "Acme A/S");
+            CompanySteps.AddCompany(server, "Beta ApS");
+            CompanySteps.AddCompany(server, "Gamma");
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("company/browse");
+
+            CompanySteps.Check(app, "Advanced settings");
+            CompanySteps.Tick(app, "#GridCompanyBrowse", "Acme A/S");
+            CompanySteps.Tick(app, "#GridCompanyBrowse", "Gamma");
+            Click(app, "button.dropdown-item", "Change KAM on selected companies");
+            ClickCell(app, ".e-dialog", "Lis Dahl");
+            Click(app, ".e-dlg-container .btn-primary");
+
+            app.WaitForAssertion(() => Assert.Equal(new[] { "Acme A/S", "Gamma" },
+                server.ReadStore(s => s.Companies.Where(c => c.KAM == other).Select(c => c.Name).OrderBy(n => n).ToArray())), Wait);
+        }
+    }
+}
