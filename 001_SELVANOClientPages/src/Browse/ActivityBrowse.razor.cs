@@ -200,6 +200,8 @@ public partial class ActivityBrowse
         // applied.
         if (currentActivityType > 0) q = q.AddParams("ActivityType", currentActivityType);
         GridQuery = q;
+        // Export is offered once a criterion narrows the list, as on the company browse.
+        ExportCheck = SearchMine || currentemployeeId != null || currentActivityType > 0;
         // Grid is still null during OnInitializedAsync because the @ref is assigned only after the
         // first render. Until then, setting GridQuery alone is enough.
         if (Grid != null) Grid.Refresh();

@@ -62,6 +62,7 @@ namespace SELVANO.Server.Api
             ODataEndpoints.Set("odactivities", Activities);
             ODataEndpoints.Set("odactivities", ToDo, "GetToDo");
             ODataEndpoints.Set("odreportactivities", ReportActivities);
+            ODataEndpoints.Set("odcalevents", ActivityEndpoints.CalEvents);
             ODataEndpoints.Set("odcampaigns", p => p.Store.Campaigns.AsNoTracking());
             ODataEndpoints.Set("odcampaigntargets", CampaignTargets);
             ODataEndpoints.Set("odcompanies", Companies);

@@ -701,7 +701,8 @@ namespace Syncfusion.Blazor.Grids
                 .ToList();
             menuColumn = column;
             openSubmenu = null;
-            menuStyle = FormattableString.Invariant($"position:fixed;left:{e.ClientX}px;top:{e.ClientY}px;z-index:1051");
+            // Shown by its own style: the page script hides any ".dropdown-menu.show" on a click, which would close it on opening a submenu.
+            menuStyle = FormattableString.Invariant($"display:block;position:fixed;left:{e.ClientX}px;top:{e.ClientY}px;z-index:1051");
             menuOpen = true;
         }
 

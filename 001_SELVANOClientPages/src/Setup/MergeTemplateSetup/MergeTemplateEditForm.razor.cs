@@ -246,6 +246,9 @@ namespace SELVANO.Client.Pages.Setup.MergeTemplateSetup
                 fieldsBuilder.CloseComponent();
             };
 
+            // The ValidationMessages below show the model's own checks (a name is required).
+            builder.OpenComponent<DataAnnotationsValidator>(107);
+            builder.CloseComponent();
             builder.OpenElement(0, "div");
             builder.AddAttribute(1, "class", "row");
 

@@ -1,0 +1,77 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Bunit;
+using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.AspNetCore.Components.Web;
+using SELVANO.Client.Pages.Documents;
+using SELVANO.Client;
+using SELVANO.Shared.Models;
+using SELVANO.Tests.Support;
+using Xunit;
+using static SELVANO.Tests.Support.ClientContext;
+
+namespace SELVANO.Tests.Jobs
+{
+    public class J03_ActivityTests
+    {
+        [Fact]
+        public async Task J03_Activities_add_two_edit_one_delete_one()
+        {
+            using var server = new ServerFixture();
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("activity/browse");
+
+            foreach (string subject in new[] { "Kickoff Acme", "Call Beta" })
+            {
+                Click(app, "a.dropdown-item", "Add Activity");
+                Change(app, "#name", subject);
+                await ClickAndWaitAsync(app, "#activities-tab-pane button[type='submit']");
+                app.WaitForAssertion(() => Assert.Contains(subject, app.Find("#GridActivityBrowse").TextContent), Wait);
+            }
+
+            ClickCell(app, "#GridActivityBrowse", "Kickoff Acme");
+            app.WaitForAssertion(() => Assert.Equal("Kickoff Acme", app.Find("#name").GetAttribute("value")), Wait);
+            Change(app, "#name", "Kickoff Acme (agenda)");
+            await ClickAndWaitAsync(app, "#activities-tab-pane button[type='submit']");
+            app.WaitForAssertion(() => Assert.Contains("Kickoff Acme (agenda)", app.Find("#GridActivityBrowse").TextContent), Wait);
+
+            ClickCell(app, "#GridActivityBrowse", "Call Beta");
+            app.WaitForAssertion(() => Assert.Equal("Call Beta", app.Find("#name").GetAttribute("value")), Wait);
+            Click(app, "#activities-tab-pane button.btn-warning", "Delete");
+            Click(app, "#confirm-dialog .btn-primary");
+            app.WaitForAssertion(() => Assert.DoesNotContain("Call Beta", app.Find("#GridActivityBrowse").TextContent), Wait);
+
+            Guid me = server.ReadStore(s => s.Employees.Single(e => e.NormalizedUserName == "KIM.BERG@EXAMPLE.COM").ID);
+            Assert.Equal(new[] { ("Kickoff Acme (agenda)", (Guid?)me, (int)SELVANO.Shared.Enum.enumActivityType.Task) },
+                server.ReadStore(s => s.Activities.Select(a => new { a.Subject, a.Owner, a.Type }).ToArray()).Select(a => (a.Subject, a.Owner, a.Type)));
+        }
+
+        [Fact]
+        public async Task J03_Activities_a_document_uploaded_to_an_activity_is_stored_with_it_and_the_form_refuses_a_too_long_subject()
+        {
+            using var server = new ServerFixture();
+            var activity = new Activity { ID = Guid.NewGuid(), Subject = "Offer meeting", Start = DateTime.UtcNow, Finish = DateTime.UtcNow.AddHours(1), Type = 1 };
+            server.ChangeStore(s => s.Activities.Add(activity));
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("activity/edit/" + activity.ID);
+            app.WaitForAssertion(() => Assert.Equal("Offer meeting", app.Find("#name").GetAttribute("value")), Wait);
+
+            Click(app, "a.dropdown-item", "Upload");
+            var upload = app.FindComponent<UploadDocumentDlg>();
+            upload.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromText("Agenda", "agenda.txt"));
+            upload.WaitForAssertion(() => Assert.Equal("agenda.txt", upload.Find("input.form-control").GetAttribute("value")), Wait);
+            await upload.InvokeAsync(() => upload.Find("button[type='submit']").ClickAsync(new MouseEventArgs()));
+            app.WaitForAssertion(() => Assert.Contains("agenda.txt", app.Find("#GridDocs").TextContent), Wait);
+
+            Change(app, "#name", new string('x', 256));
+            Click(app, "#activities-tab-pane button[type='submit']");
+            app.WaitForAssertion(() => Assert.Contains("The field Subject must be a string with a maximum length of 255.", app.Find(".validation-message").TextContent), Wait);
+
+            var stored = server.ReadStore(s => s.Documents.Select(d => new { d.Name, d.Activity, Data = s.DocumentStores.Single(f => f.ID == d.DocumentStore).FileData }).Single());
+            Assert.Equal(("agenda.txt", activity.ID, "Agenda"), (stored.Name, stored.Activity, System.Text.Encoding.UTF8.GetString(stored.Data)));
+            Assert.True(server.ReadStore(s => s.Activities.Single().HasDocument));
+            Assert.Equal("Offer meeting", server.ReadStore(s => s.Activities.Single().Subject));
+        }
+    }
+}
