@@ -265,8 +265,8 @@ namespace SELVANO.Server.Api
         }
 
         /// <summary>
-        /// The next number of an area (project, opportunity, quote) in the area's format of SequenceFormat, e.g.
-        /// "T00000" (a number format) or "T-{0:0000}"; the area's counter goes up by one.
+        /// The next number of an area (project, opportunity, quote) in the area's format of SequenceFormat; the
+        /// area's counter goes up by one.
         /// </summary>
         private static async Task<string> NextSequence(Command command, CrmStore store, ClaimsPrincipal user)
         {
@@ -285,12 +285,34 @@ namespace SELVANO.Server.Api
                 "quote" => format?.QuoteFormat,
                 _ => null
             };
-            string number = string.IsNullOrWhiteSpace(pattern) ? counter.nextid.ToString(CultureInfo.InvariantCulture)
-                : pattern.Contains('{') ? string.Format(CultureInfo.InvariantCulture, pattern, counter.nextid)
-                : counter.nextid.ToString(pattern, CultureInfo.InvariantCulture);
+            string number = FormatNumber(pattern, counter.nextid);
             counter.nextid++;
             await store.SaveChangesAsync();
             return number;
+        }
+
+        /// <summary>
+        /// A composite format ("T-{0:0000}") gets the number as its argument; otherwise the last run of zeros is the
+        /// number padded to its length ("T00000" gives "T00042"), or the number follows the text when it has none.
+        /// </summary>
+        internal static string FormatNumber(string pattern, int number)
+        {
+            if (string.IsNullOrWhiteSpace(pattern))
+            {
+                return number.ToString(CultureInfo.InvariantCulture);
+            }
+            if (pattern.Contains('{'))
+            {
+                return string.Format(CultureInfo.InvariantCulture, pattern, number);
+            }
+            int end = pattern.LastIndexOf('0') + 1;
+            int start = end;
+            while (start > 0 && pattern[start - 1] == '0')
+            {
+                start--;
+            }
+            string digits = number.ToString(CultureInfo.InvariantCulture).PadLeft(end - start, '0');
+            return end == 0 ? pattern + digits : pattern[..start] + digits + pattern[end..];
         }
 
         /// <summary>

@@ -27,7 +27,7 @@ namespace SELVANO.Client.Pages.Editors.OpportunityViews;
 public partial class OpportunityLineEdit
 {
     private bool IsVisible;
-    private OpportunityLine opportunityLine;
+    private OpportunityLine opportunityLine = new OpportunityLine();
     private bool IsInitialRender;
     [Parameter] public EventCallback DataChanged { get; set; }
     [Inject] private IStringLocalizer<GlobalRes> Loc { get; set; }
