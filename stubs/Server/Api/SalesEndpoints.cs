@@ -16,6 +16,22 @@ namespace SELVANO.Server.Api
 
             Commands.On("getnextsequence", NextSequence);
 
+            // An opportunity saved from its pages: the weighted values follow its value and weight.
+            api.MapPut("/opportunities/{id}", async (string id, Opportunity body, CrmStore store) =>
+            {
+                Opportunity stored = store.Opportunities.Find(Id(id));
+                if (stored == null)
+                {
+                    return Results.NotFound();
+                }
+                body.ID = stored.ID;
+                store.Entry(stored).CurrentValues.SetValues(body);
+                stored.wEstimatedValue = stored.EstimatedValue * stored.Weight;
+                stored.wEstimatedValueBase = stored.EstimatedValueBase * stored.Weight;
+                await store.SaveChangesAsync();
+                return Results.NoContent();
+            });
+
             // Opportunity lines: in rank order, the next rank, moves, bulk insert and the opportunity's totals.
             api.MapGet("/opportunitylines/getlines/{id}", (string id, CrmStore store) =>
                 Results.Json(store.OpportunityLines.AsNoTracking().Where(l => l.Opportunity == Id(id)).OrderBy(l => l.Rankorder).ToList()));

@@ -1,0 +1,60 @@
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Json;
+using System.Threading.Tasks;
+using Bunit;
+using SELVANO.Client;
+using SELVANO.Shared.Models;
+using SELVANO.Tests.Support;
+using Xunit;
+using static SELVANO.Tests.Support.ClientContext;
+
+namespace SELVANO.Tests.Jobs
+{
+    public class J26_PriceTests
+    {
+        [Fact]
+        public async Task J26_Prices_of_a_list_show_and_remove_all_empties_it()
+        {
+            using var server = new ServerFixture();
+            Guid pricelist = server.AddPricelist();
+            server.ChangeStore(s => s.Pricelists.Add(new Pricelist { ID = Guid.NewGuid(), Identifier = "PL-EUR", Description = "Export", Currency = "EUR", Active = true }));
+            server.ChangeStore(s => s.Prices.Add(new Price { ID = Guid.NewGuid(), Pricelist = s.Pricelists.Single(p => p.Identifier == "PL-EUR").ID, Product = s.Products.First().ID, Price1 = 1600 }));
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("price/browse/" + pricelist);
+
+            app.WaitForAssertion(() => Assert.Contains("12,000.00", app.Markup), Wait);
+            Assert.Contains("Installation", app.Markup);
+            Click(app, "button", "Remove all prices");
+            Click(app, ".e-dlg-container .btn-primary");
+
+            app.WaitForAssertion(() => Assert.DoesNotContain(server.ReadStore(s => s.Prices.ToArray()), p => p.Pricelist == pricelist), Wait);
+            Assert.Single(server.ReadStore(s => s.Prices.ToArray()));
+        }
+
+        [Fact]
+        public async Task J26_the_default_list_and_what_blocks_deleting_a_list_or_a_product()
+        {
+            using var server = new ServerFixture();
+            HttpClient api = server.CreateApiClient(await server.SignInAsync());
+            // With no list stored the answer is an empty one, which the pages take as "none chosen".
+            Assert.Null((await api.GetFromJsonAsync<Pricelist>("api/pricelists/GetDefaultPricelist")).Identifier);
+
+            Guid pricelist = server.AddPricelist();
+            server.ChangeStore(s => s.Pricelists.Add(new Pricelist { ID = Guid.NewGuid(), Identifier = "A-OLD", Description = "Old", Currency = "DKK", Active = false }));
+            Pricelist found = await api.GetFromJsonAsync<Pricelist>("api/pricelists/GetDefaultPricelist");
+            Assert.Equal(("PL-DKK", "DKK"), (found.Identifier, found.CurrencyNavigation.Currency1));
+            Assert.Equal(new[] { "Prices: 2" }, await api.GetFromJsonAsync<string[]>("api/pricelists/checkdata/" + pricelist));
+
+            server.AddStages();
+            Guid opportunity = server.AddOpportunity("Rack upgrade");
+            Guid rack = server.ReadStore(s => s.Products.Single(p => p.Identifier == "P-100").ID);
+            Assert.False(await api.GetFromJsonAsync<bool>("api/products/checkuse/" + rack));
+            OpportunityLine line = SalesSteps.Line(opportunity, "Rack", 1, 12000, 4000, 1);
+            line.Product = rack;
+            await api.PostAsJsonAsync("api/opportunitylines", line);
+            Assert.True(await api.GetFromJsonAsync<bool>("api/products/checkuse/" + rack));
+        }
+    }
+}
