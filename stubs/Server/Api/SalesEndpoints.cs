@@ -2,6 +2,7 @@
 // pipeline board, price lists, prices and products) and the command getnextsequence, computed from the store.
 using System.Globalization;
 using System.Security.Claims;
+using ClosedXML.Excel;
 using Microsoft.EntityFrameworkCore;
 using SELVANO.Server.Store;
 using SELVANO.Shared.Models;
@@ -272,6 +273,90 @@ namespace SELVANO.Server.Api
                 return Results.NoContent();
             });
 
+            // Prices of a list from a spreadsheet as the price page exports it (<identifier>, <price>, <quantity>,
+            // <specialtax>): a product's price is added or replaced; the answer is "" or what could not be read.
+            api.MapPost("/prices/import/{id}", async (string id, FileImport file, CrmStore store) =>
+            {
+                Guid pricelist = Id(id);
+                if (store.Pricelists.Find(pricelist) == null)
+                {
+                    return Results.Text("The price list is not found.");
+                }
+                if (!TryReadSheet(file, out var rows, out string error))
+                {
+                    return Results.Text(error);
+                }
+                var problems = new List<string>();
+                foreach (var (row, cells) in rows)
+                {
+                    string identifier = cells.GetValueOrDefault("identifier");
+                    Product product = store.Products.FirstOrDefault(p => p.Identifier == identifier);
+                    if (product == null)
+                    {
+                        problems.Add($"Row {row}: no product '{identifier}'.");
+                        continue;
+                    }
+                    Price price = store.Prices.FirstOrDefault(p => p.Pricelist == pricelist && p.Product == product.ID);
+                    if (price == null)
+                    {
+                        price = new Price { ID = Guid.NewGuid(), Pricelist = pricelist, Product = product.ID };
+                        store.Prices.Add(price);
+                    }
+                    price.Price1 = Number(cells, "price") ?? price.Price1;
+                    price.Quantity = Number(cells, "quantity") ?? price.Quantity;
+                    price.SpecialTaxPercent = Number(cells, "specialtax") ?? price.SpecialTaxPercent;
+                }
+                await store.SaveChangesAsync();
+                return Results.Text(string.Join(" ", problems));
+            });
+
+            // Products from a spreadsheet as the product page exports it (<identifier>, <description>,
+            // <productgroup>, <unit>, <longdescription>, <active>, <crmavailable>, <udef:name>): a product with the
+            // identifier is updated, another added with its custom-field row.
+            api.MapPost("/Products/ImportProducts", async (FileImport file, CrmStore store) =>
+            {
+                if (!TryReadSheet(file, out var rows, out string error))
+                {
+                    return Results.Text(error);
+                }
+                var fields = store.CustomFields.Where(f => f.FieldPlacement == "Produkt").ToList();
+                foreach (var (_, cells) in rows)
+                {
+                    string identifier = cells.GetValueOrDefault("identifier");
+                    if (string.IsNullOrEmpty(identifier))
+                    {
+                        continue;
+                    }
+                    Product product = store.Products.FirstOrDefault(p => p.Identifier == identifier);
+                    if (product == null)
+                    {
+                        product = new Product { ID = Guid.NewGuid(), Identifier = identifier, Active = true, CRMAvailable = true };
+                        store.Products.Add(product);
+                        store.ProductUdefs.Add(new ProductUdef { ProductId = product.ID });
+                        await store.SaveChangesAsync();
+                    }
+                    product.Description = cells.GetValueOrDefault("description") ?? product.Description;
+                    product.LongDescription = cells.GetValueOrDefault("longdescription") ?? product.LongDescription;
+                    string group = cells.GetValueOrDefault("productgroup");
+                    product.ProductGroup = group == null ? product.ProductGroup : store.ProductGroups.FirstOrDefault(g => g.GroupName == group)?.ID;
+                    string unit = cells.GetValueOrDefault("unit");
+                    product.Unit = unit == null ? product.Unit : store.Units.FirstOrDefault(u => u.Name == unit)?.ID;
+                    product.Active = Flag(cells, "active") ?? product.Active;
+                    product.CRMAvailable = Flag(cells, "crmavailable") ?? product.CRMAvailable;
+                    ProductUdef udef = store.ProductUdefs.Find(product.ID);
+                    foreach (CustomFields field in fields)
+                    {
+                        var property = typeof(ProductUdef).GetProperty(field.FieldType ?? "");
+                        if (udef != null && property?.PropertyType == typeof(string) && cells.TryGetValue("udef:" + field.FieldName.ToLowerInvariant(), out string value))
+                        {
+                            property.SetValue(udef, value);
+                        }
+                    }
+                }
+                await store.SaveChangesAsync();
+                return Results.Text("");
+            });
+
             // A product is in use when an opportunity or quote line names it.
             api.MapGet("/products/checkuse/{id}", (string id, CrmStore store) =>
             {
@@ -517,6 +602,60 @@ namespace SELVANO.Server.Api
             DeliveryDate = l.DeliveryDate,
             Transferred = l.Transferred,
             ProductUdefInfo = l.ProductUdefInfo
+        };
+
+        /// <summary>
+        /// The first sheet of an xlsx file: its rows after the header row, by row number, each as the header's tag
+        /// (e.g. "&lt;price&gt;" as "price", in lower case) and the cell's text.
+        /// </summary>
+        private static bool TryReadSheet(FileImport file, out List<(int Row, Dictionary<string, string> Cells)> rows, out string error)
+        {
+            rows = new List<(int, Dictionary<string, string>)>();
+            error = null;
+            if (file?.Input == null || file.Input.Length == 0)
+            {
+                error = "No file was received.";
+                return false;
+            }
+            try
+            {
+                using var book = new XLWorkbook(new MemoryStream(file.Input));
+                IXLRange used = book.Worksheets.First().RangeUsed();
+                if (used == null)
+                {
+                    return true;
+                }
+                var headers = used.FirstRow().Cells().Select(c => c.GetString().Trim().Trim('<', '>').ToLowerInvariant()).ToList();
+                foreach (IXLRangeRow row in used.RowsUsed().Skip(1))
+                {
+                    var cells = new Dictionary<string, string>();
+                    for (int i = 0; i < headers.Count; i++)
+                    {
+                        XLCellValue value = row.Cell(i + 1).Value;
+                        if (!value.IsBlank && headers[i].Length > 0)
+                        {
+                            cells[headers[i]] = value.IsNumber ? value.GetNumber().ToString(CultureInfo.InvariantCulture) : value.ToString(CultureInfo.InvariantCulture).Trim();
+                        }
+                    }
+                    rows.Add((row.RowNumber(), cells));
+                }
+                return true;
+            }
+            catch (Exception e) when (e is InvalidDataException || e is FileFormatException || e is ArgumentException || e is IOException || e is InvalidOperationException)
+            {
+                error = "The file is not a spreadsheet (xlsx) that can be read.";
+                return false;
+            }
+        }
+
+        private static decimal? Number(Dictionary<string, string> cells, string name) =>
+            decimal.TryParse(cells.GetValueOrDefault(name), NumberStyles.Float, CultureInfo.InvariantCulture, out decimal number) ? number : null;
+
+        private static bool? Flag(Dictionary<string, string> cells, string name) => cells.GetValueOrDefault(name) switch
+        {
+            "1" or "true" or "TRUE" or "True" => true,
+            "0" or "false" or "FALSE" or "False" => false,
+            _ => null
         };
 
         /// <summary>
