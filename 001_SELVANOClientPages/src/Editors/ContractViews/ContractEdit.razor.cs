@@ -396,8 +396,8 @@ namespace SELVANO.Client.Pages.Editors.ContractViews
                 form.OpenComponent<ContactPick>(110);
                 form.AddAttribute(111, "LabelName", Loc["Customer signed"].Value);
                 form.AddAttribute(112, "ContactName", contract.SignedByContact.ToString());
-                form.AddAttribute(113, "ContactId", contract.Contact);
-                form.AddAttribute(114, "ContactIdChanged", EventCallback.Factory.Create<Guid?>(this, value => contract.Contact = value));
+                form.AddAttribute(113, "ContactId", contract.SignedByContact);
+                form.AddAttribute(114, "ContactIdChanged", EventCallback.Factory.Create<Guid?>(this, value => contract.SignedByContact = value));
                 form.AddComponentReferenceCapture(115, value => contactPick = (ContactPick)value);
                 form.CloseComponent();
                 form.OpenComponent<ValidationMessage<Guid?>>(117);
@@ -425,9 +425,9 @@ namespace SELVANO.Client.Pages.Editors.ContractViews
                 form.AddAttribute(135, "style", "margin-top: 10px;");
                 form.OpenComponent<EmployeePick>(136);
                 form.AddAttribute(137, "LabelName", Loc["Self sign"].Value);
-                form.AddAttribute(138, "EmployeeFullName", contract.Owner.ToString());
-                form.AddAttribute(139, "EmployeeId", contract.Owner);
-                form.AddAttribute(140, "EmployeeIdChanged", EventCallback.Factory.Create<Guid?>(this, value => contract.Owner = value));
+                form.AddAttribute(138, "EmployeeFullName", contract.SignedByUser.ToString());
+                form.AddAttribute(139, "EmployeeId", contract.SignedByUser);
+                form.AddAttribute(140, "EmployeeIdChanged", EventCallback.Factory.Create<Guid?>(this, value => contract.SignedByUser = value));
                 form.AddComponentReferenceCapture(141, value => employeePick = (EmployeePick)value);
                 form.CloseComponent();
                 form.OpenComponent<ValidationMessage<Guid?>>(143);

@@ -121,7 +121,7 @@ namespace SELVANO.Client.Pages.Editors.LeadViews
             activity.Subject = "Lead";
             activity.Company = lead.companyid;
             activity.Start = date;    
-            activity.Owner = appData.CurrentCompany.KAM;
+            activity.Owner = appData.CurrentCompany?.KAM ?? lead.owner;
             activity.Type = act.Type;
             string nURI = "api/activities";
             var response = await Http.PostAsJsonAsync(nURI, activity);

@@ -227,9 +227,8 @@ namespace SELVANO.Client.Pages.Editors.ProjectViews
                         {
                             if (itemfield.UdefValueFloat != null)
                             {
-                                // UdefValueFloat is a double. It is narrowed to float here because
-                                // that is the type SetValue is given for the float properties.
-                                propertyToSet.SetValue(projectUdefValues, (float)itemfield.UdefValueFloat);
+                                // UdefValueFloat is a double, the type of the FloatNN properties.
+                                propertyToSet.SetValue(projectUdefValues, itemfield.UdefValueFloat);
                             }
                             else
                             {

@@ -122,8 +122,8 @@ namespace SELVANO.Client.Pages.Editors.ProjectViews
                 ppart = new ProjectPart();
                 ppart.ID = Guid.NewGuid();
 
-                // guid is assigned only in this branch. ValidSubmit uses it as the key for the
-                // custom-field PUT.
+                // guid is assigned only in this branch; ValidSubmit keys the custom-field PUT by
+                // ppart.ID, which an existing participant has too.
                 guid = ppart.ID;
                 // With no project in the CRM context, Project and ProjectNavigation stay unset.
                 // OnParametersSet and the navigation after save read them.
@@ -211,9 +211,8 @@ namespace SELVANO.Client.Pages.Editors.ProjectViews
                     }
                     else if (field.UdefValueFloat != null)
                     {
-                        // The input binds a double?. It is narrowed to float here because
-                        // reflection SetValue needs a value of the property's exact type.
-                        prop.SetValue(projectPartUdefValues, (float)field.UdefValueFloat);
+                        // The input binds a double?, the type of the FloatNN properties.
+                        prop.SetValue(projectPartUdefValues, field.UdefValueFloat);
                     }
                     else if (field.UdefValueDateTime != null)
                     {
@@ -224,7 +223,7 @@ namespace SELVANO.Client.Pages.Editors.ProjectViews
 
             // PutAsJsonAsync returns a response message, not null, so this POST branch is only
             // reached if that call yields null.
-            if (await Http.PutAsJsonAsync("/api/projectpartudef/" + guid.ToString(), projectPartUdefValues) == null)
+            if (await Http.PutAsJsonAsync("/api/projectpartudef/" + ppart.ID.ToString(), projectPartUdefValues) == null)
             {
                 await Http.PostAsJsonAsync("/api/projectpartudef", projectPartUdefValues);
             }
