@@ -1,0 +1,53 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Bunit;
+using SELVANO.Client;
+using SELVANO.Shared.Models;
+using SELVANO.Tests.Support;
+using Xunit;
+using static SELVANO.Tests.Support.ClientContext;
+
+namespace SELVANO.Tests.Jobs
+{
+    public class J10_ContractTests
+    {
+        [Fact]
+        public async Task J10_Contracts_add_a_contract_next_to_a_stored_one()
+        {
+            using var server = new ServerFixture();
+            Guid anna = Guid.NewGuid();
+            server.ChangeStore(s =>
+            {
+                s.Contacts.Add(new Contact { ID = anna, FirstNames = "Anna", LastNames = "Holm", FullName = "Anna Holm" });
+                s.Contracts.Add(new Contract { Id = Guid.NewGuid(), Subject = "Support 2026", Contact = anna, Active = true, Tstamp = new byte[0] });
+            });
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("browse/contracts");
+
+            // The contact's name shows once the list has read everything it reads.
+            app.WaitForAssertion(() => Assert.Contains("Anna Holm", app.Find("#ContractGrid tbody").TextContent), Wait);
+            Click(app, "button", "Add");
+            Change(app, "input.e-input", "Service agreement 2027");
+            await ClickAndWaitAsync(app, "button.e-info");
+
+            Contract contract = server.ReadStore(s => s.Contracts.Single(c => c.Subject == "Service agreement 2027"));
+            Assert.True(contract.Active);
+            Assert.True(server.ReadStore(s => s.ContractUdefs.Any(u => u.ContractId == contract.Id)));
+            app.WaitForAssertion(() => Assert.Equal("Service agreement 2027", app.Find("h3").TextContent), Wait);
+        }
+
+        [Fact]
+        public async Task J10_Contracts_a_contract_without_subject_is_refused()
+        {
+            using var server = new ServerFixture();
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("contract/edit/new");
+
+            await ClickAndWaitAsync(app, "button.e-info");
+
+            app.WaitForAssertion(() => Assert.Contains("Error code: BadRequest", app.Markup), Wait);
+            Assert.Empty(server.ReadStore(s => s.Contracts.ToArray()));
+        }
+    }
+}
