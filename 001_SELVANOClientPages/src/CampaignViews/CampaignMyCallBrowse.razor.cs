@@ -295,7 +295,7 @@ namespace SELVANO.Client.Pages.CampaignViews
                 grid.CloseComponent();
 
                 grid.OpenComponent<GridEvents<CampaignTarget>>(61);
-                grid.AddAttribute(62, "QueryCellInfo", EventCallback.Factory.Create<QueryCellInfoEventArgs<CampaignTarget>>(this, CustomizeCell));
+                grid.AddAttribute(62, "QueryCellInfo", new Action<QueryCellInfoEventArgs<CampaignTarget>>(CustomizeCell));
                 grid.AddAttribute(63, "OnRecordClick", EventCallback.Factory.Create<RecordClickEventArgs<CampaignTarget>>(this, RecordTargetClickHandler));
                 grid.CloseComponent();
 

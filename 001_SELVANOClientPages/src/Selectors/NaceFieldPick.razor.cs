@@ -51,7 +51,7 @@ public class NaceFieldPick : ComponentBase
     bool IsInitialized { get; set; }
 
     [Parameter]
-    public string TF { get; set; }
+    public string TF { get; set; } = "TradeCode";
 
     protected override void OnInitialized()
     {

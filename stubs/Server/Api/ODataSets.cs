@@ -70,6 +70,8 @@ namespace SELVANO.Server.Api
             ODataEndpoints.Set("odcontacts", Contacts);
             ODataEndpoints.Set("odcontacts", p => ById(p.Store.Contacts.AsNoTracking(), p.Id("CompanyId"), c => c.EmployingCompany), "GetCompanyContacts");
             ODataEndpoints.Set("odreportcontacts", ReportContacts);
+            ODataEndpoints.Set("odcvrfindcompaniesresult", CvrRegister.FindCompanies);
+            ODataEndpoints.Set("odcvrgetsegmentresults", CvrRegister.SegmentResults);
             ODataEndpoints.Set("oddiagramcontacts", DiagramContacts);
             ODataEndpoints.Set("odemployees", p => p.Store.Employees.AsNoTracking().Where(e => !e.IsTeam && (p.Flag("notvisible") == true || e.IsVisible)));
             ODataEndpoints.Set("odemployees", p => p.Store.Employees.AsNoTracking().Where(e => e.IsTeam), "getteams");

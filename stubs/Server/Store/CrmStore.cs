@@ -48,6 +48,10 @@ namespace SELVANO.Server.Store
         public DbSet<CustomLists> CustomLists { get; set; }
         public DbSet<CustomTabs> CustomTabs { get; set; }
         public DbSet<CVRSegment> CVRSegments { get; set; }
+        // The company register's tables (its stand-in's data): companies, their participants and trades.
+        public DbSet<cvrVirksomhed> CvrVirksomheder { get; set; }
+        public DbSet<cvrDeltager> CvrDeltagere { get; set; }
+        public DbSet<cvrBranche> CvrBrancher { get; set; }
         public DbSet<DashActivityLevel> DashActivityLevels { get; set; }
         public DbSet<DashActivityOnCompany> DashActivityOnCompanies { get; set; }
         public DbSet<DashActivityPlannedLevel> DashActivityPlannedLevels { get; set; }
@@ -147,6 +151,10 @@ namespace SELVANO.Server.Store
                     modelBuilder.Entity(entityType.ClrType).HasKey(keys);
                 }
             }
+            // The register's rows are keyless in the models; the stand-in stores them, so they get keys here.
+            modelBuilder.Entity<cvrVirksomhed>().HasKey(v => v.ID);
+            modelBuilder.Entity<cvrDeltager>().HasKey(d => new { d.Virksomhed, d.deltagernummer });
+            modelBuilder.Entity<cvrBranche>().HasKey(b => new { b.Virksomhed, b.branche_kode });
         }
     }
 }

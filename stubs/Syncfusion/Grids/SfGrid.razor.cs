@@ -523,14 +523,11 @@ namespace Syncfusion.Blazor.Grids
                 SelectedRecords.Remove(row);
                 await RaiseAsync(e => e.RowDeselected, new RowDeselectEventArgs<TValue>());
             }
-            else if (selectionSettings?.Type == SelectionType.Multiple)
-            {
-                SelectedRecords.Add(row);
-                await RaiseAsync(e => e.RowSelected, new RowSelectEventArgs<TValue>());
-            }
             else
             {
-                await SelectOnlyAsync(row);
+                // A checkbox column selects rows one by one, whatever the selection type (checkbox mode Default).
+                SelectedRecords.Add(row);
+                await RaiseAsync(e => e.RowSelected, new RowSelectEventArgs<TValue>());
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Net.Http;
 using System.Security.Claims;
@@ -36,6 +37,8 @@ namespace SELVANO.Tests.Support
         public ClientContext(HttpClient api, ClaimsPrincipal user)
         {
             JSInterop.Mode = JSRuntimeMode.Loose;
+            // As Program.cs starts the app: the UI culture the pages read, the machine's when none is stored.
+            CultureInfo.DefaultThreadCurrentUICulture ??= CultureInfo.CurrentUICulture;
             Services.AddSyncfusionBlazor();
             Services.AddSingleton(api);
             Services.AddScoped<AppData>();

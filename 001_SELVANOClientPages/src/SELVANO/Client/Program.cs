@@ -135,6 +135,8 @@ public class Program
         var sci2 = await jsInterop.InvokeAsync<string>("cultureUIInfo.get");
         if (sci2 != null)
             CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo(sci2);
+        // With none stored, the browser's UI culture is the default the pages read.
+        CultureInfo.DefaultThreadCurrentUICulture ??= CultureInfo.CurrentUICulture;
 
         // The culture defaults must be set before RunAsync so that components render with them.
         await host.RunAsync();
