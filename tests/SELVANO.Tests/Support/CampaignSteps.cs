@@ -1,0 +1,50 @@
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Json;
+using System.Threading.Tasks;
+using AngleSharp.Dom;
+using Bunit;
+using Microsoft.AspNetCore.Components.Web;
+using SELVANO.Client;
+using SELVANO.Shared.Models;
+
+namespace SELVANO.Tests.Support
+{
+    /// <summary>
+    /// Steps of the campaign and company register jobs: a command as the pages post it, and ticking a grid row's
+    /// checkbox column.
+    /// </summary>
+    public static class CampaignSteps
+    {
+        /// <summary>
+        /// The seeded employee the sign-in stand-in signs in (Kim Berg).
+        /// </summary>
+        public static readonly Guid Me = new Guid("8e3f2a10-4b7c-4d2e-9f61-2c5a7b9e1001");
+
+        /// <summary>
+        /// Posts the command to api/commands and gives its plain-text answer.
+        /// </summary>
+        public static async Task<string> CommandAsync(HttpClient api, string commandId, string body, string parameters)
+        {
+            HttpResponseMessage answer = await api.PostAsJsonAsync("api/commands", new Command { CommandId = commandId, Body = body, Parameters = parameters });
+            answer.EnsureSuccessStatusCode();
+            return await answer.Content.ReadAsStringAsync();
+        }
+
+        /// <summary>
+        /// Ids as the pages join them: "id;id;".
+        /// </summary>
+        public static string Body(params Guid[] ids) => string.Concat(ids.Select(id => id + ";"));
+
+        /// <summary>
+        /// Clicks the checkbox-column cell (the last one) of the grid row showing <paramref name="text"/>.
+        /// </summary>
+        public static void Tick(IRenderedComponent<App> app, string grid, string text)
+        {
+            IElement Cell() => app.FindAll(grid + " tbody tr").First(row => row.TextContent.Contains(text)).QuerySelectorAll("td").Last();
+            app.WaitForAssertion(() => Cell(), ClientContext.Wait);
+            app.InvokeAsync(() => { Cell().ClickAsync(new MouseEventArgs()); }).GetAwaiter().GetResult();
+        }
+    }
+}
