@@ -8,6 +8,7 @@ using Bunit;
 using Microsoft.AspNetCore.Components.Web;
 using SELVANO.Client;
 using SELVANO.Shared.Models;
+using Xunit;
 
 namespace SELVANO.Tests.Support
 {
@@ -36,6 +37,19 @@ namespace SELVANO.Tests.Support
         /// Ids as the pages join them: "id;id;".
         /// </summary>
         public static string Body(params Guid[] ids) => string.Concat(ids.Select(id => id + ";"));
+
+        /// <summary>
+        /// Once the first combo box shows <paramref name="shown"/> (the page has its data), opens its list and picks the
+        /// item showing <paramref name="text"/>.
+        /// </summary>
+        public static void Pick(IRenderedComponent<App> app, string shown, string text)
+        {
+            app.WaitForAssertion(() => Assert.Equal(shown, app.Find("input[role='combobox']").GetAttribute("value")), ClientContext.Wait);
+            ClientContext.Click(app, "button.e-ddl-icon");
+            IElement Item() => app.FindAll("li[role='option']").First(li => li.TextContent.Trim() == text);
+            app.WaitForAssertion(() => Item(), ClientContext.Wait);
+            app.InvokeAsync(() => { Item().MouseDownAsync(new MouseEventArgs()); }).GetAwaiter().GetResult();
+        }
 
         /// <summary>
         /// Clicks the checkbox-column cell (the last one) of the grid row showing <paramref name="text"/>.
