@@ -427,6 +427,7 @@ namespace SELVANO.Client
                     }
                     appData.SettingsGlobalCache = await http.GetFromJsonAsync<SettingsGlobal>("api/SettingsGlobal");
                     appData.crmmodules = await http.GetFromJsonAsync<CrmModule[]>("api/modules");
+                    appData.Licenseinfo = await http.GetFromJsonAsync<Licenseinfo>("api/licenseinfo");
 
                     // The leading slash makes this path relative to the host root rather than to
                     // the HttpClient base path, unlike the other api/ requests.

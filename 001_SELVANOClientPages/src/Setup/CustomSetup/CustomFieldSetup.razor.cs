@@ -286,7 +286,7 @@ namespace SELVANO.Client.Pages.Setup.CustomSetup
             {
                 var custCompany = new CompanyUdef();
                 custCompany.CompanyId = company.ID;
-                await Http.PostAsJsonAsync("api/companies", custCompany);
+                await Http.PostAsJsonAsync("api/companyudef", custCompany);
             }
         }
 

@@ -28,6 +28,8 @@ namespace SELVANO.Client.Pages.Setup.EmployeeSetup
 
 		public string FromKAMname;
 		public string ToKAMname;
+		private Guid? FromKAM;
+		private Guid? ToKAM;
         public bool showCards { get; set; }
 
 		List<Employee> employees = new List<Employee>();
@@ -63,6 +65,7 @@ namespace SELVANO.Client.Pages.Setup.EmployeeSetup
             // A null id, or an id not in the loaded list, gives a null name, and the card then
             // shows an empty source name.
             FromKAMname = employees.Find(x => x.ID==employeeId)?.FullName;         
+            FromKAM = employeeId;
 			if (employeeId!=null)
 			{
 				// The old counts stay on screen until this request finishes. A null id skips the
@@ -73,6 +76,7 @@ namespace SELVANO.Client.Pages.Setup.EmployeeSetup
 		public void OnChangeToKAM(Guid? employeeId)
 		{
 			ToKAMname = employees.Find(x => x.ID == employeeId)?.FullName;
+			ToKAM = employeeId;
             // The cards appear once a target is chosen, even when no source has been picked yet.
             // The counts are then the zeros set at start.
             showCards = true;
@@ -81,13 +85,18 @@ namespace SELVANO.Client.Pages.Setup.EmployeeSetup
 		/// The action keys match the last argument given to RenderTransferCard. Any other key falls
 		/// through to the default branch.
 		/// </summary>
-		public void TakeAction(string action)
+		public async Task TakeAction(string action)
 		{
 			switch (action)
 			{
 				case "NoOpenAct":
-					break;
 				case "NoOpenActPart":
+					if (FromKAM == null || ToKAM == null)
+						break;
+					// The server moves the area's records and answers the source's counts after the move.
+					var response = await Http.PutAsync($"api/employees/changeowner/{FromKAM}/{ToKAM}/{action}", null);
+					if (response.IsSuccessStatusCode)
+						employeeChangeCount = await response.Content.ReadFromJsonAsync<EmployeeChangeCount>();
 					break;
 				default:
 					Console.WriteLine("Unknown action: " + action);
