@@ -1,5 +1,6 @@
 // Stand-in for the CRM server's command bus (POST api/commands): each area adds the commands it computes with
 // Commands.On; the answer is plain text.
+using System.Collections.Concurrent;
 using System.Security.Claims;
 using SELVANO.Server.Store;
 using SELVANO.Shared.Models;
@@ -8,8 +9,9 @@ namespace SELVANO.Server.Api
 {
     public static class Commands
     {
-        private static readonly Dictionary<string, Func<Command, CrmStore, ClaimsPrincipal, Task<string>>> Handlers =
-            new Dictionary<string, Func<Command, CrmStore, ClaimsPrincipal, Task<string>>>(StringComparer.OrdinalIgnoreCase);
+        // Servers started side by side (the tests) add their commands at the same time.
+        private static readonly ConcurrentDictionary<string, Func<Command, CrmStore, ClaimsPrincipal, Task<string>>> Handlers =
+            new ConcurrentDictionary<string, Func<Command, CrmStore, ClaimsPrincipal, Task<string>>>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>
         /// The command with this id is answered by the handler (the command, the store, the caller).

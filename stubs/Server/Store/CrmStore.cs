@@ -10,7 +10,7 @@ namespace SELVANO.Server.Store
     /// One set for each stored model the client reads or writes. Keys and navigations come from the
     /// models' own attributes; only the composite keys are configured here.
     /// </summary>
-    public class CrmStore : DbContext
+    public partial class CrmStore : DbContext
     {
         public CrmStore(DbContextOptions<CrmStore> options) : base(options)
         {
