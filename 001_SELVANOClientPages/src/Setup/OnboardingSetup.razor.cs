@@ -100,7 +100,7 @@ public partial class OnboardingSetup : ComponentBase
 		}
 	}
 
-	protected override async void OnInitialized()
+	protected override async Task OnInitializedAsync()
 	{
 		baseurl = navigationmanager.BaseUri;
 

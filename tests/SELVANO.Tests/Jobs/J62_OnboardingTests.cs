@@ -1,0 +1,42 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Bunit;
+using SELVANO.Client;
+using SELVANO.Tests.Support;
+using Xunit;
+using static SELVANO.Tests.Support.ClientContext;
+
+namespace SELVANO.Tests.Jobs
+{
+    public class J62_OnboardingTests
+    {
+        [Fact]
+        public async Task J62_Onboarding_business_unit_yourself_and_a_relation()
+        {
+            using var server = new ServerFixture();
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("onboarding");
+
+            Click(app, "button.e-btn", "Next");
+            app.WaitForAssertion(() => Assert.Equal("Head office", app.Find("#name").GetAttribute("value")), Wait);
+            Change(app, "#city", "Aarhus");
+            await ClickAndWaitAsync(app, "button.e-btn:last-child");
+
+            app.WaitForAssertion(() => Assert.Equal("Kim", app.Find("#fname").GetAttribute("value")), Wait);
+            Change(app, "#title", "CEO");
+            await ClickAndWaitAsync(app, "button.e-btn:last-child");
+
+            await ClickAndWaitAsync(app, "input[value='AddRelation']");
+            Change(app, "#name", "Customer");
+            Change(app, "#iscustomer", true);
+            await ClickAndWaitAsync(app, "input[value='Save']");
+            app.WaitForAssertion(() => Assert.Contains("Customer", app.Find("#Grid").TextContent), Wait);
+            Click(app, "button.e-btn", "Finish");
+
+            Assert.Equal("Head office Aarhus", server.ReadStore(s => s.BusinessUnits.Select(u => u.UnitName + " " + u.City).Single()));
+            Assert.Equal("Kim Berg CEO", server.ReadStore(s => s.Employees.Select(e => e.FullName + " " + e.JobTitle).Single()));
+            Assert.Equal("Customer True", server.ReadStore(s => s.Relations.Select(r => r.Name + " " + r.IsCustomer).Single()));
+        }
+    }
+}
