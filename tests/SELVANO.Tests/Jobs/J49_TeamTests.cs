@@ -29,8 +29,6 @@ namespace SELVANO.Tests.Jobs
             await ClickAndWaitAsync(app, "input[type='submit']");
             app.WaitForAssertion(() => Assert.Contains("Nordic sales (Team)", app.Find("#GridTeamBrowse").TextContent), Wait);
 
-            // The refreshed grid holds no selection: the team is picked again.
-            ClickCell(app, "#GridTeamBrowse", "Nordic sales (Team)");
             ClickAt(app, "input[value='AddMember']", 0);
             PickEmployee(app, 0, "Kim Berg");
             ClickAt(app, "input[value='AddMember']", 1);

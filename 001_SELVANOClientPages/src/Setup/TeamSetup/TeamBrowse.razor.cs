@@ -118,7 +118,7 @@ namespace SELVANO.Client.Pages.Setup.TeamSetup
                 return;
             }
 
-            var team = GridTeamBrowse.SelectedRecords[0].ID;
+            var team = (Guid)CurrentTeamId;
 
             // Open the add member dlg
             ShowAddTeamMemberDialog = true;
@@ -130,7 +130,7 @@ namespace SELVANO.Client.Pages.Setup.TeamSetup
 
             // Expects a row still selected in the team grid. addMember opens this dialog only
             // after a team was clicked.
-            var team = GridTeamBrowse.SelectedRecords[0].ID;
+            var team = (Guid)CurrentTeamId;
 
             if (newTeamMemberId != null)
             {
