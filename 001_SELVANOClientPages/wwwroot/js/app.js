@@ -166,8 +166,32 @@
         copyWithSelection(text);
     };
 
-    // Stand-in for the remote-support vendor's join box: no outside script is loaded, so there is nothing
-    // to start.
+    // Stand-in for the remote-support vendor's join box: no outside script or style is loaded. A plain box in
+    // #isl-connectbox takes the session code the supporter gave; joining is answered here, from the code typed:
+    // nothing connects to another machine.
     window.initializeISLOnlineJoin = function () {
+        var box = document.getElementById('isl-connectbox');
+        if (!box || box.querySelector('.isl-join')) {
+            return;
+        }
+        box.innerHTML =
+            '<form class="isl-join">' +
+            '<label for="isl-session-code">Session code</label> ' +
+            '<input id="isl-session-code" class="form-control" autocomplete="off" inputmode="numeric" /> ' +
+            '<button type="submit" class="btn btn-primary">Join</button>' +
+            '<p class="isl-join-answer" role="status"></p>' +
+            '</form>';
+        var form = box.querySelector('form');
+        form.addEventListener('submit', function (e) {
+            e.preventDefault();
+            var code = form.querySelector('input').value.replace(/[\s-]/g, '');
+            var answer = form.querySelector('.isl-join-answer');
+            if (!/^[0-9]{6,12}$/.test(code)) {
+                answer.textContent = 'A session code is 6 to 12 digits.';
+                return;
+            }
+            answer.textContent = 'Joined session ' + code.replace(/(\d{3})(?=\d)/g, '$1 ') +
+                ' (stand-in: no screen is shared).';
+        });
     };
 })();

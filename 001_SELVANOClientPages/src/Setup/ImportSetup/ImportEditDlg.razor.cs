@@ -59,7 +59,6 @@ public partial class ImportEditDlg : ComponentBase
     async Task SaveAndRun2(bool run)
     {
         SpinnerVisible = true;
-        IsVisible = false;
 
         // Save sends Taken as true and Save and run sends it as false; the same value goes out on
         // both the update and create paths.
@@ -75,6 +74,7 @@ public partial class ImportEditDlg : ComponentBase
 
             return;
         }
+        IsVisible = false;
 
         if (FileImportId != -1)
         {
