@@ -157,7 +157,7 @@ namespace SELVANO.Server.Api
                     return Results.NotFound();
                 }
                 SettingsEmployee settings = store.SettingsEmployees.AsNoTracking().Include(s => s.EmployeeNavigation).FirstOrDefault(s => s.Employee == id)
-                    ?? new SettingsEmployee { Employee = id, EmployeeNavigation = employee };
+                    ?? new SettingsEmployee { Employee = id, EmployeeNavigation = employee, ExchangeReset = false };
                 return Results.Json(settings);
             });
 
@@ -237,6 +237,7 @@ namespace SELVANO.Server.Api
         private static async Task StoreSettings(CrmStore store, Guid id, SettingsEmployee body)
         {
             body.Employee = id;
+            body.ExchangeReset ??= false;
             body.EmployeeNavigation = null;
             body.BaseTimeZoneNavigation = null;
             SettingsEmployee stored = await store.SettingsEmployees.FindAsync(id);

@@ -63,6 +63,7 @@ namespace SELVANO.Client.Pages.Setup.ExchangeSyncStatus
             // GetFromJsonAsync throws on an error status, so the dialog opens only after both
             // loads succeed.
             IsVisible = true;
+            StateHasChanged();
         }
 
         protected async Task ValidSubmit()
