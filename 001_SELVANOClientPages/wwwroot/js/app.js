@@ -166,6 +166,45 @@
         copyWithSelection(text);
     };
 
+    // Nothing is loaded from outside this machine: a stylesheet link to another host that page markup brings in
+    // (the remote-support page's) stays in the page but is not loaded.
+    function keepLocal(node) {
+        if (node && node.nodeType === 1) {
+            var links = node.tagName === 'LINK' ? [node] : node.querySelectorAll('link[rel="stylesheet"]');
+            Array.prototype.forEach.call(links, function (link) {
+                if (link.rel === 'stylesheet' && new URL(link.href, document.baseURI).origin !== location.origin) {
+                    link.rel = 'not-loaded-stylesheet';
+                }
+            });
+        }
+    }
+    ['appendChild', 'insertBefore'].forEach(function (name) {
+        var original = Node.prototype[name];
+        Node.prototype[name] = function (node) {
+            keepLocal(node);
+            return original.apply(this, arguments);
+        };
+    });
+
+    // Stand-in for the two jQuery calls the remote-support page's own script makes, $(document).ready(fn) and
+    // $(selector).ISLOnlineJoin(options): the options (the vendor's server) are not used; the join box below is shown.
+    if (!window.$) {
+        window.$ = function () {
+            return {
+                ready: function (fn) {
+                    if (document.readyState === 'loading') {
+                        document.addEventListener('DOMContentLoaded', fn);
+                    } else {
+                        fn();
+                    }
+                },
+                ISLOnlineJoin: function () {
+                    window.initializeISLOnlineJoin();
+                }
+            };
+        };
+    }
+
     // Stand-in for the remote-support vendor's join box: no outside script or style is loaded. A plain box in
     // #isl-connectbox takes the session code the supporter gave; joining is answered here, from the code typed:
     // nothing connects to another machine.
