@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Threading;
 using System.Linq;
 using Bunit;
 using ClosedXML.Excel;
@@ -36,6 +38,29 @@ namespace SELVANO.Tests.Support
         {
             app.WaitForAssertion(() => app.FindComponents<InputFile>().Single(), ClientContext.Wait);
             app.FindComponents<InputFile>().Single().UploadFiles(InputFileContent.CreateFromBinary(content, fileName));
+        }
+    }
+
+    /// <summary>
+    /// Waits for what the store holds after a step whose page shows nothing new (no render to wait for).
+    /// </summary>
+    public static class StoreWait
+    {
+        public static void Until(Action assertion)
+        {
+            DateTime end = DateTime.UtcNow + ClientContext.Wait;
+            while (true)
+            {
+                try
+                {
+                    assertion();
+                    return;
+                }
+                catch (Exception) when (DateTime.UtcNow < end)
+                {
+                    Thread.Sleep(100);
+                }
+            }
         }
     }
 }
