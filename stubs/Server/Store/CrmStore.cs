@@ -133,7 +133,7 @@ namespace SELVANO.Server.Store
         public DbSet<Zipcode> Zipcodes { get; set; }
 
         /// <summary>
-        /// The database computes a contact's FullName from its first and last names; so does the stand-in.
+        /// The database computes a contact's and an employee's FullName from their first and last names; so does the stand-in.
         /// </summary>
         public override int SaveChanges(bool acceptAllChangesOnSuccess)
         {
@@ -152,6 +152,10 @@ namespace SELVANO.Server.Store
             foreach (var entry in ChangeTracker.Entries<Contact>().Where(e => e.State == EntityState.Added || e.State == EntityState.Modified))
             {
                 entry.Entity.FullName = string.Join(" ", new[] { entry.Entity.FirstNames, entry.Entity.LastNames }.Where(n => !string.IsNullOrWhiteSpace(n)).Select(n => n.Trim()));
+            }
+            foreach (var entry in ChangeTracker.Entries<Employee>().Where(e => e.State == EntityState.Added || e.State == EntityState.Modified))
+            {
+                entry.Entity.FullName = string.Join(" ", new[] { entry.Entity.FirstNames, entry.Entity.LastNames }.Where(n => !string.IsNullOrWhiteSpace(n)));
             }
         }
 
