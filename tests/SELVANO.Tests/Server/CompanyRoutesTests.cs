@@ -139,5 +139,26 @@ namespace SELVANO.Tests.Server
             Assert.Equal(acme, (await api.GetFromJsonAsync<Company>("api/Companies/bycvrpno/12345678/1000")).ID);
             Assert.Equal(HttpStatusCode.NoContent, (await api.GetAsync("api/Companies/bycvrpno/12345678/2000")).StatusCode);
         }
+            [Fact]
+        public async Task The_ERP_account_is_the_finance_key_with_its_unpaid_invoices_or_none_as_the_enabled_ERP_frame_expects()
+        {
+            using var server = new ServerFixture();
+            Guid acme = CompanySteps.AddCompany(server, "Acme A/S");
+            Guid beta = CompanySteps.AddCompany(server, "Beta ApS");
+            server.ChangeStore(s =>
+            {
+                s.Companies.Find(acme).FinanceKey = "1001";
+                s.EconInvoices.Add(new EconInvoice { Number = 1, DebtorNumber = "1001", Remainder = 250m });
+                s.EconInvoices.Add(new EconInvoice { Number = 2, DebtorNumber = "1001", Remainder = 100m });
+                s.EconInvoices.Add(new EconInvoice { Number = 3, DebtorNumber = "2002", Remainder = 999m });
+            });
+            HttpClient api = server.CreateApiClient(await server.SignInAsync());
+
+            CompanyAccount account = await api.GetFromJsonAsync<CompanyAccount>("api/companyaccount/" + acme);
+            Assert.Equal(("1001", "Acme A/S", 350m), (account.DebtorNumber, account.CompanyName, account.Balance.Value));
+            Assert.Equal(HttpStatusCode.NoContent, (await api.GetAsync("api/companyaccount/" + beta)).StatusCode);
+            server.ChangeStore(s => s.Modules.Find("BusinessCentralData").Enabled = true);
+            Assert.Equal(HttpStatusCode.NotFound, (await api.GetAsync("api/companyaccount/" + beta)).StatusCode);
+        }
     }
 }
