@@ -226,6 +226,7 @@ namespace SELVANO.Client.Pages.Documents
                             });
                     }
                     IsLoadingSave = false;
+                    SpinnerVisible = false;
                     await CloseModal();
                     StateHasChanged();
                 }
