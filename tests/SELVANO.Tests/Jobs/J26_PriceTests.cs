@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using ClosedXML.Excel;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Json;
@@ -31,6 +33,30 @@ namespace SELVANO.Tests.Jobs
 
             app.WaitForAssertion(() => Assert.DoesNotContain(server.ReadStore(s => s.Prices.ToArray()), p => p.Pricelist == pricelist), Wait);
             Assert.Single(server.ReadStore(s => s.Prices.ToArray()));
+        }
+
+        [Fact]
+        public async Task J26_price_import_sets_the_known_products_prices_and_names_the_rows_it_cannot_read()
+        {
+            using var server = new ServerFixture();
+            Guid pricelist = server.AddPricelist();
+            HttpClient api = server.CreateApiClient(await server.SignInAsync());
+            using var book = new XLWorkbook();
+            IXLWorksheet sheet = book.AddWorksheet("Prices");
+            sheet.Cell(1, 1).Value = "<identifier>";
+            sheet.Cell(1, 2).Value = "<price>";
+            sheet.Cell(2, 1).Value = "P-100";
+            sheet.Cell(2, 2).Value = 11500;
+            sheet.Cell(3, 1).Value = "X-999";
+            sheet.Cell(3, 2).Value = 10;
+            using var file = new MemoryStream();
+            book.SaveAs(file);
+
+            var answer = await api.PostAsJsonAsync("api/prices/import/" + pricelist, new FileImport { FileName = "prices.xlsx", InputType = "xlsx", Input = file.ToArray() });
+            Assert.Equal("Row 3: no product 'X-999'.", await answer.Content.ReadAsStringAsync());
+            Assert.Equal(11500m, server.ReadStore(s => s.Prices.Single(p => p.ProductNavigation.Identifier == "P-100").Price1));
+            answer = await api.PostAsJsonAsync("api/prices/import/" + pricelist, new FileImport { FileName = "prices.xlsx", InputType = "xlsx", Input = new byte[] { 1, 2, 3 } });
+            Assert.Equal("The file is not a spreadsheet (xlsx) that can be read.", await answer.Content.ReadAsStringAsync());
         }
 
         [Fact]
