@@ -52,15 +52,16 @@ namespace SELVANO.Tests.Jobs
             await using ClientContext client = await SignInAsync(server);
             IRenderedComponent<App> app = client.OpenPage("project/view/" + project);
 
-            // Only this project's participants, by role, each with its role and phase by name.
-            app.WaitForAssertion(() => Assert.Equal(new[] { "Havn Consult Supplier Delivery", "Nordlys ApS Customer Design" }, Participants(app)), Wait);
+            // Only this project's participants, by role, each with its role and phase by name. The frame reads
+            // about ten routes one after another, so it is given longer on a loaded machine.
+            app.WaitForAssertion(() => Assert.Equal(new[] { "Havn Consult Supplier Delivery", "Nordlys ApS Customer Design" }, Participants(app)), Wait * 3);
 
             ClickCell(app, "#participant-tab-pane", "Nordlys ApS");
             app.WaitForAssertion(() => Assert.Contains(app.FindAll("input"), i => i.GetAttribute("value") == "Nordlys ApS"), Wait);
             Change(app, ".e-combobox input", "Delivery", index: 1);
             await app.InvokeAsync(() => app.Find("form").SubmitAsync());
 
-            app.WaitForAssertion(() => Assert.Contains("Nordlys ApS Customer Delivery", Participants(app)), Wait);
+            app.WaitForAssertion(() => Assert.Contains("Nordlys ApS Customer Delivery", Participants(app)), Wait * 3);
             Assert.Equal(2, server.ReadStore(s => s.ProjectParts.Single(p => p.Project == project && p.Company == customer).Phase));
         }
 
