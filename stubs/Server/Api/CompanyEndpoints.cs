@@ -24,6 +24,19 @@ namespace SELVANO.Server.Api
                 return found == null ? Results.NoContent() : Results.Json(found);
             });
 
+            // The companies whose name holds the text (any case): the lead conversion's candidates.
+            api.MapGet("/companies/bynamesearch/{name}", (string name, CrmStore store) =>
+            {
+                string lower = name.ToLowerInvariant();
+                return Results.Json(store.Companies.AsNoTracking().Where(c => c.Name != null && c.Name.ToLower().Contains(lower)).OrderBy(c => c.Name).ToList());
+            });
+
+            api.MapGet("/contacts/byemployer/{id}", (string id, CrmStore store) =>
+            {
+                Guid company = Id(id);
+                return Results.Json(store.Contacts.AsNoTracking().Where(c => c.EmployingCompany == company).ToList());
+            });
+
             api.MapGet("/contacts/CompanyContacts/{id}", (string id, CrmStore store) =>
             {
                 Guid company = Id(id);

@@ -43,7 +43,6 @@ namespace SELVANO.Tests.Jobs
                 s.Leads.Add(new Lead { id = lead, contactname = "A. Holm", companyname = "NORDLYS ApS" });
             });
             await using ClientContext client = await SignInAsync(server);
-            await client.UseCompanyLookupsAsync(server);
             IRenderedComponent<App> app = client.OpenPage("setup/convertlead/" + lead);
 
             // The lead's company name, in any case, finds the stored company and only that one.

@@ -13,7 +13,7 @@ namespace SELVANO.Tests.Jobs
     {
         // The merge cards read each company's activities from api/activities/GetCompanyActivities, a route of
         // issue 10 (activities); with it in place this runs green.
-        [Fact(Skip = "needs issue 10's api/activities/GetCompanyActivities route")]
+        [Fact]
         public async Task J16_MergeCompanies_two_ticked_companies_become_one_with_both_contacts()
         {
             using var server = new ServerFixture();

@@ -22,7 +22,7 @@ namespace SELVANO.Tests.Jobs
             Change(app, "input[placeholder='Enter Sale support mail']", "support@example.com");
             Click(app, "button.action-button", "Save");
 
-            app.WaitForAssertion(() => Assert.Equal("True support@example.com 25",
+            app.WaitForAssertion(() => Assert.Equal("True support@example.com 0.25",
                 server.ReadStore(s => s.SettingsGlobals.Select(g => g.DisallowEditingOldActivities + " " + g.InternalSupport + " " + g.DefaultTaxPercent).Single())), Wait);
         }
     }
