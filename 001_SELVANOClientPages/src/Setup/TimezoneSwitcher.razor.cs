@@ -46,6 +46,7 @@ public class TimeZoneSwitcher : ComponentBase
             // Only a different zone forces a full reload; picking the current one does nothing.
             if (TimeZoneInfo.Local.Id != value)
             {
+                ((IJSInProcessRuntime)JSRuntime).InvokeVoid("timeZoneInfo.set", value);
                 NavigationManager.NavigateTo(NavigationManager.Uri, true);
             }
         }

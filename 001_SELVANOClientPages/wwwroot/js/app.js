@@ -12,6 +12,11 @@
         get: function () { return localStorage.getItem('BlazorUICulture'); },
         set: function (name) { localStorage.setItem('BlazorUICulture', name); }
     };
+    // The time zone picked in My settings; index.html gives it to the runtime at start.
+    window.timeZoneInfo = {
+        get: function () { return localStorage.getItem('BlazorTimeZone'); },
+        set: function (name) { localStorage.setItem('BlazorTimeZone', name); }
+    };
 
     // Elements marked data-bs-toggle="tooltip" show their title as the browser's own tooltip.
     window.showToolTips = function () {

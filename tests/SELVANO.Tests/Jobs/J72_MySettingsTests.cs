@@ -40,7 +40,7 @@ namespace SELVANO.Tests.Jobs
         }
 
         [Fact]
-        public async Task J72_A_culture_picked_is_kept_in_the_browser_and_the_app_reloads_to_use_it()
+        public async Task J72_A_culture_or_time_zone_picked_is_kept_in_the_browser_and_the_app_reloads_to_use_it()
         {
             using var server = new ServerFixture();
             await using ClientContext client = await SignInAsync(server);
@@ -54,6 +54,8 @@ namespace SELVANO.Tests.Jobs
 
             Change(app, ".control-section select", "da", 1);
             Assert.Equal("da", client.JSInterop.Invocations["cultureUIInfo.set"].Single().Arguments[0]);
+            Change(app, ".control-section select", "Europe/Berlin", 2);
+            Assert.Equal("Europe/Berlin", client.JSInterop.Invocations["timeZoneInfo.set"].Single().Arguments[0]);
         }
     }
 }
