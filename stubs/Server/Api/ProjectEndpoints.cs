@@ -1,6 +1,9 @@
-// Stand-in for the CRM server's project routes, computed from the store: the participants of one project.
+// Stand-in for the CRM server's project and lead routes, computed from the store: the participants of one project,
+// leads made from the data captured from a mail.
+using System.Security.Claims;
 using Microsoft.EntityFrameworkCore;
 using SELVANO.Server.Store;
+using SELVANO.Shared.Models;
 
 namespace SELVANO.Server.Api
 {
@@ -23,6 +26,40 @@ namespace SELVANO.Server.Api
                     .Where(p => p.Project == project)
                     .OrderBy(p => p.Role == null).ThenBy(p => p.Role).ThenBy(p => p.Phase == null).ThenBy(p => p.Phase)
                     .ToList());
+            });
+
+            // A new open lead for each captured LeadInfo; owner and source are ids (owner also an employee's user
+            // name), stored empty when they name none.
+            api.MapPost("/leads/createleadinternal", async (List<LeadInfo> infos, ClaimsPrincipal user, CrmStore store) =>
+            {
+                foreach (LeadInfo info in infos)
+                {
+                    store.Leads.Add(new Lead
+                    {
+                        id = Guid.NewGuid(),
+                        contactname = info.contactname,
+                        contactmail = info.contactmail,
+                        contactphone = info.contactphone,
+                        contacttitle = info.contacttitle,
+                        companyname = info.companyname,
+                        companystreet = info.companystreet,
+                        companyzip = info.companyzip,
+                        companycity = info.companycity,
+                        companystate = info.companystate,
+                        companycountry = info.companycountry,
+                        companyvat = info.companyvat,
+                        companyean = info.companyean,
+                        notes = info.notes,
+                        infotags = info.infotags,
+                        owner = Guid.TryParse(info.owner?.Trim('{', '}'), out Guid owner) ? owner : store.FindEmployee(info.owner)?.ID,
+                        leadsource = Guid.TryParse(info.leadsource?.Trim('{', '}'), out Guid source) ? source : null,
+                        createdon = DateTime.UtcNow,
+                        createdby = user.Identity?.Name,
+                        closed = false
+                    });
+                }
+                await store.SaveChangesAsync();
+                return Results.Ok();
             });
         }
     }

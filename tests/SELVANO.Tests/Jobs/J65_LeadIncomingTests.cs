@@ -42,6 +42,10 @@ namespace SELVANO.Tests.Jobs
 
             await ClickAndWaitAsync(app, "input[value='Test']");
             app.WaitForAssertion(() => Assert.Equal("Jane Doe", app.FindAll("td").First(td => td.TextContent.Trim() == "Contact Name:").NextElementSibling.TextContent), Wait);
+            Click(app, "input[value='Create Test Lead']");
+            StoreWait.Until(() => Assert.Equal("Jane Doe - test", server.ReadStore(s => s.Leads.Single().contactname)));
+            app.WaitForAssertion(() => Assert.Contains("Lead created", app.Find(".e-dlg-container").TextContent), Wait);
+            Click(app, ".e-dlg-container .btn-primary");
 
             Click(app, "input[value='Delete']");
             Click(app, ".e-dlg-container .btn-primary");

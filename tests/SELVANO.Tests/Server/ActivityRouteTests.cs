@@ -117,7 +117,7 @@ namespace SELVANO.Tests.Server
             var (server, api, me) = await StartAsync();
             using var _ = server;
             var company = new Company { ID = Guid.NewGuid(), Name = "Acme A/S", City = "Aarhus" };
-            var contact = new Contact { ID = Guid.NewGuid(), FirstNames = "Lise", FullName = "Lise Holm", EmployingCompany = company.ID };
+            var contact = new Contact { ID = Guid.NewGuid(), FirstNames = "Lise", LastNames = "Holm", EmployingCompany = company.ID };
             Activity meeting = Act("Meeting", DateTime.UtcNow, me);
             meeting.Contact = contact.ID;
             byte[] letter = await ExampleAsync(api, "wordletter");
