@@ -37,7 +37,7 @@ namespace SELVANO.Tests.Jobs
             await using ClientContext client = await SignInAsync(server);
             IRenderedComponent<App> app = client.OpenPage("company/edit/new");
             // The new company is ready when its KAM shows the signed-in employee.
-            app.WaitForAssertion(() => Assert.Equal("Kim Berg", app.Find("#employeefullnameid").GetAttribute("value")), TimeSpan.FromSeconds(30));
+            app.WaitForAssertion(() => Assert.Equal("Kim Berg", app.Find("#employeefullnameid").GetAttribute("value")), Wait);
 
             Click(app, "button[type='submit']");
 

@@ -21,7 +21,7 @@ namespace SELVANO.Tests.Jobs
             IRenderedComponent<App> app = client.OpenPage("contact/view/" + ann);
 
             // The contact card with its frames takes a while to load. Its custom field row is missing (404): the card makes it.
-            app.WaitForAssertion(() => Assert.Contains("Ann Olsen", app.Find("main").TextContent), TimeSpan.FromSeconds(40));
+            app.WaitForAssertion(() => Assert.Contains("Ann Olsen", app.Find("main").TextContent), Wait);
             app.WaitForAssertion(() => Assert.Equal(new[] { ann }, server.ReadStore(s => s.ContactUdefs.Select(u => u.ContactId).ToArray())), Wait);
             Change(app, "#outlooksync input", true);
             Change(app, "#retired input", true);

@@ -59,7 +59,8 @@ namespace SELVANO.Tests.Jobs
 
             Click(app, "a.dropdown-item", "Upload");
             var upload = app.FindComponent<UploadDocumentDlg>();
-            upload.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromText("Agenda", "agenda.txt"));
+            // The dialog renders its file input anew as it opens: the file goes to the one it shows.
+            upload.WaitForAssertion(() => upload.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromText("Agenda", "agenda.txt")), Wait);
             upload.WaitForAssertion(() => Assert.Equal("agenda.txt", upload.Find("input.form-control").GetAttribute("value")), Wait);
             await upload.InvokeAsync(() => upload.Find("button[type='submit']").ClickAsync(new MouseEventArgs()));
             app.WaitForAssertion(() => Assert.Contains("agenda.txt", app.Find("#GridDocs").TextContent), Wait);

@@ -31,10 +31,10 @@ namespace SELVANO.Tests.Jobs
             Change(app, "input.e-input", "Service agreement 2027");
             await ClickAndWaitAsync(app, "button.e-info");
 
+            app.WaitForAssertion(() => Assert.Equal("Service agreement 2027", app.Find("h3").TextContent), Wait);
             Contract contract = server.ReadStore(s => s.Contracts.Single(c => c.Subject == "Service agreement 2027"));
             Assert.True(contract.Active);
             Assert.True(server.ReadStore(s => s.ContractUdefs.Any(u => u.ContractId == contract.Id)));
-            app.WaitForAssertion(() => Assert.Equal("Service agreement 2027", app.Find("h3").TextContent), Wait);
         }
 
         [Fact]

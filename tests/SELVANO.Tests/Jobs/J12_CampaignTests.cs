@@ -39,6 +39,8 @@ namespace SELVANO.Tests.Jobs
             Click(app, "#add");
             Change(app, "#name", "Spring mailing");
             await ClickAndWaitAsync(app, "input[type='submit']");
+            // The menu acts on the campaign the view has loaded.
+            app.WaitForAssertion(() => Assert.Equal("Spring mailing", app.Find("h3").TextContent), Wait);
             Click(app, "#addcompaniesbycriteria a");
             Tick(app, "#GridCampaignAddCompany", "Acme A/S");
             Tick(app, "#GridCampaignAddCompany", "Beta ApS");

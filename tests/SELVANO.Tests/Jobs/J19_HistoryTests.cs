@@ -20,7 +20,7 @@ namespace SELVANO.Tests.Jobs
             await using ClientContext client = await SignInAsync(server);
             IRenderedComponent<App> app = client.OpenPage("company/view/" + acme);
             // The company card with its frames takes a while to load.
-            app.WaitForAssertion(() => Assert.Contains("Acme A/S", app.Find("main").TextContent), TimeSpan.FromSeconds(40));
+            app.WaitForAssertion(() => Assert.Contains("Acme A/S", app.Find("main").TextContent), Wait);
 
             NavigationManager navigation = client.Services.GetRequiredService<NavigationManager>();
             await app.InvokeAsync(() => navigation.NavigateTo("history/browse"));

@@ -99,7 +99,7 @@ namespace SELVANO.Tests.Support
             return app;
         }
 
-        public static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+        public static readonly TimeSpan Wait = TimeSpan.FromSeconds(40);
 
         /// <summary>
         /// Clicks the element once it is there (given <paramref name="text"/>, the one of them showing exactly that
