@@ -22,7 +22,7 @@ namespace SELVANO.Tests.Jobs
         /// </summary>
         private static void Seed(ServerFixture server) => server.ChangeStore(s =>
         {
-            s.Companies.Add(new Company { ID = Acme, Name = "Acme A/S", KAM = Me });
+            s.Companies.Add(new Company { ID = Acme, Name = "Acme A/S", KAM = Kim });
             s.Companies.Add(new Company { ID = Beta, Name = "Beta ApS" });
             s.Contacts.Add(new Contact { ID = Ann, FirstNames = "Ann", LastNames = "Holm", FullName = "Ann Holm", EmployingCompany = Acme });
             s.Contacts.Add(new Contact { ID = Bo, FirstNames = "Bo", LastNames = "Lund", FullName = "Bo Lund", EmployingCompany = Acme });
@@ -116,7 +116,7 @@ namespace SELVANO.Tests.Jobs
             Guid?[] Phoners() => server.ReadStore(s => s.CampaignTargets.OrderBy(t => t.Company == Acme ? 0 : 1).Select(t => t.ActionOwner).ToArray());
 
             await CommandAsync(api, "changephonertokam", Body(targets), campaign);
-            Assert.Equal(new Guid?[] { Me, null }, Phoners());
+            Assert.Equal(new Guid?[] { Kim, null }, Phoners());
 
             await CommandAsync(api, "changephonerfortargets", Body(targets), other.ToString());
             Assert.Equal(new Guid?[] { other, other }, Phoners());

@@ -23,7 +23,7 @@ namespace SELVANO.Tests.Jobs
                 s.Campaigns.Add(new Campaign { ID = campaign, Subject = "Autumn calls" });
                 s.Companies.Add(new Company { ID = delta, Name = "Delta A/S", Phone = "12345678" });
                 s.Companies.Add(new Company { ID = epsilon, Name = "Epsilon ApS" });
-                s.CampaignTargets.Add(new CampaignTarget { ID = target, Campaign = campaign, Company = delta, ActionOwner = Me, Status = 1 });
+                s.CampaignTargets.Add(new CampaignTarget { ID = target, Campaign = campaign, Company = delta, ActionOwner = Kim, Status = 1 });
                 // Someone else's call is not on my list.
                 s.CampaignTargets.Add(new CampaignTarget { ID = Guid.NewGuid(), Campaign = campaign, Company = epsilon });
             });

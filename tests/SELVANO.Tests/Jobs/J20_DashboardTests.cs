@@ -18,8 +18,6 @@ namespace SELVANO.Tests.Jobs
 {
     public class J20_DashboardTests
     {
-        private static readonly Guid Kim = new Guid("8e3f2a10-4b7c-4d2e-9f61-2c5a7b9e1001");
-
         [Fact]
         public async Task J20_Dashboard_shows_the_employees_figures_and_the_editor_saves_and_resets_the_layout()
         {

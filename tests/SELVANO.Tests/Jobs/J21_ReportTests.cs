@@ -19,8 +19,6 @@ namespace SELVANO.Tests.Jobs
 {
     public class J21_ReportTests
     {
-        private static readonly Guid Kim = new Guid("8e3f2a10-4b7c-4d2e-9f61-2c5a7b9e1001");
-
         [Fact]
         public async Task J21_Reports_a_company_report_with_a_country_shows_its_companies_and_opens_one()
         {

@@ -14,8 +14,6 @@ namespace SELVANO.Tests.Jobs
 {
     public class J22_KpiResultsTests
     {
-        private static readonly Guid Kim = new Guid("8e3f2a10-4b7c-4d2e-9f61-2c5a7b9e1001");
-
         internal static Guid Template(string name) => name switch
         {
             "ACTIVITIES" => new Guid("6d1e0a40-2b1c-4e7f-9a30-5c8b1d2e1001"),

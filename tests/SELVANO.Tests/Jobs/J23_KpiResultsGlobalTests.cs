@@ -13,8 +13,6 @@ namespace SELVANO.Tests.Jobs
 {
     public class J23_KpiResultsGlobalTests
     {
-        private static readonly Guid Kim = new Guid("8e3f2a10-4b7c-4d2e-9f61-2c5a7b9e1001");
-
         [Fact]
         public async Task J23_KpiResultsGlobal_shows_every_employees_results_and_filters_by_user()
         {

@@ -13,8 +13,6 @@ namespace SELVANO.Tests.Jobs
 {
     public class J47_EmployeeTests
     {
-        private static readonly Guid Kim = new Guid("8e3f2a10-4b7c-4d2e-9f61-2c5a7b9e1001");
-
         [Fact]
         public async Task J47_Employees_add_one_show_former_ones_and_keep_one_who_owns_data()
         {

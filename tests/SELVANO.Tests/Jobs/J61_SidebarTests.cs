@@ -20,7 +20,7 @@ namespace SELVANO.Tests.Jobs
             server.ChangeStore(s =>
             {
                 s.Employees.Add(new Employee { ID = other, FirstNames = "Anna", LastNames = "Holm" });
-                s.Sidebars.Add(new Sidebar { Employee = new Guid("8e3f2a10-4b7c-4d2e-9f61-2c5a7b9e1001"), MenuList = "[]" });
+                s.Sidebars.Add(new Sidebar { Employee = Kim, MenuList = "[]" });
                 s.Sidebars.Add(new Sidebar { Employee = other, MenuList = "[]" });
             });
             await using ClientContext client = await SignInAsync(server);

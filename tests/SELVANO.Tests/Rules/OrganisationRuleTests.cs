@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using SELVANO.Shared.Models;
 using SELVANO.Tests.Support;
 using Xunit;
+using static SELVANO.Tests.Support.ClientContext;
 
 namespace SELVANO.Tests.Rules
 {
@@ -16,8 +17,6 @@ namespace SELVANO.Tests.Rules
     /// </summary>
     public class OrganisationRuleTests
     {
-        private static readonly Guid Kim = new Guid("8e3f2a10-4b7c-4d2e-9f61-2c5a7b9e1001");
-
         private static async Task<HttpClient> ApiAsync(ServerFixture server) => server.CreateApiClient(await server.SignInAsync());
 
         [Fact]

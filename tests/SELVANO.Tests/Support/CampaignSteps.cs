@@ -19,11 +19,6 @@ namespace SELVANO.Tests.Support
     public static class CampaignSteps
     {
         /// <summary>
-        /// The seeded employee the sign-in stand-in signs in (Kim Berg).
-        /// </summary>
-        public static readonly Guid Me = new Guid("8e3f2a10-4b7c-4d2e-9f61-2c5a7b9e1001");
-
-        /// <summary>
         /// Posts the command to api/commands and gives its plain-text answer.
         /// </summary>
         public static async Task<string> CommandAsync(HttpClient api, string commandId, string body, string parameters)

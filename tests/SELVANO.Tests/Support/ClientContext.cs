@@ -102,6 +102,11 @@ namespace SELVANO.Tests.Support
         public static readonly TimeSpan Wait = TimeSpan.FromSeconds(40);
 
         /// <summary>
+        /// The employee the sign-in stand-in signs in (Kim Berg, seed.json).
+        /// </summary>
+        public static readonly Guid Kim = new Guid("8e3f2a10-4b7c-4d2e-9f61-2c5a7b9e1001");
+
+        /// <summary>
         /// Clicks the element once it is there (given <paramref name="text"/>, the one of them showing exactly that
         /// text). Returns when the click has been dispatched and rendered; its handler may still be awaiting.
         /// </summary>
