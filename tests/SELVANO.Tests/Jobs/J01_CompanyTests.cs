@@ -21,6 +21,8 @@ namespace SELVANO.Tests.Jobs
             IRenderedComponent<App> app = client.OpenPage("company/browse");
 
             Click(app, "a.dropdown-item", "Add Company");
+            // The new company is ready when its KAM shows the signed-in employee.
+            app.WaitForAssertion(() => Assert.Equal("Kim Berg", app.Find("#employeefullnameid").GetAttribute("value")), Wait);
             Change(app, "#companyname", "Acme A/S");
             Change(app, "input[placeholder='Zip']", "8000");
             await app.InvokeAsync(() => app.FindAll("input[placeholder='Zip']")[0].BlurAsync(new FocusEventArgs()));

@@ -4,8 +4,10 @@ using System.Threading.Tasks;
 using Bunit;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Web;
+using Microsoft.Extensions.DependencyInjection;
 using SELVANO.Client.Pages.Documents;
 using SELVANO.Client;
+using SELVANO.Client.Services;
 using SELVANO.Shared.Models;
 using SELVANO.Tests.Support;
 using Xunit;
@@ -21,10 +23,15 @@ namespace SELVANO.Tests.Jobs
             using var server = new ServerFixture();
             await using ClientContext client = await SignInAsync(server);
             IRenderedComponent<App> app = client.OpenPage("activity/browse");
+            // Saving returns to the page history's last entry, which the list sets as it opens.
+            AppData appData = client.Services.GetRequiredService<AppData>();
+            StoreWait.Until(() => Assert.EndsWith("activity/browse", appData.GetGoBackPage(true)));
 
             foreach (string subject in new[] { "Kickoff Acme", "Call Beta" })
             {
                 Click(app, "a.dropdown-item", "Add Activity");
+                // The new activity is ready when its start shows.
+                app.WaitForAssertion(() => Assert.NotEmpty(app.Find("input.e-datetimepicker").GetAttribute("value") ?? ""), Wait);
                 Change(app, "#name", subject);
                 await ClickAndWaitAsync(app, "#activities-tab-pane button[type='submit']");
                 app.WaitForAssertion(() => Assert.Contains(subject, app.Find("#GridActivityBrowse").TextContent), Wait);
