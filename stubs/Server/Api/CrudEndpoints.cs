@@ -61,7 +61,7 @@ namespace SELVANO.Server.Api
             ["acttaskcategories"] = R<ActTaskCategory>(),
             ["aspnetroles"] = R<AspNetRole>(),
             ["aspnetusers"] = R<AspNetUser>(include: "AspNetUserRoles.Role"),
-            ["businessunits"] = R<BusinessUnit>(),
+            ["businessunits"] = R<BusinessUnit>(include: "CountryNavigation"),
             ["campaignacceptreasons"] = R<CampaignAcceptReason>(),
             ["campaignrejectreasons"] = R<CampaignRejectReason>(),
             ["campaigns"] = R<Campaign>(Answer.Id, "OwnerNavigation"),

@@ -147,8 +147,31 @@ namespace SELVANO.Server.Store
             return base.SaveChangesAsync(acceptAllChangesOnSuccess, cancellationToken);
         }
 
+        /// <summary>
+        /// As the CRM database does: a new row gets its CreatedOn (unless given), every saved row its UpdatedOn, and a
+        /// row's CreatedOn stays as it was stored; Contact and Employee get their FullName.
+        /// </summary>
         private void ComputeColumns()
         {
+            DateTime now = DateTime.UtcNow;
+            foreach (var entry in ChangeTracker.Entries().Where(e => e.State == EntityState.Added || e.State == EntityState.Modified))
+            {
+                if (entry.Metadata.FindProperty("CreatedOn") != null)
+                {
+                    if (entry.State == EntityState.Modified)
+                    {
+                        entry.Property("CreatedOn").IsModified = false;
+                    }
+                    else if (entry.Property("CreatedOn").CurrentValue is null or DateTime { Ticks: 0 })
+                    {
+                        entry.Property("CreatedOn").CurrentValue = now;
+                    }
+                }
+                if (entry.Metadata.FindProperty("UpdatedOn") is { } updatedOn)
+                {
+                    entry.Property("UpdatedOn").CurrentValue = updatedOn.ClrType == typeof(DateTimeOffset?) ? new DateTimeOffset(now) : (object)now;
+                }
+            }
             foreach (var entry in ChangeTracker.Entries<Contact>().Where(e => e.State == EntityState.Added || e.State == EntityState.Modified))
             {
                 entry.Entity.FullName = string.Join(" ", new[] { entry.Entity.FirstNames, entry.Entity.LastNames }.Where(n => !string.IsNullOrWhiteSpace(n)).Select(n => n.Trim()));

@@ -2,7 +2,9 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Bunit;
+using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
+using Microsoft.Extensions.DependencyInjection;
 using SELVANO.Client;
 using SELVANO.Shared.Models;
 using SELVANO.Tests.Support;
@@ -68,6 +70,31 @@ namespace SELVANO.Tests.Jobs
 
             app.WaitForAssertion(() => Assert.Equal(new[] { "Acme A/S", "Gamma" },
                 server.ReadStore(s => s.Companies.Where(c => c.KAM == other).Select(c => c.Name).OrderBy(n => n).ToArray())), Wait);
+        }
+
+        [Fact]
+        public async Task J01_Companies_the_store_stamps_CreatedOn_on_insert_and_UpdatedOn_on_each_save()
+        {
+            using var server = new ServerFixture();
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("company/edit/new");
+            app.WaitForAssertion(() => Assert.Equal("Kim Berg", app.Find("#employeefullnameid").GetAttribute("value")), Wait);
+            Change(app, "#companyname", "Acme A/S");
+            await ClickAndWaitAsync(app, "button[type='submit']");
+            Company made = null;
+            app.WaitForAssertion(() => made = server.ReadStore(s => s.Companies.Single()), Wait);
+
+            await app.InvokeAsync(() => client.Services.GetRequiredService<NavigationManager>().NavigateTo("company/edit/" + made.ID));
+            app.WaitForAssertion(() => Assert.Equal("Acme A/S", app.Find("#companyname").GetAttribute("value")), Wait);
+            Change(app, "#companyname", "Acme Nord A/S");
+            await ClickAndWaitAsync(app, "button[type='submit']");
+            app.WaitForAssertion(() => Assert.Equal("Acme Nord A/S", server.ReadStore(s => s.Companies.Single().Name)), Wait);
+
+            Company saved = server.ReadStore(s => s.Companies.Single());
+            Assert.Equal(made.CreatedOn, saved.CreatedOn);
+            Assert.True(saved.UpdatedOn > made.UpdatedOn);
+            await app.InvokeAsync(() => client.Services.GetRequiredService<NavigationManager>().NavigateTo("company/browse"));
+            app.WaitForAssertion(() => Assert.Contains(saved.CreatedOn.Value.ToString("d"), app.Find("#GridCompanyBrowse tbody").TextContent), Wait);
         }
     }
 }

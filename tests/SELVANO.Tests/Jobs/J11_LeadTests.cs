@@ -57,5 +57,27 @@ namespace SELVANO.Tests.Jobs
             Assert.Equal((nordlys, "Nordlys ApS", "Anna Holm", "anna@nordlys.dk", true), (converted.companyid.Value, converted.companyname, converted.contactname, converted.contactmail, converted.closed.Value));
             Assert.Equal("KIM.BERG@EXAMPLE.COM", converted.convertedby);
         }
+
+        [Fact]
+        public async Task J11_Leads_the_contact_created_from_the_lead_works_at_the_company_picked_for_it()
+        {
+            using var server = new ServerFixture();
+            Guid nordlys = CompanySteps.AddCompany(server, "Nordlys ApS", "Bo Lund"), lead = Guid.NewGuid();
+            server.ChangeStore(s => s.Leads.Add(new Lead { id = lead, contactname = "Anna Holm", contactmail = "anna@nordlys.dk", companyname = "Nordlys ApS" }));
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("setup/convertlead/" + lead);
+
+            ClickCell(app, ".sf-grid", "Nordlys ApS");
+            app.WaitForAssertion(() => Assert.Contains("Bo Lund", app.FindAll(".sf-grid")[1].TextContent), Wait);
+            Click(app, "button", "Create contact from lead");
+            await ClickAndWaitAsync(app, "button.btn-primary[type='submit']");
+
+            // Back on the conversion page, the new contact is listed under the company and can be converted.
+            ClickCell(app, ".sf-grid", "Anna Holm");
+            await ClickAndWaitAsync(app, "button.e-success");
+            Assert.Equal(nordlys, server.ReadStore(s => s.Contacts.Single(c => c.Email1 == "anna@nordlys.dk").EmployingCompany));
+            Lead converted = server.ReadStore(s => s.Leads.Single());
+            Assert.Equal((nordlys, "Anna Holm", true), (converted.companyid.Value, converted.contactname, converted.closed.Value));
+        }
     }
 }

@@ -1,7 +1,9 @@
 using System.Linq;
 using System.Threading.Tasks;
 using Bunit;
+using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
+using Microsoft.Extensions.DependencyInjection;
 using SELVANO.Client;
 using SELVANO.Shared.Models;
 using SELVANO.Tests.Support;
@@ -44,6 +46,19 @@ namespace SELVANO.Tests.Jobs
             app.WaitForAssertion(() => Assert.Contains("new.user@example.com", app.Find("#Grid").TextContent), Wait);
             Assert.Equal(new[] { "User" }, server.ReadStore(s => s.AspNetUserRoles.Where(r => r.User.UserName == "new.user@example.com").Select(r => r.Role.Name).ToArray()));
             Assert.False(server.ReadStore(s => s.AspNetUsers.Single(u => u.UserName == "new.user@example.com").Active));
+        }
+
+        [Fact]
+        public async Task J52_AccessUsers_opened_by_its_address_on_a_fresh_start_shows_the_licence_count()
+        {
+            using var server = new ServerFixture();
+            await using ClientContext client = await SignInAsync(server);
+            // As a reload does: the page is the address the app starts at, before App has filled AppData.
+            client.Services.GetRequiredService<NavigationManager>().NavigateTo("accessusers/browse");
+            IRenderedComponent<App> app = client.Render<App>();
+
+            app.WaitForAssertion(() => Assert.Contains("0 active users of 0 available", app.Find(".main-padded p").TextContent), Wait);
+            app.WaitForAssertion(() => Assert.Contains("kim.berg@example.com", app.Find("#Grid").TextContent), Wait);
         }
     }
 }

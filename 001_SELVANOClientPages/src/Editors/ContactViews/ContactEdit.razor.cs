@@ -94,10 +94,11 @@ namespace SELVANO.Client.Pages.Editors.ContactViews
                 contact.ID = Guid.NewGuid();
 
 
-                if (appData.crmContext.company != null)
+                // The company picked on the lead's conversion page.
+                if (appData.CurrentCompany != null)
                 {
-                    contact.EmployingCompany = appData.crmContext.company.ID;
-                    contact.EmployingCompanyNavigation = appData.crmContext.company;
+                    contact.EmployingCompany = appData.CurrentCompany.ID;
+                    contact.EmployingCompanyNavigation = appData.CurrentCompany;
                 }
 
                 contact.KAM = appData.CurrentEmployee.ID;

@@ -445,6 +445,7 @@ namespace SELVANO.Client
                     Console.WriteLine("No valid roles");
                 }
             }
+            appData.Startup = false;
         }
 
         /// <summary>
