@@ -96,7 +96,7 @@ public partial class ActivityBrowse
         {
             DataSource = await ExportActivities(),
             IncludeTemplateColumn = true,
-            FileName = "Opportunities.xlsx",
+            FileName = "Activities.xlsx",
             IncludeHeaderRow = true
         };
         await Grid.ExportToExcelAsync(prop);

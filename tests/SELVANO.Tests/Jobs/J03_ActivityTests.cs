@@ -81,5 +81,21 @@ namespace SELVANO.Tests.Jobs
             Assert.True(server.ReadStore(s => s.Activities.Single().HasDocument));
             Assert.Equal("Offer meeting", server.ReadStore(s => s.Activities.Single().Subject));
         }
+
+        [Fact]
+        public async Task J03_Activities_the_export_downloads_as_Activities_xlsx()
+        {
+            using var server = new ServerFixture();
+            server.ChangeStore(s => s.Activities.Add(new Activity { ID = Guid.NewGuid(), Subject = "Kickoff Acme", Owner = Kim, Start = DateTime.UtcNow, Finish = DateTime.UtcNow.AddHours(1), Type = 1 }));
+            await using ClientContext client = await SignInAsync(server);
+            // "Mine" kept in the browser narrows the list, which offers the export.
+            client.JSInterop.Setup<string>("localStorage.getItem", "ActiSearchMine").SetResult("True");
+            BunitJSModuleInterop grid = client.JSInterop.SetupModule("./_content/Syncfusion.Blazor/sfgrid.js");
+            IRenderedComponent<App> app = client.OpenPage("activity/browse");
+            app.WaitForAssertion(() => Assert.Contains("Kickoff Acme", app.Find("#GridActivityBrowse").TextContent), Wait);
+
+            Click(app, "button.dropdown-item", "Export to Excel");
+            app.WaitForAssertion(() => Assert.Equal("Activities.xlsx", grid.Invocations["download"].Single().Arguments[0]), Wait);
+        }
     }
 }

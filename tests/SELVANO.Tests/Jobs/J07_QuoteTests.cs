@@ -76,5 +76,26 @@ namespace SELVANO.Tests.Jobs
             await api.PostAsJsonAsync("api/quotes/quotetoorder/" + first, new Quote());
             Assert.True(server.ReadStore(s => s.Quotes.Find(first).Frozen));
         }
+
+        [Fact]
+        public async Task J07_a_quote_made_on_the_view_gets_a_T_number_and_the_view_shows_its_O_order_number()
+        {
+            using var server = new ServerFixture();
+            server.AddStages();
+            Guid opportunity = server.AddOpportunity("Rack upgrade");
+            HttpClient api = server.CreateApiClient(await server.SignInAsync());
+            await api.PostAsJsonAsync("api/opportunitylines", SalesSteps.Line(opportunity, "Server rack", 1, 12000, 4000, 1));
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("opportunity/browse");
+            ClickCell(app, "#GridOpportunityBrowse", "Rack upgrade");
+            app.WaitForAssertion(() => Assert.Contains("Server rack", app.Markup), Wait);
+
+            Click(app, "a.dropdown-item", "MakeQuote");
+            app.WaitForAssertion(() => Assert.Equal("T0001", server.ReadStore(s => s.Quotes.Single().QuoteNumber)), Wait);
+            // The view reads its current quote again and offers it as an order.
+            Click(app, "button.btn-outline-secondary", "refresh");
+            Click(app, "a.dropdown-item", "Convert to order");
+            app.WaitForAssertion(() => Assert.Contains("Convert current quote number T0001 to order number (O0001)", app.Find(".e-dialog").TextContent), Wait);
+        }
     }
 }
