@@ -614,6 +614,33 @@ namespace SELVANO.Client.Pages.Browse
 
         private async Task ChangeRelations()
         {
+            RelationChangeDialog.Show();
+        }
+
+        /// <summary>
+        /// Sets the picked relation as the primary relation of the selected companies, one PUT per
+        /// company, the same way the company editors save a company.
+        /// </summary>
+        private async Task UpdateCompaniesRelation(Guid? guid)
+        {
+            if (guid.HasValue)
+            {
+                if (await dialogService.ConfirmAsync("Are you sure you want to change this relation?", "Relation change") == true)
+                {
+                    RelationChangeDialog.ShowPickDialog = false;
+                    var companies = await Grid.GetSelectedRecordsAsync();
+                    foreach (var company in companies)
+                    {
+                        company.RelationPrim = guid;
+                        await Http.PutAsJsonAsync($"api/Companies/{company.ID}", company);
+                    }
+                    toastService.ShowToast(new ToastOptions() { Title = Loc["Change Relation"], Content = Loc["Changed relation on companies..."] });
+                    Advanced = false;
+                    // update grid
+                    await Grid.ClearSelectionAsync();
+                    await Grid.Refresh();
+                }
+            }
         }
 
         private async Task ExportToPdf()
@@ -1166,6 +1193,11 @@ namespace SELVANO.Client.Pages.Browse
             builder.AddAttribute(227, "DialogTitle", Loc["Select KAM"].Value);
             builder.AddAttribute(228, "DataChanged", EventCallback.Factory.Create<Guid?>(this, UpdateCompaniesKAM));
             builder.AddComponentReferenceCapture(229, value => KAMSelectDialog = (EmployeeSelectDlg)value);
+            builder.CloseComponent();
+
+            builder.OpenComponent<RelationPick>(245);
+            builder.AddAttribute(246, "DataChanged", EventCallback.Factory.Create<Guid?>(this, UpdateCompaniesRelation));
+            builder.AddComponentReferenceCapture(247, value => RelationChangeDialog = (RelationPick)value);
             builder.CloseComponent();
 
             builder.OpenComponent<InfoPick>(230);

@@ -69,5 +69,28 @@ namespace SELVANO.Tests.Jobs
             app.WaitForAssertion(() => Assert.Equal(new[] { "Acme A/S", "Gamma" },
                 server.ReadStore(s => s.Companies.Where(c => c.KAM == other).Select(c => c.Name).OrderBy(n => n).ToArray())), Wait);
         }
+
+        [Fact]
+        public async Task J01_Companies_change_the_relation_of_the_ticked_rows()
+        {
+            using var server = new ServerFixture();
+            Guid partner = Guid.NewGuid();
+            server.ChangeStore(s => s.Relations.Add(new Relation { Id = partner, Name = "Partner" }));
+            CompanySteps.AddCompany(server, "Acme A/S");
+            CompanySteps.AddCompany(server, "Beta ApS");
+            CompanySteps.AddCompany(server, "Gamma");
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("company/browse");
+
+            CompanySteps.Check(app, "Advanced settings");
+            CompanySteps.Tick(app, "#GridCompanyBrowse", "Acme A/S");
+            CompanySteps.Tick(app, "#GridCompanyBrowse", "Gamma");
+            Click(app, "button.dropdown-item", "Change Relation on selected companies");
+            ClickCell(app, ".e-dialog", "Partner");
+            Click(app, ".e-dlg-container .btn-primary");
+
+            app.WaitForAssertion(() => Assert.Equal(new[] { "Acme A/S", "Gamma" },
+                server.ReadStore(s => s.Companies.Where(c => c.RelationPrim == partner).Select(c => c.Name).OrderBy(n => n).ToArray())), Wait);
+        }
     }
 }
