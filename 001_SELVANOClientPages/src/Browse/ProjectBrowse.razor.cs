@@ -187,7 +187,8 @@ namespace SELVANO.Client.Pages.Browse
         /// </summary>
         public async Task OnDataBound(object args)
         {
-            if (appData.crmContext.project != null)
+            // Adding from the project view (participant, activity, opportunity) keeps the project but no row.
+            if (appData.crmContext.project != null && appData.crmContext.selectedrowindex != null)
             {
                 await Grid.SelectRowAsync((int)appData.crmContext.selectedrowindex);
             }

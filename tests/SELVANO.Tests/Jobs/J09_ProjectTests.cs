@@ -2,7 +2,10 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Bunit;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
 using SELVANO.Client;
+using SELVANO.Client.Services;
 using SELVANO.Shared.Models;
 using SELVANO.Tests.Support;
 using Xunit;
@@ -63,6 +66,50 @@ namespace SELVANO.Tests.Jobs
 
             app.WaitForAssertion(() => Assert.Contains("Nordlys ApS Customer Delivery", Participants(app)), Wait * 3);
             Assert.Equal(2, server.ReadStore(s => s.ProjectParts.Single(p => p.Project == project && p.Company == customer).Phase));
+        }
+
+        [Fact]
+        public async Task J09_Projects_two_participants_added_through_the_view_and_back_to_the_project_list()
+        {
+            using var server = new ServerFixture();
+            CompanySteps.AddCompany(server, "Nordlys ApS");
+            CompanySteps.AddCompany(server, "Havn Consult");
+            Guid project = Guid.NewGuid();
+            server.ChangeStore(s =>
+            {
+                s.Projects.Add(new Project { ID = project, Name = "Alpha build" });
+                s.ProjectUdefs.Add(new ProjectUdef { ProjectId = project });
+            });
+            await using ClientContext client = await SignInAsync(server);
+            AppData appData = client.Services.GetRequiredService<AppData>();
+            NavigationManager navigation = client.Services.GetRequiredService<NavigationManager>();
+            IRenderedComponent<App> app = client.OpenPage("project/browse");
+
+            ClickCell(app, "#GridProjectBrowse", "Alpha build");
+            foreach (string company in new[] { "Nordlys ApS", "Havn Consult" })
+            {
+                // The frame hands a new participant its project once it has read it (an Add before that hands an empty
+                // one, a race of its own left as it is): then the view is opened again and Add clicked again.
+                Click(app, "#participant-tab-pane button", "Add ProjectPart");
+                while (appData.crmContext.project.ID != project)
+                {
+                    await app.InvokeAsync(() => navigation.NavigateTo("project/view/" + project));
+                    app.WaitForAssertion(() => app.Find("#participant-tab-pane table"), Wait);
+                    Click(app, "#participant-tab-pane button", "Add ProjectPart");
+                }
+                app.WaitForAssertion(() => Assert.Contains("Alpha build", app.Find("h4").TextContent), Wait);
+                Click(app, "#companyField .btn-arrow");
+                ClickCell(app, "#addNewCCModal", company);
+                await app.InvokeAsync(() => app.Find("form").SubmitAsync());
+                app.WaitForAssertion(() => Assert.Contains(Participants(app), p => p.StartsWith(company)), Wait * 3);
+            }
+
+            // Back in the list the project was opened from: it shows the project, and binding its rows raises no
+            // error (adding a participant kept the project in the shared context, but not its row).
+            await app.InvokeAsync(() => navigation.NavigateTo("project/browse"));
+            app.WaitForAssertion(() => Assert.Contains("Alpha build", app.Find("#GridProjectBrowse tbody").TextContent), Wait);
+            Assert.Null(client.Renderer.UnhandledException.Wait(TimeSpan.FromSeconds(2)) ? client.Renderer.UnhandledException.Result : null);
+            Assert.Equal(2, server.ReadStore(s => s.ProjectParts.Count(p => p.Project == project && p.Company != null)));
         }
 
         /// <summary>
