@@ -111,7 +111,6 @@ namespace SELVANO.Server.Api
                 {
                     tag.ID = Guid.NewGuid();
                     tag.UpdatedBy = user.Identity?.Name;
-                    tag.UpdatedOn = DateTimeOffset.UtcNow;
                     store.InfoTags.Add(tag);
                 }
                 await store.SaveChangesAsync();

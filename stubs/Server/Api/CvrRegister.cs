@@ -199,7 +199,7 @@ namespace SELVANO.Server.Api
                 await store.SaveChangesAsync();
                 return existing.ID + ";" + register.ID;
             }
-            Company company = Copy(store, register, new Company { ID = register.ID, CreatedOn = DateTime.UtcNow, CreatedBy = user.Identity?.Name });
+            Company company = Copy(store, register, new Company { ID = register.ID, CreatedBy = user.Identity?.Name });
             store.Companies.Add(company);
             await store.SaveChangesAsync();
             return company.ID.ToString();
@@ -219,7 +219,6 @@ namespace SELVANO.Server.Api
                 return "";
             }
             Copy(store, register, company);
-            company.UpdatedOn = DateTime.UtcNow;
             company.UpdatedBy = user.Identity?.Name;
             MoveContacts(store, register.ID, company.ID);
             await store.SaveChangesAsync();
@@ -251,7 +250,7 @@ namespace SELVANO.Server.Api
                 {
                     continue;
                 }
-                Company company = Copy(store, register, new Company { ID = register.ID, CreatedOn = DateTime.UtcNow, CreatedBy = user.Identity?.Name });
+                Company company = Copy(store, register, new Company { ID = register.ID, CreatedBy = user.Identity?.Name });
                 store.Companies.Add(company);
                 foreach (cvrDeltager person in store.CvrDeltagere.AsNoTracking().Where(d => d.Virksomhed == register.ID && d.oplysninger_deltagertype == "person" && d.oplysninger_navn != null).ToList())
                 {
@@ -265,7 +264,6 @@ namespace SELVANO.Server.Api
                         FullName = name,
                         Title = person.rolle,
                         EmployingCompany = company.ID,
-                        CreatedOn = DateTime.UtcNow,
                         CreatedBy = user.Identity?.Name
                     });
                 }

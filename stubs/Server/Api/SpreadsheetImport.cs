@@ -182,7 +182,7 @@ namespace SELVANO.Server.Api
             {
                 var row = rows[i];
                 var values = Values<Activity>(row, "Activity");
-                var activity = new Activity { ID = Guid.NewGuid(), Owner = importer?.ID, CreatedBy = userName, CreatedOn = DateTime.UtcNow };
+                var activity = new Activity { ID = Guid.NewGuid(), Owner = importer?.ID, CreatedBy = userName };
                 string problem = null;
                 try
                 {
@@ -252,7 +252,7 @@ namespace SELVANO.Server.Api
             var present = store.InfoTags.Local.Concat(store.InfoTags).Where(owned).Select(t => t.Text).ToHashSet(StringComparer.OrdinalIgnoreCase);
             foreach (string text in texts.Where(present.Add))
             {
-                var tag = new InfoTag { ID = Guid.NewGuid(), Text = text, UpdatedBy = userName, UpdatedOn = DateTimeOffset.UtcNow };
+                var tag = new InfoTag { ID = Guid.NewGuid(), Text = text, UpdatedBy = userName };
                 owner(tag);
                 store.InfoTags.Add(tag);
             }
@@ -314,13 +314,11 @@ namespace SELVANO.Server.Api
                 row = new T();
                 typeof(T).GetProperty("ID").SetValue(row, Guid.NewGuid());
                 typeof(T).GetProperty("CreatedBy").SetValue(row, userName);
-                typeof(T).GetProperty("CreatedOn").SetValue(row, (DateTime?)DateTime.UtcNow);
                 store.Add(row);
             }
             else
             {
                 typeof(T).GetProperty("UpdatedBy").SetValue(row, userName);
-                typeof(T).GetProperty("UpdatedOn").SetValue(row, (DateTime?)DateTime.UtcNow);
             }
             Set(row, values);
             return row;
