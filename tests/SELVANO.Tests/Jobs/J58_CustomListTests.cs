@@ -17,6 +17,8 @@ namespace SELVANO.Tests.Jobs
             using var server = new ServerFixture();
             await using ClientContext client = await SignInAsync(server);
             IRenderedComponent<App> app = client.OpenPage("customsetup/lists");
+            // The page has loaded its lists (the seeded Priority list's items show) before a new one is added.
+            app.WaitForAssertion(() => Assert.Contains("High", app.Find("#GridItem").TextContent), Wait);
 
             ClickAt(app, "input[value='Add']", 0);
             Click(app, ".e-dialog input[value='Save']");
