@@ -9,8 +9,10 @@ using Bunit;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 using SELVANO.Client;
+using SELVANO.Client.Pages.Editors.OpportunityViews;
 using SELVANO.Shared.Models;
 using SELVANO.Tests.Support;
+using Syncfusion.Blazor.DropDowns;
 using Xunit;
 using static SELVANO.Tests.Support.ClientContext;
 
@@ -128,6 +130,22 @@ namespace SELVANO.Tests.Jobs
             // No format: the plain number.
             Assert.Equal("1", await Next("opportunity"));
             Assert.Equal(3, server.ReadStore(s => s.SequenceNumbers.Single(n => n.area == "quote").nextid));
+        }
+
+        [Fact]
+        public async Task J06_the_view_opened_by_its_address_on_a_fresh_start_shows_the_opportunity_and_its_stages()
+        {
+            using var server = new ServerFixture();
+            server.AddStages();
+            Guid opportunity = server.AddOpportunity("Rack upgrade");
+            await using ClientContext client = await SignInAsync(server);
+            // As a reload or a link from the company's view does: no opportunity list has loaded the stages.
+            client.Services.GetRequiredService<NavigationManager>().NavigateTo("opportunity/view/" + opportunity);
+            IRenderedComponent<App> app = client.Render<App>();
+
+            app.WaitForAssertion(() => Assert.Contains("Rack upgrade A/S", app.Markup), Wait);
+            var stages = app.FindComponent<OpportunitySegmentPopEdit>().FindComponent<SfComboBox<Guid?, SalesModelStage>>().Instance.DataSource;
+            Assert.Equal(new[] { "Lead", "Offer" }, stages.Select(s => s.Name));
         }
     }
 }

@@ -148,6 +148,10 @@ namespace SELVANO.Client.Pages.Editors.OpportunityViews
             {
                 appData.OpportunityRejectReasonCache = await Http.GetFromJsonAsync<OpportunityRejectReason[]>("api/opportunityrejectreasons");
             }
+            if (appData.SalesModelStageCache == null)
+            {
+                appData.SalesModelStageCache = await Http.GetFromJsonAsync<SalesModelStage[]>("api/salesmodelstages");
+            }
 
             opportunityCustomFieldsWithValues = new List<Field>();
 
