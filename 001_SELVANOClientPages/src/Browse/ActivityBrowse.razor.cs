@@ -113,7 +113,10 @@ public partial class ActivityBrowse
         // sent.
         var path = new Url(GetOdataAddress())
             .SetQueryParam("SearchInfoText", SearchInfoText, false, NullValueHandling.Remove)
-            .SetQueryParam("SearchMine", SearchMine, NullValueHandling.Remove);
+            .SetQueryParam("SearchMine", SearchMine, NullValueHandling.Remove)
+            .SetQueryParam("EmployeeId", currentemployeeId, NullValueHandling.Remove)
+            .SetQueryParam("ActivityType", currentActivityType > 0 ? (int?)currentActivityType : null,
+                NullValueHandling.Remove);
 
         var r = await JsonSerializer.DeserializeAsync<ODataAxtivityResult>(
             await (await Http.GetAsync(path)).Content.ReadAsStreamAsync());
