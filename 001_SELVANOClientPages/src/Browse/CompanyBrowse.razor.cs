@@ -237,9 +237,8 @@ namespace SELVANO.Client.Pages.Browse
         /// <summary>
         /// Loads the custom field values of one company into CompanyUdefValues and
         /// CompanyCustomFieldsWithValues, which are shared across the page. When the company has no
-        /// entry in UdefValuesList, a new record is posted and then read back, blocking on the
-        /// result. The posted record is not added to UdefValuesList, so the next call for the same
-        /// id repeats the request.
+        /// entry in UdefValuesList, an empty record is added to UdefValuesList and a new record is
+        /// posted and then read back in the background, after which the page renders again.
         /// </summary>
         public void FindUdef(Guid id)
         {
@@ -250,22 +249,26 @@ namespace SELVANO.Client.Pages.Browse
                 {
                     CompanyId = id
                 };
-                var task = Task.Run(async () => { return await Http.PostAsJsonAsync("api/companyudef", newUdef); });
-                var udefvalue = Task.Run(async () =>
-                {
-                    return await Http.GetFromJsonAsync<CompanyUdef>("api/companyudef/" +id.ToString());
-                }).Result;
-                if (udefvalue is not null)
-                {
-                    CompanyUdefValues = udefvalue;
-                    this.CompanyCustomFieldsWithValues = Fields.GetUdefValues(this.CompanyUdefValues, this.CompanyCustomFields);
-                }
+                UdefValuesList.Add(newUdef);
+                CompanyUdefValues = newUdef;
+                _ = LoadNewUdefAsync(newUdef);
 
             }
-            // Runs on both paths; if the read-back returned null, CompanyUdefValues is still null
-            // when it reaches this call.
+            // Runs on both paths.
             this.CompanyCustomFieldsWithValues = Fields.GetUdefValues(this.CompanyUdefValues, this.CompanyCustomFields);
 
+        }
+
+        private async Task LoadNewUdefAsync(CompanyUdef newUdef)
+        {
+            await Http.PostAsJsonAsync("api/companyudef", newUdef);
+            var udefvalue = await Http.GetFromJsonAsync<CompanyUdef>("api/companyudef/" + newUdef.CompanyId.ToString());
+            if (udefvalue is not null)
+            {
+                UdefValuesList.Remove(newUdef);
+                UdefValuesList.Add(udefvalue);
+                await InvokeAsync(StateHasChanged);
+            }
         }
         /// <summary>
         /// Returns the first value that is set, checking string, int, float and date in that order,
@@ -449,7 +452,7 @@ namespace SELVANO.Client.Pages.Browse
         {
             if (SearchText != null && SearchText != "")
             {
-                navigationManager.NavigateTo("cvrvirksomhed/browse/" + SearchText, false, false);
+                navigationManager.NavigateTo("cvrvirksomhed/browse/" + Uri.EscapeDataString(SearchText), false, false);
             }
             else
             {
