@@ -190,14 +190,20 @@ namespace SELVANO.Client.Pages.Browse
                     ContactId = id
                 };
 
-                Task.Run(async () => await Http!.PostAsJsonAsync("api/contactudef", newUdef));
+                contactUdefValues = newUdef;
+                udefValuesList.Add(newUdef);
 
-                var value = Task.Run(async () => await Http!.GetFromJsonAsync<ContactUdef>("api/contactudef/" + id)).Result;
-                if (value != null)
+                _ = Task.Run(async () =>
                 {
-                    contactUdefValues= value;
-                    contactCustomFieldsWithValues = fields.GetUdefValues(contactUdefValues, ContactCustomFields!);
-                }
+                    await Http!.PostAsJsonAsync("api/contactudef", newUdef);
+
+                    var value = await Http!.GetFromJsonAsync<ContactUdef>("api/contactudef/" + id);
+                    if (value != null)
+                    {
+                        udefValuesList[udefValuesList.IndexOf(newUdef)] = value;
+                        await InvokeAsync(StateHasChanged);
+                    }
+                });
             }
 
             // This runs on both paths, so the field list is rebuilt even when the udef came from
