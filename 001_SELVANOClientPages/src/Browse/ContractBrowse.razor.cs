@@ -125,14 +125,15 @@ namespace SELVANO.Client.Pages.Browse
             contractUdefValues = udefValuesList.FirstOrDefault(u => u.ContractId == id);
             if (contractUdefValues == null)
             {
-                // If no cached udef matches, one is posted with this contract's id and then read
-                // back by that id.
+                // If no cached udef matches, one is posted with this contract's id and kept in the
+                // cache.
                 var newUdef = new ContractUdef { ContractId = id };
 
                 // Post it and don't wait for anything. We just need the function to return the value
                 Task.Run(async () => await Http.PostAsJsonAsync("api/contractudef", newUdef));
 
-                var result = Task.Run(async () => await Http.GetFromJsonAsync<ContractUdef>("api/contractudef/" + id.ToString())).Result;
+                udefValuesList.Add(newUdef);
+                var result = newUdef;
                 if (result != null)
                 {
                     contractUdefValues = result;
