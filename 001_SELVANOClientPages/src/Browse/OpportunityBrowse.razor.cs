@@ -170,8 +170,9 @@ namespace SELVANO.Client.Pages.Browse
             if (opportunityUdefValues == null)
             {
                 var newUdef = new OpportunityUdef { OpportunityId = id };
-                Task.Run(async () => await Http.PostAsJsonAsync("api/opportunityudef", newUdef));
-                var udef = Task.Run(async () => await Http.GetFromJsonAsync<OpportunityUdef>("api/opportunityudef/" + id.ToString())).Result;
+                _ = Http.PostAsJsonAsync("api/opportunityudef", newUdef);
+                udefValuesList.Add(newUdef);
+                var udef = newUdef;
                 if (udef != null)
                 {
                     opportunityUdefValues = udef;
@@ -385,7 +386,7 @@ namespace SELVANO.Client.Pages.Browse
                     // read by reflection. An unknown name yields a null property and so an empty
                     // cell.
                     PropertyInfo theUdefProperty = typeof(OpportunityUdef).GetProperty(customField.FieldType);
-                    args.Cell.Value = theUdefProperty?.GetValue(udef);
+                    args.Cell.Value = udef != null ? theUdefProperty?.GetValue(udef) : "";
                     return;
                 }
             }
