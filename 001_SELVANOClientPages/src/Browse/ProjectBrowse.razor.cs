@@ -97,16 +97,9 @@ namespace SELVANO.Client.Pages.Browse
                     udefValuesList = udef.ToList<ProjectUdef>();
                 }
             }
-            catch
+            catch (Exception e)
             {
-                ProjectUdef newUdef = new ProjectUdef();
-                await Http.PostAsJsonAsync("api/projectudef", newUdef);
-                ProjectUdef udef = await Http.GetFromJsonAsync<ProjectUdef>("api/projectudef/" + newUdef.ProjectId.ToString());
-                if (udef != null)
-                {
-                    projectUdefValues = udef;
-                    projectCustomFieldsWithValues = fields.GetUdefValues<ProjectUdef>(projectUdefValues, ProjectCustomFields);
-                }
+                Console.WriteLine(e.Message);
             }
             // The grid markup renders only once this is true, so the custom-field columns are
             // known before the grid is first built.
@@ -134,7 +127,7 @@ namespace SELVANO.Client.Pages.Browse
         /// <summary>
         /// Called from the custom-column template for every row and field. It overwrites the shared
         /// projectCustomFieldsWithValues, so the template must read that list right after each
-        /// call. If the project has no udef row yet, one is posted and read back by id.
+        /// call. If the project has no udef row yet, an empty one is posted and kept in udefValuesList.
         /// </summary>
         public void FindUdef(Guid id)
         {
@@ -144,14 +137,9 @@ namespace SELVANO.Client.Pages.Browse
             {
                 ProjectUdef newUdef = new ProjectUdef { ProjectId = id };
 
-                var task1 = Task.Run(async () => await Http.PostAsJsonAsync("api/projectudef", newUdef));
-                ProjectUdef? udef = Task.Run(async () => await Http.GetFromJsonAsync<ProjectUdef>("api/projectudef/" + id.ToString())).Result;
-
-                if (udef != null)
-                {
-                    projectUdefValues = udef;
-                    projectCustomFieldsWithValues = fields.GetUdefValues<ProjectUdef>(projectUdefValues, ProjectCustomFields);
-                }
+                _ = Http.PostAsJsonAsync("api/projectudef", newUdef);
+                udefValuesList.Add(newUdef);
+                projectUdefValues = newUdef;
             }
             projectCustomFieldsWithValues = fields.GetUdefValues<ProjectUdef>(projectUdefValues, ProjectCustomFields);
         }
