@@ -222,13 +222,14 @@ namespace SELVANO.Client.Pages.Browse
 
         private void SetGridQuery()
         {
-            Query query = new Query();
+            Query query = new Query().AddParams("Period", PeriodId);
             if (isMine)
             {
-                query = query.AddParams("SearchMine", isMine);
+                query = query.AddParams("Mine", isMine);
             }
             GridQuery = query;
-            appData.ProjectSearchMine = isMine;
+            appData.ToDoPeriod = PeriodId;
+            appData.ToDoMine = isMine;
         }
 
         public void addActivity()
