@@ -338,9 +338,16 @@ namespace SELVANO.Client.Pages.CVR
             }
             if (CVRSegmentId != "new")
             {
-                // The PUT result is not checked; navigation happens even if the update failed.
-                await Http.PutAsJsonAsync($"/api/cvrsegments/{cvrSegment.ID}", cvrSegment);
-                navigationManager.NavigateTo(appData.GetGoBackPage(), false, false);
+                // Navigation only happens when the update succeeded; otherwise an alert is shown.
+                var putResponse = await Http.PutAsJsonAsync($"/api/cvrsegments/{cvrSegment.ID}", cvrSegment);
+                if (putResponse.IsSuccessStatusCode)
+                {
+                    navigationManager.NavigateTo(appData.GetGoBackPage(), false, false);
+                }
+                else
+                {
+                    await dialogService.ShowDialog<string>("alert-dialog", $"{@Loc["SomethingHappendedTryAgain"]}.;{@Loc["Alert"]}");
+                }
             }
             else
             {
@@ -733,7 +740,12 @@ namespace SELVANO.Client.Pages.CVR
             builder.OpenComponent<SfCheckBox<bool>>(36);
             builder.AddAttribute(37, "Label", Loc["HasPhoneOnly"].Value);
             builder.AddAttribute(38, "Checked", cvrSegment.HasPhoneOnly);
-            builder.AddAttribute(39, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => cvrSegment.HasPhoneOnly = value));
+            builder.AddAttribute(39, "CheckedChanged", EventCallback.Factory.Create<bool>(this, async value =>
+            {
+                cvrSegment.HasPhoneOnly = value;
+                SetGridQuery();
+                await GetSegmentCount();
+            }));
             builder.AddAttribute(40, "CheckedExpression", (Expression<Func<bool>>)(() => cvrSegment.HasPhoneOnly));
             builder.CloseComponent();
             AddValidationMessage(builder, 41, () => cvrSegment.HasPhoneOnly);
