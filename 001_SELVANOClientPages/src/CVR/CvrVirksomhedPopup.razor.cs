@@ -101,7 +101,7 @@ namespace SELVANO.Client.Pages.CVR
                             // "Anna Marie".
                             string[] words = deltager.oplysninger_navn.Split(' ');
                             contact.FirstNames = words[0];
-                            contact.LastNames = words[1];
+                            contact.LastNames = words.Length > 1 ? words[1] : "";
                             contact.FullName = contact.FirstNames + " " + contact.LastNames;
                             contact.EmployingCompany = virksomhed.ID;
                             contact.Title = deltager.rolle;
@@ -165,7 +165,7 @@ namespace SELVANO.Client.Pages.CVR
                             Contact contact = new Contact();
                             string[] words = deltager.oplysninger_navn.Split(' ');
                             contact.FirstNames = words[0];
-                            contact.LastNames = words[1];
+                            contact.LastNames = words.Length > 1 ? words[1] : "";
                             contact.FullName = contact.FirstNames + " " + contact.LastNames;
                             contact.EmployingCompany = virksomhed.ID;
                             contact.Title = deltager.rolle;
