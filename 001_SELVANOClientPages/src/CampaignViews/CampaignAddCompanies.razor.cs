@@ -402,7 +402,7 @@ namespace SELVANO.Client.Pages.CampaignViews
         }
 
         /// <summary>
-        /// Resets the text and relation criteria, then the grid's own filter bar.
+        /// Resets the text, relation and ad-protect criteria, then the grid's own filter bar.
         /// </summary>
         public void ClearCriteria()
         {
@@ -410,6 +410,7 @@ namespace SELVANO.Client.Pages.CampaignViews
             SearchInfoText = null;
             SearchRelation = null;
             SearchTradeCode = null;
+            SearchAdProtect = null;
             SetGridQuery();
             Grid.ClearFilteringAsync();
         }
