@@ -127,16 +127,28 @@ namespace SELVANO.Client.Pages.CampaignViews
         {
             // Saves first so edits are not lost on leaving. Company must have a value; the menu
             // hides this entry otherwise.
-            await Save();
+            if (!await TrySave()) return;
             navigationManager.NavigateTo("company/view/" + target.Company.Value.ToString().ToUpper());
         }
 
         protected async Task Save()
         {
+            await TrySave();
+        }
+
+        private async Task<bool> TrySave()
+        {
             var response = await Http.PutAsJsonAsync($"/api/campaigntargets/{target.ID}", target);
+            if (!response.IsSuccessStatusCode)
+            {
+                var ex = await response.Content.ReadAsStringAsync();
+                await dialogService.ShowDialog("alert-dialog", ex + ";Error on save");
+                return false;
+            }
             // Reloads the target after the PUT so the form shows what the server holds.
             target = await Http.GetFromJsonAsync<CampaignTarget>($"/api/campaigntargets/{{{CampaignTargetId}}}");
             StateHasChanged();
+            return true;
         }
         
 
@@ -165,14 +177,14 @@ namespace SELVANO.Client.Pages.CampaignViews
             switch (args.Item.Id)
             {
                 case "save":
-                    Save();
+                    await Save();
                     break;
                 case "navigatecompany":
-                    await Save();
+                    if (!await TrySave()) break;
                     navigationManager.NavigateTo("company/view/" + target.Company.Value.ToString().ToUpper());
                     break;
                 case "navigatecontact":
-                    await Save();
+                    if (!await TrySave()) break;
                     navigationManager.NavigateTo("contact/view/" + target.Contact.Value.ToString().ToUpper());
                     break;
                 case "pp-now":
