@@ -100,7 +100,12 @@ namespace SELVANO.Client.Pages.CampaignViews
             if (CampaignId != "")
             {
                 // The URL uses the loaded campaign's ID, not CampaignId.
-                await Http.PutAsJsonAsync($"/api/campaigns/{campaign.ID}", campaign);
+                var response = await Http.PutAsJsonAsync($"/api/campaigns/{campaign.ID}", campaign);
+                if (!response.IsSuccessStatusCode)
+                {
+                    // Not saved: the parent is not notified and the dialog stays open.
+                    return;
+                }
                 // Raised only after the PUT has been awaited, so a parent that reloads afterwards
                 // sees the saved data.
                 await DataChanged.InvokeAsync();
