@@ -47,8 +47,16 @@ namespace SELVANO.Client.Pages.CampaignViews
         {
             if (CampaignId != "new") // Update
             {
-                await Http.PutAsJsonAsync($"/api/campaigns/{campaign.ID}", campaign);
-                navigationManager.NavigateTo(appData.GetGoBackPage(), false);
+                var response = await Http.PutAsJsonAsync($"/api/campaigns/{campaign.ID}", campaign);
+                if (response.IsSuccessStatusCode)
+                {
+                    navigationManager.NavigateTo(appData.GetGoBackPage(), false);
+                }
+                else
+                {
+                    var ex = await response.Content.ReadAsStringAsync();
+                    await dialogService.ShowDialog("alert-dialog", ex + ";Error on save");
+                }
             }
             else // Insert
             {
