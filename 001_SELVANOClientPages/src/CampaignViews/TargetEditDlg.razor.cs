@@ -146,8 +146,8 @@ namespace SELVANO.Client.Pages.CampaignViews
         /// <summary>
         /// PUT when editing, POST when CampaignTargetId is "new". A success body is read as a JSON
         /// string holding a Guid, and Guid.Empty means the server did not add the target because it
-        /// duplicates an existing one. The dialog closes whatever the outcome, and a non-success
-        /// status shows no message.
+        /// duplicates an existing one. A non-success status shows an alert and leaves the dialog
+        /// open with the edits, without notifying the parent.
         /// </summary>
         protected async Task ValidSubmit()
         {
@@ -156,6 +156,11 @@ namespace SELVANO.Client.Pages.CampaignViews
             if (CampaignTargetId != "new")
             {
                 r = await Http.PutAsJsonAsync("/api/campaigntargets/" + CampaignTargetId.ToUpper(), campaignTarget);
+                if (!r.IsSuccessStatusCode)
+                {
+                    await dialogService.ShowDialog<string>("alert-dialog", r.StatusCode.ToString() + ";" + Loc["Alert"]);
+                    return;
+                }
                 // On update the parent is notified before the response is read and before any
                 // duplicate alert. On create it is notified only after the alert is closed.
                 await DataChanged.InvokeAsync();
@@ -180,6 +185,11 @@ namespace SELVANO.Client.Pages.CampaignViews
                 string requestUri = $"api/campaigntargets";
 
                 r = await Http.PostAsJsonAsync(requestUri, campaignTarget);
+                if (!r.IsSuccessStatusCode)
+                {
+                    await dialogService.ShowDialog<string>("alert-dialog", r.StatusCode.ToString() + ";" + Loc["Alert"]);
+                    return;
+                }
                 s = await r.Content.ReadAsStringAsync();
                 if (r.IsSuccessStatusCode)
                 {
@@ -195,7 +205,7 @@ namespace SELVANO.Client.Pages.CampaignViews
                 await DataChanged.InvokeAsync();
             }
 
-            // Hidden even when the request failed. The model then still holds the unsaved edits.
+            // Hidden only after the request succeeded.
             IsVisible = false;
             StateHasChanged();
         }
