@@ -133,11 +133,17 @@ namespace SELVANO.Client.Pages.Documents
 			catch (Exception ex)
 			{
 				Console.WriteLine(ex.Message);
+				await JSRuntime.InvokeVoidAsync("alert", ex.Message);
 			}
         }
 
 		protected async Task ValidSubmit()
 		{
+			if (DocStore.FileData == null)
+			{
+				await JSRuntime.InvokeVoidAsync("alert", "No file data.");
+				return;
+			}
 			IsLoadingSave = true;
 			string url = "";
 			
@@ -146,18 +152,32 @@ namespace SELVANO.Client.Pages.Documents
 			if (DoCreateActivity)
 			{
 				url = "api/activities";
-				await Http.PostAsJsonAsync(url, Activity);
+				if (!await PostChecked(url, Activity))
+					return;
+				DoCreateActivity = false;
 			}
 			url = "api/documentstores";
-			await Http.PostAsJsonAsync(url, DocStore);
+			if (!await PostChecked(url, DocStore))
+				return;
 			Document.Activity = (Guid)ActId;
 			url = "api/documents";
-			await Http.PostAsJsonAsync(url, Document);
+			if (!await PostChecked(url, Document))
+				return;
 			// Lets the parent reload its list after saving.
 			await DataChanged.InvokeAsync();
 			IsLoadingSave = false;
 			await CloseModal();
 			StateHasChanged();
+		}
+
+		private async Task<bool> PostChecked<T>(string url, T value)
+		{
+			var response = await Http.PostAsJsonAsync(url, value);
+			if (response.IsSuccessStatusCode)
+				return true;
+			IsLoadingSave = false;
+			await JSRuntime.InvokeVoidAsync("alert", $"{(int)response.StatusCode} {response.ReasonPhrase}");
+			return false;
 		}
 
 		private async Task Cancel()
