@@ -174,15 +174,18 @@ namespace SELVANO.Client.Pages.Editors.CompanyViews
                 }
 
                 var response = await Http.PutAsJsonAsync("/api/companyudef/{" + CompanyId + "}", companyUdefValues);
-                if (response == null)
+                if (!response.IsSuccessStatusCode)
                 {
-                    await Http.PostAsJsonAsync("/api/companyudef", companyUdefValues);
+                    response = await Http.PostAsJsonAsync("/api/companyudef", companyUdefValues);
                 }
                 
 
-                // This is raised only after the values are sent, so the parent can reload what it
+                // This is raised only after the values are stored, so the parent can reload what it
                 // shows.
-                await DataChanged.InvokeAsync();
+                if (response.IsSuccessStatusCode)
+                {
+                    await DataChanged.InvokeAsync();
+                }
             }
             IsLoadingSave = false;
             await CloseModal();
