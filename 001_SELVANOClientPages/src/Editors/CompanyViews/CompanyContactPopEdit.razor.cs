@@ -80,14 +80,27 @@ namespace SELVANO.Client.Pages.Editors.CompanyViews
             IsLoadingSave=true;
             // When CompanyId is "", nothing is sent and DataChanged is not raised; the dialog only
             // closes.
-            if (CompanyId!="")
+            try
             {
-                var response = await Http.PutAsJsonAsync($"/api/Companies/{company.ID}", company);
-                // The parent is notified only after the PUT's response has arrived.
-                await DataChanged.InvokeAsync();
+                if (CompanyId!="")
+                {
+                    var response = await Http.PutAsJsonAsync($"/api/Companies/{company.ID}", company);
+                    if (!response.IsSuccessStatusCode)
+                    {
+                        return;
+                    }
+                    // The parent is notified only after the PUT's response has arrived.
+                    await DataChanged.InvokeAsync();
+                }
             }
-            
-            IsLoadingSave = false;
+            catch (HttpRequestException)
+            {
+                return;
+            }
+            finally
+            {
+                IsLoadingSave = false;
+            }
             await CloseModal();
             StateHasChanged();
 
