@@ -109,6 +109,9 @@ namespace SELVANO.Client.Pages.Editors.CompanyViews
                 company.ID = Guid.NewGuid();
                 company.KAM = appData.CurrentEmployee.ID;
                 company.KAMNavigation = appData.CurrentEmployee;
+                // No custom field record exists yet, so the fields start empty.
+                companyUdefValues = new CompanyUdef { CompanyId = company.ID };
+                companyCustomFieldsWithValues = fields.GetUdefValues<CompanyUdef>(companyUdefValues, CompanyCustomFields);
             }
 
             if (CompanyId == "new")
@@ -303,8 +306,11 @@ namespace SELVANO.Client.Pages.Editors.CompanyViews
             // POST.
             if (CompanyId != "new" && CompanyId != "lead")
             {
-                await Http.PutAsJsonAsync<Company>($"/api/Companies/{company.ID}", company);
-                navigationManager.NavigateTo(appData.GetGoBackPage(), false);
+                var putResponse = await Http.PutAsJsonAsync<Company>($"/api/Companies/{company.ID}", company);
+                if (putResponse.IsSuccessStatusCode)
+                {
+                    navigationManager.NavigateTo(appData.GetGoBackPage(), false);
+                }
             }
             else
             {
@@ -718,7 +724,7 @@ namespace SELVANO.Client.Pages.Editors.CompanyViews
                 }
                 else
                 {
-                    RenderCustomFieldInput(builder, 7, field, value, null, "ww");
+                    RenderCustomFieldInput(builder, 7, field, new Field(), null, "ww");
                 }
                 builder.CloseElement();
                 builder.CloseElement();
