@@ -100,7 +100,14 @@ namespace SELVANO.Client.Pages.Editors.CompanyViews
             IsLoadingSave = true;
             if (CompanyId != "")
             {
-                await Http.PutAsJsonAsync($"/api/Companies/{company.ID}", company);
+                var response = await Http.PutAsJsonAsync($"/api/Companies/{company.ID}", company);
+                if (!response.IsSuccessStatusCode)
+                {
+                    // The modal stays open with the edits so the user can try again.
+                    IsLoadingSave = false;
+                    StateHasChanged();
+                    return;
+                }
                 // The parent is told only after the PUT call has returned, so it reloads after the
                 // save.
                 await DataChanged.InvokeAsync();
