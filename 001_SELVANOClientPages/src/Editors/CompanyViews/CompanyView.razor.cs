@@ -52,6 +52,7 @@ namespace SELVANO.Client.Pages.Editors.CompanyViews
         private CompanyDescriptionPopEdit companyDescriptionPopEdit { get; set; }
         private CreateDocumentDlg createDocumentDlg { get; set; }
         private string leadsourcename = "";
+        private string loadedCompanyId;
         private CrmModule module { get; set; }
         private bool econ { get; set; } = false;
         private bool ucon { get; set; } = false;
@@ -67,6 +68,7 @@ namespace SELVANO.Client.Pages.Editors.CompanyViews
         /// </summary>
         protected override async Task OnInitializedAsync()
         {
+            loadedCompanyId = CompanyId;
             company = await Http.GetFromJsonAsync<Company>("/api/Companies/" + CompanyId);
 
             companyCustomFieldsWithValues = new List<Field>();
@@ -121,20 +123,22 @@ namespace SELVANO.Client.Pages.Editors.CompanyViews
             if (appData.LeadSourceCache == null) appData.LeadSourceCache = await Http.GetFromJsonAsync<LeadSource[]>("api/leadsource");
 
             // FirstOrDefault returns null when the company's lead source id is not in the cache,
-            // and reading .name on that null throws.
+            // and the name is then left null.
             if (company.Leadsource != null)
-                leadsourcename = appData.LeadSourceCache.FirstOrDefault(a => a.id.Equals(company.Leadsource)).name;
+                leadsourcename = appData.LeadSourceCache.FirstOrDefault(a => a.id.Equals(company.Leadsource))?.name;
 
         }
 
         /// <summary>
         /// Runs after OnInitializedAsync has finished on first load, so company is the fetched
         /// record here. On a later parameter change, such as navigating to another company through
-        /// the same route, OnInitializedAsync does not run again, so company still holds the
-        /// previous record.
+        /// the same route, OnInitializedAsync does not run again by itself, so OnParametersSetAsync
+        /// runs it for the new id first.
         /// </summary>
         protected override void OnParametersSet()
         {
+            if (CompanyId != loadedCompanyId)
+                return;
             appData.crmContext.company = company;
             appData.AddToHistory("company", company.ID, company.Name + " " + company.Department);
             pageTitle = company.Name;
@@ -165,6 +169,16 @@ namespace SELVANO.Client.Pages.Editors.CompanyViews
                 {
                     this.bc = true;
                 }
+            }
+        }
+
+        protected override async Task OnParametersSetAsync()
+        {
+            if (CompanyId != loadedCompanyId)
+            {
+                leadsourcename = "";
+                await OnInitializedAsync();
+                OnParametersSet();
             }
         }
 
@@ -214,7 +228,7 @@ namespace SELVANO.Client.Pages.Editors.CompanyViews
             companyUdefValues = await Http.GetFromJsonAsync<CompanyUdef>("api/companyudef/{" + CompanyId + "}");
             companyCustomFieldsWithValues = fields.GetUdefValues(companyUdefValues, CompanyCustomFields);
             if (company.Leadsource != null)
-                leadsourcename = appData.LeadSourceCache.FirstOrDefault(a => a.id.Equals(company.Leadsource)).name;
+                leadsourcename = appData.LeadSourceCache.FirstOrDefault(a => a.id.Equals(company.Leadsource))?.name;
             else leadsourcename = "";
         }
 
