@@ -110,7 +110,7 @@ namespace SELVANO.Client.Pages.Editors.ContactViews
                 }
             }
                 var response = await Http.PutAsJsonAsync<ContactUdef>("/api/contactudef/{" + ContactId + "}", contactUdefValues);
-                if (response == null)
+                if (!response.IsSuccessStatusCode)
                 {
                     await Http.PostAsJsonAsync<ContactUdef>("/api/contactudef", contactUdefValues);
                 }
