@@ -82,6 +82,10 @@ namespace SELVANO.Client.Pages.Editors.ContactViews
             // The Save button shows a spinner while this is true; the awaits below give the page a
             // chance to render it.
             IsLoadingSave = true;
+            if (!string.IsNullOrEmpty(textToAdd))
+            {
+                textChanged();
+            }
             if (ContactId != "")
             {
                 await Http.PutAsJsonAsync($"/api/contacts/{contact.ID}", contact);
@@ -168,9 +172,10 @@ namespace SELVANO.Client.Pages.Editors.ContactViews
             builder.OpenComponent<EditForm>(28);
             builder.AddAttribute(29, "Model", (object)contact);
             builder.AddAttribute(30, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, ValidSubmit));
+            builder.AddAttribute(31, "OnInvalidSubmit", EventCallback.Factory.Create<EditContext>(this, InvalidFormSubmitted));
             // The EditContext argument is not used. BuildForm reads the component's fields
             // directly.
-            builder.AddAttribute(31, "ChildContent", (RenderFragment<EditContext>)(context => formBuilder => BuildForm(formBuilder)));
+            builder.AddAttribute(32, "ChildContent", (RenderFragment<EditContext>)(context => formBuilder => BuildForm(formBuilder)));
             builder.CloseComponent();
             builder.CloseElement();
 
