@@ -302,11 +302,11 @@ public partial class OpportunityLineEdit
     {
         if (!args.Value.HasValue) args.Value = 0;
 
-        // The entered amount is subtracted from the current net, and the unit price is then
-        // derived back from it. For example, net 200, quantity 2 and discount 20 give net 180 and
-        // unit price 90.
-        opportunityLine.PriceNet = opportunityLine.PriceNet - args.Value;
-        opportunityLine.UnitPrice = opportunityLine.PriceNet / opportunityLine.Quantity;
+        // The entered amount is subtracted from the list price times quantity, and the unit price
+        // is then derived back from it. For example, net 200, quantity 2 and discount 20 give net
+        // 180 and unit price 90.
+        opportunityLine.PriceNet = opportunityLine.UnitPriceOrigin * opportunityLine.Quantity - args.Value;
+        opportunityLine.UnitPrice = opportunityLine.Quantity == 0 ? opportunityLine.UnitPrice : opportunityLine.PriceNet / opportunityLine.Quantity;
         opportunityLine.DiscountAsPercent = (opportunityLine.UnitPriceOrigin - opportunityLine.UnitPrice) / opportunityLine.UnitPriceOrigin;
         opportunityLine.Tax = opportunityLine.PriceNet * opportunityLine.TaxPercent;
         opportunityLine.Price = opportunityLine.PriceNet + opportunityLine.Tax;        
@@ -357,7 +357,7 @@ public partial class OpportunityLineEdit
 
         // Net is split back into a unit price and a discount. For example, net 180, quantity 2 and
         // list price 100 give unit price 90, discount 20 and fraction 0.1.
-        opportunityLine.UnitPrice = args.Value / opportunityLine.Quantity;
+        opportunityLine.UnitPrice = opportunityLine.Quantity == 0 ? opportunityLine.UnitPrice : args.Value / opportunityLine.Quantity;
         opportunityLine.Discount = opportunityLine.UnitPriceOrigin * opportunityLine.Quantity - args.Value;
         opportunityLine.DiscountAsPercent = (opportunityLine.UnitPriceOrigin - opportunityLine.UnitPrice) / opportunityLine.UnitPriceOrigin;
         opportunityLine.Tax = args.Value * opportunityLine.TaxPercent;
@@ -441,7 +441,7 @@ public partial class OpportunityLineEdit
             opportunityLine.Tax = opportunityLine.PriceNet * opportunityLine.TaxPercent;
         else opportunityLine.Tax = 0;
 
-        opportunityLine.Price = row.Price1 + (row.Price1 * row.PricelistNavigation.TaxPercent);
+        opportunityLine.Price = opportunityLine.PriceNet + opportunityLine.Tax;
         try
         {
             // If the request fails or returns null, whatever is already in ProductUdefInfo is kept
@@ -474,16 +474,18 @@ public partial class OpportunityLineEdit
         if(opportunityLine.Alternative < 0)
             opportunityLine.Alternative = 0;
         // The id "new" means POST, and any other id means PUT. DataChanged is raised after either
-        // so the caller can reload.
+        // succeeds so the caller can reload.
         if (OpportunityLineId != "new")
         {
-            await Http.PutAsJsonAsync<OpportunityLine>($"/api/opportunitylines/{opportunityLine.ID}", opportunityLine);
+            var putResult = await Http.PutAsJsonAsync<OpportunityLine>($"/api/opportunitylines/{opportunityLine.ID}", opportunityLine);
+            if (!putResult.IsSuccessStatusCode) { IsLoadingSave = false; return; }
             await DataChanged.InvokeAsync();
         }
         else
         {
             string url = $"api/opportunitylines";
             var result = await Http.PostAsJsonAsync<OpportunityLine>(url, opportunityLine);
+            if (!result.IsSuccessStatusCode) { IsLoadingSave = false; return; }
             await DataChanged.InvokeAsync();
         }
         IsLoadingSave = false;
