@@ -119,10 +119,7 @@ namespace SELVANO.Client.Pages.Editors.OpportunityViews
             }
             // On a missing opportunity this line is still reached after the navigation call, so it
             // depends on opportunity not being null.
-            if (opportunity.Closed == true)
-            {
-                opportunityclosed = true;
-            }
+            opportunityclosed = opportunity.Closed == true;
             await RefreshDetails();
         }
         /// <summary>
@@ -274,12 +271,14 @@ namespace SELVANO.Client.Pages.Editors.OpportunityViews
             {
                 IsWon = opportunity.SalesStageNavigation.EqualsWon;
             }
+            CurrentQuoteNumber = String.Empty;
+            FutureOrderNumber = String.Empty;
             var response = await Http.GetAsync("api/quotes/byopportunity/" + OpportunityId);
             if (response.IsSuccessStatusCode)
             {
                 Quote quote = await response.Content.ReadFromJsonAsync<Quote>();
-                // An empty ID means no quote exists. In that case the previous quote and order
-                // numbers are kept.
+                // An empty ID means no quote exists. In that case the quote and order numbers
+                // stay empty.
                 if (quote.ID != Guid.Empty)
                 {
                     CurrentQuoteNumber = quote.QuoteNumber;
@@ -325,7 +324,7 @@ namespace SELVANO.Client.Pages.Editors.OpportunityViews
                     if (opportunity.AcceptReason != null)
                     {
                         var _reason = appData.OpportunityAcceptReasonCache.FirstOrDefault(r => r.ID.Equals(opportunity.AcceptReason));
-                        GetWonLostReasonText = _reason.Reason.ToString();
+                        GetWonLostReasonText = _reason?.Reason.ToString() ?? string.Empty;
                     }
                 }
                 if (opportunity.SalesStageNavigation.EqualsLost)
@@ -333,7 +332,7 @@ namespace SELVANO.Client.Pages.Editors.OpportunityViews
                     if (opportunity.RejectReason != null)
                     {
                         var _reason = appData.OpportunityRejectReasonCache.FirstOrDefault(r => r.ID.Equals(opportunity.RejectReason));
-                        GetWonLostReasonText = _reason.Reason.ToString();
+                        GetWonLostReasonText = _reason?.Reason.ToString() ?? string.Empty;
                     }
                 }
             }
@@ -429,7 +428,10 @@ namespace SELVANO.Client.Pages.Editors.OpportunityViews
             newSalesStage = null;
             Console.WriteLine(" After Guid = '" + newSalesStage.ToString() + "'");
 
-            opportunity.OpportunityNumber = FutureOrderNumber;
+            if (!string.IsNullOrEmpty(FutureOrderNumber))
+            {
+                opportunity.OpportunityNumber = FutureOrderNumber;
+            }
             await Http.PutAsJsonAsync($"/api/opportunities/{opportunity.ID}", opportunity);
             // Fixed two-second pause before the dialogs close and the data is read back.
             await Task.Delay(2000);
