@@ -159,11 +159,13 @@ namespace SELVANO.Client.Pages.Editors.ProjectViews
                         
                     }
                 }
-                if ((await Http.PutAsJsonAsync<ProjectUdef>("/api/projectudef/{"+ProjectId+"}", projectUdefValues))==null)
-                    await Http.PostAsJsonAsync<ProjectUdef>("/api/projectudef", projectUdefValues);
+                var response = await Http.PutAsJsonAsync<ProjectUdef>("/api/projectudef/{"+ProjectId+"}", projectUdefValues);
+                if (!response.IsSuccessStatusCode)
+                    response = await Http.PostAsJsonAsync<ProjectUdef>("/api/projectudef", projectUdefValues);
 
                 // Tells the parent page the values were saved so it can refresh.
-                await DataChanged.InvokeAsync();
+                if (response.IsSuccessStatusCode)
+                    await DataChanged.InvokeAsync();
             }
 
             IsLoadingBasicSave = false;
