@@ -51,7 +51,12 @@ namespace SELVANO.Client.Pages.Editors.ProjectViews
             // Without an id nothing is saved and the parent is not notified.
             if (ProjectId != "")
             {
-               await Http.PutAsJsonAsync($"/api/projects/{project.ID}", project);
+               var response = await Http.PutAsJsonAsync($"/api/projects/{project.ID}", project);
+               if (!response.IsSuccessStatusCode)
+               {
+                   IsLoadingBasicSave = false;
+                   return;
+               }
                await DataChanged.InvokeAsync();
             }
             IsLoadingBasicSave = false;
