@@ -58,7 +58,13 @@ public partial class ProjectDescriptionPopEdit : ComponentBase
         // With no project id set, nothing is saved or reported to the caller.
         if (ProjectId != "")
         {
-            await Http.PutAsJsonAsync($"/api/projects/{project.ID}", project);
+            var response = await Http.PutAsJsonAsync($"/api/projects/{project.ID}", project);
+            if (!response.IsSuccessStatusCode)
+            {
+                IsLoadingSave = false;
+                StateHasChanged();
+                return;
+            }
             await DataChanged.InvokeAsync();
         }
 
