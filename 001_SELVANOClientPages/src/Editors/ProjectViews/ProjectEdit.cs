@@ -256,7 +256,8 @@ namespace SELVANO.Client.Pages.Editors.ProjectViews
             if (ProjectId != "new")
             {
                 var teest =  await Http.PutAsJsonAsync($"/api/projects/{project.ID}", project);
-                navigationManager.NavigateTo(appData.GetGoBackPage());
+                if (teest.IsSuccessStatusCode)
+                    navigationManager.NavigateTo(appData.GetGoBackPage());
             }
             else
             {
