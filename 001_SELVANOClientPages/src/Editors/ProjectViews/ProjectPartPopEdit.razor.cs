@@ -29,6 +29,8 @@ namespace SELVANO.Client.Pages.Editors.ProjectViews
                 // it to the same PUT route.
                 ppart.ID = default(Guid);
                 ppart.Project = Guid.Parse(projectid);
+                IsVisible = true;
+                StateHasChanged();
             }
             else
             {
