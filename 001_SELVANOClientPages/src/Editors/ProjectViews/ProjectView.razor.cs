@@ -53,11 +53,13 @@ namespace SELVANO.Client.Pages.Editors.ProjectViews
         private CreateDocumentDlg? createDocumentDlg;
 
         [Parameter] public string ProjectId { get; set; }
+        private string loadedUdefProjectId;
         private int TabIndex { get; set; }
         private SfTab tabControl { get;  set; }
         #region Load Data
         protected override async Task OnInitializedAsync()
         {
+            loadedUdefProjectId = ProjectId;
             projectCustomFieldsWithValues = new List<Field>();
             var customtabsResponse = await Http.GetFromJsonAsync<CustomTabs[]>("api/CustomTabs");
             var customFieldsResponse = await Http.GetFromJsonAsync<CustomFields[]>("api/customfields");
@@ -109,8 +111,12 @@ namespace SELVANO.Client.Pages.Editors.ProjectViews
         protected override async Task OnParametersSetAsync()
         {
             // Runs on every parameter change, so moving to another project id reloads the project
-            // and pushes a new history entry. The udef values and custom fields are loaded only
-            // once per component instance, in OnInitializedAsync.
+            // and pushes a new history entry. The udef values and custom fields are loaded in
+            // OnInitializedAsync, which is run again here when the project id has changed.
+            if (loadedUdefProjectId != ProjectId)
+            {
+                await OnInitializedAsync();
+            }
             ShowProjectNumber = appData.UseSequence.UseInProject;
             // The braces are part of the URL, so the request path carries the id wrapped in "{"
             // and "}".
