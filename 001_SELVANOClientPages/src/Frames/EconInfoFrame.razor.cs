@@ -136,6 +136,8 @@ namespace SELVANO.Client.Pages.Frames
             }
             catch (HttpRequestException e)
             {
+                companyAccount = null;
+                message = e.Message;
             }
 
             if (companyAccount != null)
@@ -143,6 +145,10 @@ namespace SELVANO.Client.Pages.Frames
                 // The debtor number is sent as a parameter on every invoice request the grid
                 // makes.
                 InvoiceQuery = new Query().AddParams("DebtorNumber", System.Web.HttpUtility.UrlEncode(companyAccount.DebtorNumber));
+            }
+            else
+            {
+                InvoiceQuery = new Query().AddParams("DebtorNumber", string.Empty);
             }
 
 
