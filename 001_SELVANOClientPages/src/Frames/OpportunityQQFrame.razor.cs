@@ -72,7 +72,12 @@ namespace SELVANO.Client.Pages.Frames
             if (Args.RequestType.Equals(Syncfusion.Blazor.Grids.Action.Save))
             {
                 // Sends the whole edited row to the server, keyed by its ID.
-                await Http.PutAsJsonAsync("/api/opportunityqqs/" + Args.Data.ID.ToString(), Args.Data);
+                var response = await Http.PutAsJsonAsync("/api/opportunityqqs/" + Args.Data.ID.ToString(), Args.Data);
+                if (!response.IsSuccessStatusCode)
+                {
+                    // Keeps the row in edit mode so the change is not replaced by the server's copy.
+                    Args.Cancel = true;
+                }
             }
         }
 

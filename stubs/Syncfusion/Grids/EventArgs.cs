@@ -50,6 +50,7 @@ namespace Syncfusion.Blazor.Grids
     public class ActionEventArgs<T>
     {
         public Action RequestType { get; set; }
+        public bool Cancel { get; set; }
         public T Data { get; set; }
     }
 }

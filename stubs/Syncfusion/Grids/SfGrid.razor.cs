@@ -763,8 +763,16 @@ namespace Syncfusion.Blazor.Grids
             {
                 GridData.SetValue(row, value.Key, value.Value);
             }
+            var index = editIndex;
             editIndex = null;
-            await RaiseAsync(e => e.OnActionBegin, new ActionEventArgs<TValue> { RequestType = Action.Save, Data = row });
+            var begin = new ActionEventArgs<TValue> { RequestType = Action.Save, Data = row };
+            await RaiseAsync(e => e.OnActionBegin, begin);
+            if (begin.Cancel)
+            {
+                // A cancelled save keeps the row in edit mode with the values typed.
+                editIndex = index;
+                return;
+            }
             await RaiseAsync(e => e.OnActionComplete, new ActionEventArgs<TValue> { RequestType = Action.Save, Data = row });
         }
 
