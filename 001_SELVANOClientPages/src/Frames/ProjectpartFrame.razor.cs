@@ -104,7 +104,7 @@ namespace SELVANO.Client.Pages.Frames
 			}
 			// Any failure while loading custom fields or values leads here. A blank value record
 			// is created for the first participant and read back so its field list can be built.
-			if (fetchValues == 1)
+			if (fetchValues == 1 && ppart.Length > 0)
 			{
 				ProjectPartUdef newUdef = new() { ProjectPartId = ppart[0].ID };
 				await Http.PostAsJsonAsync("api/projectpartudef", newUdef);
@@ -140,13 +140,24 @@ namespace SELVANO.Client.Pages.Frames
 		}
 
 		/// <summary>
-		/// Only the participant rows are reloaded and the grid redrawn. Lookups, custom-field
-		/// values and the company and contact objects fetched in OnParametersSetAsync are not
+		/// Only the participant rows and their company and contact objects are reloaded and the
+		/// grid redrawn. Lookups and custom-field values fetched in OnParametersSetAsync are not
 		/// fetched again here.
 		/// </summary>
 		public async Task RefreshAsync()
 		{
 			ppart = await Http.GetFromJsonAsync<ProjectPart[]>("api/ProjectPart/project/" + ParentId);
+			foreach (var part in ppart)
+			{
+				if (part.Company != null)
+				{
+					part.CompanyNavigation = await Http.GetFromJsonAsync<Company>(@$"api/companies/{part.Company}");
+				}
+				if (part.Contact != null)
+				{
+					part.ContactNavigation = await Http.GetFromJsonAsync<Contact>(@$"api/contacts/{part.Contact}");
+				}
+			}
 			// Grid is set by the reference capture at the end of the grid component, so it is only
 			// available once ColumnsLoaded has let the grid render.
 			await Grid.Refresh();
@@ -168,7 +179,7 @@ namespace SELVANO.Client.Pages.Frames
 
 		/// <summary>
 		/// Looks up the stored custom-field values for one participant. When none exist, it posts
-		/// an empty record for that participant, reads it back and builds the field list from it.
+		/// an empty record for that participant, caches it and builds the field list from it.
 		/// </summary>
 		public void FindUdef(Guid id)
 		{
@@ -177,22 +188,9 @@ namespace SELVANO.Client.Pages.Frames
 			if (projectPartUdefValues == null)
 			{
 				ProjectPartUdef newUdef = new() { ProjectPartId = id };
-
-				Task.Run(async () =>
-				{
-					return await Http.PostAsJsonAsync("api/projectpartudef", newUdef);
-				});
-				var udefGetter = Task.Run(async () =>
-				{
-					return await Http.GetFromJsonAsync<ProjectPartUdef>("api/projectpartudef/" + id.ToString());
-				});
-
-				var udef = udefGetter.Result;
-				if (udef != null)
-				{
-					projectPartUdefValues = udef;
-					projectPartCustomFieldsWithValues = fields.GetUdefValues(projectPartUdefValues, ProjectPartCustomFields);
-				}
+				udefValuesList.Add(newUdef);
+				projectPartUdefValues = newUdef;
+				_ = Http.PostAsJsonAsync("api/projectpartudef", newUdef);
 			}
 			// This always recomputes the shared field list for the participant just looked up. The
 			// list is overwritten for every row, so callers must read it straight after this call.
