@@ -225,6 +225,7 @@ namespace SELVANO.Client.Pages.Management.ProductMgmt
             exportProperties.Columns = lst;
             await Grid.ExportToExcelAsync(exportProperties);
             ExportingToExcel = false;
+            StateHasChanged();
         }
 
         public void CloseUpload()
@@ -260,6 +261,7 @@ namespace SELVANO.Client.Pages.Management.ProductMgmt
             bool result = await this.dialogService.ConfirmAsync("Are you sure that you want to remove all products from pricelist ?");
             if (result)
             {
+                pricelistId = pricelist.ID;
                 await Http.DeleteAsync("api/prices/removeall/" + pricelistId.ToString());
             }
             await Refresh();
