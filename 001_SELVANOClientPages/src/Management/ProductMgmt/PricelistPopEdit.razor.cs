@@ -43,13 +43,14 @@ namespace SELVANO.Client.Pages.Management.ProductMgmt
                 try
                 {
                     Pricelist pl = await Http.GetFromJsonAsync<Pricelist>("/api/pricelists/" + PricelistId);
-                    // Assigned only after a successful load; if the load fails, the previous
-                    // pricelist stays and the dialog still opens.
+                    // Assigned only after a successful load; if the load fails, the dialog
+                    // is not opened.
                     pricelist = pl;
                 }
                 catch (Exception x)
                 {
                     await dialogService.AlertAsync(x.ToString() + ";Alert");
+                    return;
                 }
             }
             else
@@ -85,7 +86,12 @@ namespace SELVANO.Client.Pages.Management.ProductMgmt
         {
             if (PricelistId != "new")
             {
-                await Http.PutAsJsonAsync<Pricelist>($"/api/pricelists/{pricelist.ID}", pricelist);
+                var putResponse = await Http.PutAsJsonAsync<Pricelist>($"/api/pricelists/{pricelist.ID}", pricelist);
+                if (!putResponse.IsSuccessStatusCode)
+                {
+                    await dialogService.AlertAsync("Error on Save.;Alert");
+                    return;
+                }
                 await DataChanged.InvokeAsync();
             }
             else
@@ -98,7 +104,10 @@ namespace SELVANO.Client.Pages.Management.ProductMgmt
                     IsVisible = false;
                 }
                 else
+                {
                     await dialogService.AlertAsync("Error on Save.;Alert");
+                    return;
+                }
             }
             IsVisible = false;
             StateHasChanged();
