@@ -107,7 +107,7 @@ namespace SELVANO.Client.Pages.Management.ProductMgmt
         /// productList and documentStoreList only feed the image column. The grid rows themselves
         /// come from the OData address.
         /// </summary>
-        protected async override void OnInitialized()
+        protected override async Task OnInitializedAsync()
         {
             products = await Http.GetFromJsonAsync<Product[]>("api/products");
 
@@ -221,10 +221,11 @@ namespace SELVANO.Client.Pages.Management.ProductMgmt
             {
 
                 var newUdef = new ProductUdef() { ProductId = id };
-                // The new record is posted without waiting, and the read below blocks on its own
-                // request.
-                _ = Task.Run(async () => { return await Http.PostAsJsonAsync("api/productudef", newUdef); });
-                var checkUdef = Task.Run(async () => { return await Http.GetFromJsonAsync<ProductUdef>("api/productudef/" + id); }).Result;
+                // The new record is cached at once and stored in the background, so later renders
+                // reuse it instead of posting again.
+                udefValuesList.Add(newUdef);
+                _ = CreateUdef(newUdef);
+                var checkUdef = newUdef;
 
                 if (checkUdef != null)
                 {
@@ -237,6 +238,21 @@ namespace SELVANO.Client.Pages.Management.ProductMgmt
             // Runs in both branches, so the values come from either the cached or the newly read
             // record.
             productCustomFieldsWithValues = fields.GetUdefValues<ProductUdef>(productUdefValues, ProductCustomFields);
+        }
+
+        private async Task CreateUdef(ProductUdef newUdef)
+        {
+            await Http.PostAsJsonAsync("api/productudef", newUdef);
+            var stored = await Http.GetFromJsonAsync<ProductUdef>("api/productudef/" + newUdef.ProductId);
+            if (stored != null)
+            {
+                int index = udefValuesList.IndexOf(newUdef);
+                if (index >= 0)
+                {
+                    udefValuesList[index] = stored;
+                }
+                StateHasChanged();
+            }
         }
 
         /// <summary>
