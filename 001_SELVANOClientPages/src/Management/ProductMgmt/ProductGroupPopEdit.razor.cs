@@ -68,13 +68,20 @@ namespace SELVANO.Client.Pages.Management.ProductMgmt
             if (ProductGroupId != "new")
             {
                 //by convention, we pass the id as the first item, then the record to be updated
-                await Http.PutAsJsonAsync($"/api/productgroups/{productGroup.ID}", productGroup);
+                var updateResult = await Http.PutAsJsonAsync($"/api/productgroups/{productGroup.ID}", productGroup);
 
-                //invoke the data changed event for the parent to refresh
-                await DataChanged.InvokeAsync(null);
+                if (updateResult.IsSuccessStatusCode == true)
+                {
+                    //invoke the data changed event for the parent to refresh
+                    await DataChanged.InvokeAsync(null);
 
-                //close the parent popup
-                IsVisible = false;
+                    //close the parent popup
+                    IsVisible = false;
+                }
+                else
+                {
+                    await dialogService.ShowDialog<string>("alert-dialog", "Error on Save." + ";Alert");
+                }
             }
             else
             {
