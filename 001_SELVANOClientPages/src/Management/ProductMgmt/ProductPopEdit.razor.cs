@@ -118,6 +118,14 @@ namespace SELVANO.Client.Pages.Management.ProductMgmt
                 catch (Exception ex)
                 {
                     Console.WriteLine("Error: " + ex.Message);
+                    // Only a failed product load closes the editor; a missing image still lets
+                    // the product open.
+                    if (product?.ID.ToString() != ProductId)
+                    {
+                        IsVisible = false;
+                        StateHasChanged();
+                        return;
+                    }
                 }
                 try
                 {
@@ -222,7 +230,6 @@ namespace SELVANO.Client.Pages.Management.ProductMgmt
         {
             addOrUpdated = true;
             string url = "";
-            if (ProductId != "new")
             {
                 if (productCustomFieldsWithValues.Count > 0)
                 {
@@ -261,10 +268,12 @@ namespace SELVANO.Client.Pages.Management.ProductMgmt
                     }
                     // The POST fallback runs only if PutAsJsonAsync returns null. A failed status
                     // code still counts as a completed PUT.
-                    if (await Http.PutAsJsonAsync("/api/productudef/{" + ProductId + "}", productUdefValues) == null)
+                    if (await Http.PutAsJsonAsync("/api/productudef/{" + (ProductId != "new" ? ProductId : product.ID.ToString()) + "}", productUdefValues) == null)
                     { await Http.PostAsJsonAsync("/api/productudef", productUdefValues); }
                 }
-
+            }
+            if (ProductId != "new")
+            {
                 // Insert documentstore if new.
                 if (DocStore.FileData != null && product.DocumentStoreId == null)
                 {
