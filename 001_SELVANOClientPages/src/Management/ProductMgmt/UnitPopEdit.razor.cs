@@ -52,9 +52,16 @@ namespace SELVANO.Client.Pages.Management.ProductMgmt
         {
             if (UnitId != "new")
             {
-                await Http.PutAsJsonAsync($"/api/units/{unit.ID}", unit);
-                await DataChanged.InvokeAsync();
-                IsVisible = false;
+                var r = await Http.PutAsJsonAsync($"/api/units/{unit.ID}", unit);
+                if (r.IsSuccessStatusCode == false)
+                {
+                    await dialogService.ShowDialog<string>("alert-dialog", "Unable to save changes.;Error on save");
+                }
+                else
+                {
+                    await DataChanged.InvokeAsync();
+                    IsVisible = false;
+                }
             }
             else
             {
