@@ -43,11 +43,13 @@ public partial class MergeCompaniesView : ComponentBase
         {
             // Save the kept company, including edits made in the cards, before the merge call, so
             // the merge works on the saved version.
-            await http.PutAsJsonAsync("api/Companies/" + StayingCompany.ID, StayingCompany);
+            var saveResponse = await http.PutAsJsonAsync("api/Companies/" + StayingCompany.ID, StayingCompany);
+            if (!saveResponse.IsSuccessStatusCode) return;
             // Both IDs go in the query string, e.g.
             // api/Companies/MergeCompanies?stayingCompany=5&redundantCompany=9.
             var uriSegment = new Url("api/Companies/MergeCompanies").SetQueryParam("stayingCompany", StayingCompany.ID).SetQueryParam("redundantCompany", RedundantCompany.ID);
-            await http.DeleteAsync((string)uriSegment);
+            var mergeResponse = await http.DeleteAsync((string)uriSegment);
+            if (!mergeResponse.IsSuccessStatusCode) return;
             appData.CompaniesToMerge.Clear();
             navigationManager.NavigateTo($"/company/view/{StayingCompany.ID}");
         }
