@@ -88,6 +88,8 @@ namespace SELVANO.Client.Pages.Reports
                     Report.Roles = "Admin;" + Report.Roles;
 
                 var response1 = await Http.PutAsJsonAsync($"/api/reports/" + Report.ID, Report);
+                if (!response1.IsSuccessStatusCode)
+                    return;
             }
             // The parent is notified on every save, including when the report id is empty and
             // nothing was sent.
