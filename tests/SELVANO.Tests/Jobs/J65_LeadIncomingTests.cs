@@ -81,8 +81,8 @@ namespace SELVANO.Tests.Jobs
             LeadInfo lead = Leadhandler.ConvertMailToLead(rules, SampleMail);
 
             Assert.Equal("Jane Doe", lead.contactname);
-            // A prefix at the very start of the mail counts as not found: the rule keeps its value.
-            Assert.Equal("kept", lead.companyname);
+            // A prefix at the very start of the mail is found like any other.
+            Assert.Equal("Name: Jane Doe", lead.companyname);
             Assert.Equal("From the web form", lead.notes);
             Assert.Null(lead.owner);
             Assert.Equal("Web", lead.leadsource);

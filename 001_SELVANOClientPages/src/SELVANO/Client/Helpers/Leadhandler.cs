@@ -27,9 +27,8 @@ namespace SELVANO.Client.Helpers
                         var startindex = 0;
                         var endindex = 0;
                         startindex = mailbody.IndexOf(cm.prefix);
-                        // A prefix found at index 0 counts as not found, so a value at the very
-                        // start of the body is never captured.
-                        if (startindex > 0)
+                        // A negative index means the prefix was not found, so nothing is captured.
+                        if (startindex >= 0)
                         {
                             mailbody = mailbody.Substring(startindex + cm.prefix.Length);
                             endindex = mailbody.IndexOf(cm.postfix);
