@@ -84,11 +84,11 @@ namespace SELVANO.Client.Pages.Selectors
         {
             if(args.Value.ToString() == "")
             {
-                // Unlike the clear button, clearing by typing raises only CampaignIdChanged;
-                // DataChanged is not invoked, so a parent listening only to DataChanged is not
-                // told.
-                await CampaignIdChanged.InvokeAsync(null);
+                // As with the clear button, the shown name is reset first and clearing by typing
+                // raises both CampaignIdChanged and DataChanged.
                 DisplayCampaignName = "";
+                await CampaignIdChanged.InvokeAsync(null);
+                await DataChanged.InvokeAsync(null);
             }
             else
             {
