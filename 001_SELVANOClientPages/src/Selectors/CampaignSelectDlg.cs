@@ -298,7 +298,8 @@ namespace SELVANO.Client.Pages.Selectors
             // server round trip.
             builder.AddAttribute(4, "DataSource", appData.CampaignRecentCache);
             builder.AddAttribute(5, "AllowSorting", true);
-            builder.AddAttribute(6, "ChildContent", (RenderFragment)(grid =>
+            builder.AddAttribute(6, "AllowFiltering", true);
+            builder.AddAttribute(7, "ChildContent", (RenderFragment)(grid =>
             {
                 grid.OpenComponent<SfSpinner>(0);
                 grid.AddAttribute(1, "Visible", IsLoading);
@@ -354,9 +355,9 @@ namespace SELVANO.Client.Pages.Selectors
             }));
             builder.CloseComponent();
 
-            // Sequence 7 follows the recent grid, which took 0 to 6, so the buttons take 7 to 13;
+            // Sequence 8 follows the recent grid, which took 0 to 7, so the buttons take 8 to 14;
             // any attribute added to the grid must move this start.
-            RenderDialogButtons(builder, 7);
+            RenderDialogButtons(builder, 8);
         }
 
         /// <summary>
