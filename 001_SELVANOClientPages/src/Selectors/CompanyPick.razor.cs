@@ -614,7 +614,7 @@ namespace SELVANO.Client.Pages.Selectors
                         // The initial filter refers to the hidden Entity column, so that column
                         // must stay declared below.
                         filterColumns.AddAttribute(258, "Field", "Entity");
-                        filterColumns.AddAttribute(259, "Operator", Operator.IsNotNull);
+                        filterColumns.AddAttribute(259, "Operator", Operator.Equal);
                         filterColumns.AddAttribute(260, "Predicate", "and");
                         filterColumns.AddAttribute(261, "Value", (object)companyString);
                         filterColumns.CloseComponent();
