@@ -43,6 +43,7 @@ namespace SELVANO.Client.Pages.Selectors
         SfDialog PickDlg;
         public bool ShowPickDialog { get; set; } = false;
         SfGrid<InfoPickContact> GridInfoPick;
+        private readonly Query ActiveQuery = new Query().Where("IsActive", "equal", true);
 
         private bool IsInitialized { get; set; }
         private bool IsInitialRender { get; set; }
@@ -95,9 +96,9 @@ namespace SELVANO.Client.Pages.Selectors
         }
 
         /// <summary>
-        /// The server only returns active tags. This throws if Http.BaseAddress is null.
+        /// Only active tags are requested, through the grid query. This throws if Http.BaseAddress is null.
         /// </summary>
-        string GetOdataAddress() => Http.BaseAddress.AbsoluteUri + "odata/odinfopickcontacts?$filter=IsActive eq true";
+        string GetOdataAddress() => Http.BaseAddress.AbsoluteUri + "odata/odinfopickcontacts";
 
         /// <summary>
         /// Sequence numbers must stay constant for each source position, because the renderer
@@ -159,6 +160,7 @@ namespace SELVANO.Client.Pages.Selectors
                     content.AddAttribute(40, "AllowPaging", true);
                     content.AddAttribute(41, "AllowFiltering", true);
                     content.AddAttribute(42, "AllowSorting", true);
+                    content.AddAttribute(84, "Query", ActiveQuery);
                     content.AddAttribute(43, "ChildContent", (RenderFragment)(grid =>
                     {
                         // The data manager is only added after the drop-down button has been

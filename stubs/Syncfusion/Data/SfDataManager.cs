@@ -35,14 +35,15 @@ namespace Syncfusion.Blazor.Data
             Host?.SetDataManager(this);
         }
 
-        // GETs Url with the OData options, the URL's own $filter AND-combined with a new one, and the Query params appended.
+        // GETs Url with the OData options, the URL's own $filter AND-combined with a new one and the Query's conditions, and the Query params appended.
         internal async Task<DataResult<T>> ReadAsync<T>(HttpClient http, Query query, string odataOptions)
         {
             var url = Url ?? "";
             var qIndex = url.IndexOf('?');
             var path = qIndex < 0 ? url : url.Substring(0, qIndex);
             var parts = (qIndex < 0 ? "" : url.Substring(qIndex + 1)).Split('&', StringSplitOptions.RemoveEmptyEntries).ToList();
-            foreach (var option in (odataOptions ?? "").Split('&', StringSplitOptions.RemoveEmptyEntries))
+            var filters = query?.Filters.Select(f => "$filter=" + Uri.EscapeDataString(f)) ?? Enumerable.Empty<string>();
+            foreach (var option in (odataOptions ?? "").Split('&', StringSplitOptions.RemoveEmptyEntries).Concat(filters))
             {
                 var existing = option.StartsWith("$filter=", StringComparison.OrdinalIgnoreCase)
                     ? parts.FindIndex(p => p.StartsWith("$filter=", StringComparison.OrdinalIgnoreCase)) : -1;
