@@ -48,6 +48,8 @@ namespace SELVANO.Client.Pages.Selectors
 
         SfGrid<InfoPickOpportunity> GridInfoPick { get; set; }
 
+        Query ActiveQuery { get; set; } = new Query().Where("IsActive", "equal", true);
+
         bool IsInitialRender { get; set; }
         bool IsInitialized { get; set; }
         protected override void OnInitialized()
@@ -95,11 +97,11 @@ namespace SELVANO.Client.Pages.Selectors
 
         string GetOdataAddress()
         {
-            // The server filter is fixed in the URL, so only active tags are ever listed. The
-            // grid's own paging, sorting and filter options are added by the OData v4 adaptor on
-            // top of this query. BaseAddress must be set on the injected HttpClient or this
-            // throws.
-            return Http.BaseAddress.AbsoluteUri + "odata/odinfopickopportunities?$filter=IsActive eq true";
+            // The active-only filter is passed as the grid's Query, so only active tags are ever
+            // listed. The grid's own paging, sorting and filter options are added by the OData v4
+            // adaptor on top of this query. BaseAddress must be set on the injected HttpClient or
+            // this throws.
+            return Http.BaseAddress.AbsoluteUri + "odata/odinfopickopportunities";
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
@@ -178,6 +180,7 @@ namespace SELVANO.Client.Pages.Selectors
             builder.AddAttribute(6, "AllowPaging", true);
             builder.AddAttribute(7, "AllowFiltering", true);
             builder.AddAttribute(8, "AllowSorting", true);
+            builder.AddAttribute(20, "Query", ActiveQuery);
             builder.AddAttribute(9, "ChildContent", (RenderFragment)BuildGridContent);
             builder.AddComponentReferenceCapture(10, value => GridInfoPick = (SfGrid<InfoPickOpportunity>)value);
             builder.CloseComponent();
