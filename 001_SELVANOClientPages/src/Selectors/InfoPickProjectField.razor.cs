@@ -42,6 +42,7 @@ public class InfoPickProjectField : ComponentBase
     SfDialog PickDlg { get; set; }
     public bool ShowPickDialog { get; set; }
     SfGrid<InfoPickProject> GridInfoPick { get; set; }
+    private readonly Query ActiveQuery = new Query().Where("IsActive", "equal", true);
 
     private bool IsInitialRender { get; set; } = false;
     private bool IsInitialized { get; set; } = false;
@@ -93,9 +94,9 @@ public class InfoPickProjectField : ComponentBase
 
     private String GetOdataAddress()
     {
-        // Inactive tags are filtered out on the server, and grid filters only narrow this set
-        // further. The plain concatenation assumes the absolute base address ends with "/".
-        return Http.BaseAddress.AbsoluteUri + $"odata/odinfopickprojects?$filter=IsActive eq true";
+        // Inactive tags are filtered out through the grid query, and grid filters only narrow this
+        // set further. The plain concatenation assumes the absolute base address ends with "/".
+        return Http.BaseAddress.AbsoluteUri + $"odata/odinfopickprojects";
     }
 
     /// <summary>
@@ -161,6 +162,7 @@ public class InfoPickProjectField : ComponentBase
                 content.AddAttribute(40, "AllowPaging", true);
                 content.AddAttribute(41, "AllowFiltering", true);
                 content.AddAttribute(42, "AllowSorting", true);
+                content.AddAttribute(99, "Query", ActiveQuery);
                 content.AddAttribute(43, "ChildContent", (RenderFragment)(grid =>
                 {
                     // The data manager is emitted only after the picker button has been clicked,
