@@ -61,7 +61,7 @@ namespace SELVANO.Client.Pages.Setup.Access
         {
             if (Client.Helpers.Utils.IsValidEmail(newemail))
             {
-                // The message is set before the request is sent and stays the same if the request
+                // The message is set before the request is sent and is replaced if the request
                 // fails.
                 message = "E-mail address is valid - invitation on the way";
 
@@ -73,13 +73,21 @@ namespace SELVANO.Client.Pages.Setup.Access
 
                 Console.WriteLine("Submit (" + newemail + ")");
 
-                // A failed request is only written to the browser console, and the form closes
-                // either way.
+                // A failed request is reported on the form, which then stays open.
+                bool sent = false;
                 try
                 {
-                    await Http.PostAsJsonAsync("api/AuthZero/InviteUser", sendObj);
+                    var response = await Http.PostAsJsonAsync("api/AuthZero/InviteUser", sendObj);
+                    sent = response.IsSuccessStatusCode;
                 }
                 catch (Exception e) { Console.WriteLine(e.ToString()); }
+
+                if (!sent)
+                {
+                    message = "Invitation could not be sent";
+                    StateHasChanged();
+                    return;
+                }
 
                 
                 // Closing is left to the parent page, which must be supplied as
