@@ -50,9 +50,18 @@ public partial class CurrencyPopEdit
     {
         if (CurrencyId != "new")
         {
-            await Http.PutAsJsonAsync<Currency>("/api/currencies/" + currency.Currency1, currency);
-            await DataChanged.InvokeAsync();
-            IsVisible = false;
+            HttpResponseMessage putResponse = await Http.PutAsJsonAsync<Currency>("/api/currencies/" + currency.Currency1, currency);
+            if (putResponse.IsSuccessStatusCode)
+            {
+                await DataChanged.InvokeAsync();
+                IsVisible = false;
+            }
+            else
+            {
+                await dialogService.ShowDialog<string>("alert-dialog", "" +
+                    "Error on Save." +
+                    ";Alert");
+            }
         }
         else
         {
