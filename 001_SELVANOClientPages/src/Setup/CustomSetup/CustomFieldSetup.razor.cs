@@ -620,6 +620,7 @@ namespace SELVANO.Client.Pages.Setup.CustomSetup
                     columns.AddAttribute(34, "Template", (RenderFragment<object>)(context => cell =>
                     {
                         var row = context as CustomFields;
+                        templatevariable = "";
                         // This must build the name the same way RecordClickHandlerAsync does, so
                         // that the code shown in the cell is exactly the text copied when the cell
                         // is clicked.
