@@ -148,6 +148,7 @@ namespace SELVANO.Client.Pages.Setup.CustomSetup
                 {
                     curCustomList.ID = Guid.NewGuid();
                     curCustomList.ListValues = "[]";
+                    CustomValueItems = new List<CustomListItem>();
                     await Http.PostAsJsonAsync<CustomLists>("/api/customlists", curCustomList);
                     customlists.Add(curCustomList);
                 }
@@ -256,8 +257,9 @@ namespace SELVANO.Client.Pages.Setup.CustomSetup
             if (curValueItem != null)
             {
                 // Removal also matches by name and drops the first match.
-                var index = CustomValueItems.FindIndex(x => x.Itemname == curValueItem.Itemname);
-                this.CustomValueItems.RemoveAt(index);
+                var index = CustomValueItems.FindIndex(x => x.Itemname == orgitemvalue);
+                if (index >= 0)
+                    this.CustomValueItems.RemoveAt(index);
             }
             curCustomList.ListValues = JsonConvert.SerializeObject(CustomValueItems);
             await Http.PutAsJsonAsync<CustomLists>("/api/CustomLists", curCustomList);
