@@ -42,6 +42,7 @@ namespace SELVANO.Client.Pages.Setup.ERPSetup
         SfGrid<EconDebtorGroup> econDebtorGrid = default!;
         SfGrid<EconProductGroup> econProductGrid = default!;
         CmdEcon command = new CmdEcon();
+        private bool settingsLoaded;
         private string faketoken { get; set; }
         string selectedView { get; set; } = "econ";
         /// <summary>
@@ -62,6 +63,7 @@ namespace SELVANO.Client.Pages.Setup.ERPSetup
                 // All five lookups share one try block. A failure stops every later request, and
                 // the lists that have not loaded yet keep their empty defaults.
                 econsettings = await Http.GetFromJsonAsync<EconSetting>($"/api/econsettings");
+                settingsLoaded = econsettings != null;
                 Relation[] list = await Http.GetFromJsonAsync<Relation[]>($"/api/relations");
 
                 if (list != null)
@@ -116,11 +118,17 @@ namespace SELVANO.Client.Pages.Setup.ERPSetup
 
         /// <summary>
         /// Save is async void because it is bound both to the button's OnClick and to the form's
-        /// OnValidSubmit. Exceptions from the PUT are not observed, and the success toast is shown
-        /// without checking the response.
+        /// OnValidSubmit. Exceptions from the PUT are caught here, and the success toast is shown
+        /// only when the response reports success.
         /// </summary>
         public async void Save()
         {
+            if (!settingsLoaded)
+            {
+                ToastObj.Content = "Settings could not be loaded. Nothing was saved.";
+                await ToastObj.ShowAsync();
+                return;
+            }
             // Only text that differs from the mask is sent as EnterToken. If the mask is left
             // untouched, EnterToken stays unset and the stored token is kept. This check depends
             // on the literal matching the mask set at load.
@@ -128,7 +136,23 @@ namespace SELVANO.Client.Pages.Setup.ERPSetup
             {
                 econsettings.EnterToken = faketoken;
             }
-            await Http.PutAsJsonAsync($"/api/econsettings", econsettings);
+            try
+            {
+                var response = await Http.PutAsJsonAsync($"/api/econsettings", econsettings);
+                if (!response.IsSuccessStatusCode)
+                {
+                    ToastObj.Content = "Values could not be saved.";
+                    await ToastObj.ShowAsync();
+                    return;
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e.Message);
+                ToastObj.Content = "Values could not be saved.";
+                await ToastObj.ShowAsync();
+                return;
+            }
             ToastObj.Content = "Values Submitted Successfully!";
             await ToastObj.ShowAsync();
             await Task.Delay(2000);
