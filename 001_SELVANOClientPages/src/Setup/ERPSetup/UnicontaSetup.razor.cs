@@ -67,10 +67,19 @@ namespace SELVANO.Client.Pages.Setup.ERPSetup
             if (!enterpw.StartsWith("**")) {
                 uconsettings.EnterPw = enterpw ;
             }
-            await Http.PutAsJsonAsync("/api/uconsettings",uconsettings);
-            // Template debtors are sent after the settings, in a separate request.
-            await Http.PutAsJsonAsync("/api/ucontemplatedebtors",uconTemplateDebtor);
-            ToastObj.Content = "Values Submitted Successfully!";
+            bool saved;
+            try
+            {
+                var settingsResponse = await Http.PutAsJsonAsync("/api/uconsettings",uconsettings);
+                // Template debtors are sent after the settings, in a separate request.
+                var debtorsResponse = await Http.PutAsJsonAsync("/api/ucontemplatedebtors",uconTemplateDebtor);
+                saved = settingsResponse.IsSuccessStatusCode && debtorsResponse.IsSuccessStatusCode;
+            }
+            catch (Exception)
+            {
+                saved = false;
+            }
+            ToastObj.Content = saved ? "Values Submitted Successfully!" : "Values could not be submitted.";
             await ToastObj.ShowAsync();
             // The 2000 ms wait matches the toast Timeout.
             await Task.Delay(2000);
