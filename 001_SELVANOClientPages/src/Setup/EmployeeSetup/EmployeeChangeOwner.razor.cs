@@ -57,8 +57,8 @@ namespace SELVANO.Client.Pages.Setup.EmployeeSetup
 		}
         /// <summary>
         /// This is async void, so the count request runs after the callback that Blazor awaits has
-        /// returned. The page rerenders only when something else triggers a render, and exceptions
-        /// from the request are not seen by the caller.
+        /// returned. The method asks for a rerender itself once the request ends, and writes
+        /// request errors to the console.
         /// </summary>
         public async void OnChangeFromKAM(Guid? employeeId)
         {
@@ -70,7 +70,15 @@ namespace SELVANO.Client.Pages.Setup.EmployeeSetup
 			{
 				// The old counts stay on screen until this request finishes. A null id skips the
 				// request, so the counts from the last source remain.
-				employeeChangeCount = await Http.GetFromJsonAsync<EmployeeChangeCount>($"api/employees/count/{employeeId}");
+				try
+				{
+					employeeChangeCount = await Http.GetFromJsonAsync<EmployeeChangeCount>($"api/employees/count/{employeeId}");
+				}
+				catch (Exception ex)
+				{
+					Console.WriteLine("Count request failed: " + ex.Message);
+				}
+				StateHasChanged();
 			}
 		}
 		public void OnChangeToKAM(Guid? employeeId)
