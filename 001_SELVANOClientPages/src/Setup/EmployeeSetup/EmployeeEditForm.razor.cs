@@ -102,12 +102,22 @@ namespace SELVANO.Client.Pages.Setup.EmployeeSetup
             if (EmployeeId != "")
             {
                 var result = await Http.PutAsJsonAsync($"/api/Employees/{employee.ID}", employee);
+                if (!result.IsSuccessStatusCode)
+                {
+                    await dialogService.AlertAsync("'" + employee.FirstNames + "' could not be saved (" + (int)result.StatusCode + ").");
+                    return;
+                }
                 employeeBrowseParent.CloseEditDialog();
             }
             else
             {
                 var url = "api/employees";
                 var result = await Http.PostAsJsonAsync(url, employee);
+                if (!result.IsSuccessStatusCode)
+                {
+                    await dialogService.AlertAsync("'" + employee.FirstNames + "' could not be saved (" + (int)result.StatusCode + ").");
+                    return;
+                }
                 employeeBrowseParent.CloseEditDialog();
             }
         }
