@@ -69,10 +69,13 @@ namespace SELVANO.Client.Pages.Setup.EmployeeSetup
                 // The record is deleted only when it returns "ok".
                 if ((await dialogService.ShowDialog<string>("confirm-dialog", Loc["Areyousureyouwanttodelete"] + " '" + EmployeeRole.RoleName + "'?;" + Loc["Confirm"])) == "ok")
                 {
-                    await Http.DeleteAsync("api/employeesroles/" + EmployeeRoleId);
+                    var response = await Http.DeleteAsync("api/employeesroles/" + EmployeeRoleId);
                     // Closing the dialog runs the browse page's OnClose handler, which reloads the
                     // grid.
-                    EmployeeRoleBrowseParent.CloseEditDialog();
+                    if (response.IsSuccessStatusCode)
+                        EmployeeRoleBrowseParent.CloseEditDialog();
+                    else
+                        await dialogService.ShowDialog<string>("alert-dialog", "Unable to delete.;Error on delete");
                 }
             }
         }
@@ -84,16 +87,22 @@ namespace SELVANO.Client.Pages.Setup.EmployeeSetup
             {
                 // The URL uses the ID of the loaded record. E.g. id "7" loads the role with ID 7
                 // and PUTs to api/employeesroles/7.
-                await Http.PutAsJsonAsync($"api/employeesroles/{EmployeeRole.ID}", EmployeeRole);
-                EmployeeRoleBrowseParent.CloseEditDialog();
+                var response = await Http.PutAsJsonAsync($"api/employeesroles/{EmployeeRole.ID}", EmployeeRole);
+                if (response.IsSuccessStatusCode)
+                    EmployeeRoleBrowseParent.CloseEditDialog();
+                else
+                    await dialogService.ShowDialog<string>("alert-dialog", "Unable to save changes.;Error on save");
             }
             else
             {
                 var url = "api/employeesroles";
                 // A new role is POSTed to the collection with the defaults of new EmployeeRole()
                 // plus the typed name.
-                await Http.PostAsJsonAsync(url, EmployeeRole);
-                EmployeeRoleBrowseParent.CloseEditDialog();
+                var response = await Http.PostAsJsonAsync(url, EmployeeRole);
+                if (response.IsSuccessStatusCode)
+                    EmployeeRoleBrowseParent.CloseEditDialog();
+                else
+                    await dialogService.ShowDialog<string>("alert-dialog", "Unable to save changes.;Error on save");
             }
         }
 
