@@ -186,8 +186,13 @@ namespace SELVANO.Client.Pages.Setup.ExchangeExcludeSetup
             if (ExchangeExcludeId != "")
             {
                 // PUT when an id was given, POST for a new entry. Both paths close the dialog
-                // after the request.
-                await Http.PutAsJsonAsync("/api/exchangeexclude/" + syncKillList.ID, syncKillList);
+                // after a successful request.
+                var putResponse = await Http.PutAsJsonAsync("/api/exchangeexclude/" + syncKillList.ID, syncKillList);
+                if (!putResponse.IsSuccessStatusCode)
+                {
+                    await dialogService.AlertAsync("Error on Save ! " + await putResponse.Content.ReadAsStringAsync());
+                    return;
+                }
 
                 ExchangeExcludeParent.CloseEditDialog();
             }
@@ -195,7 +200,12 @@ namespace SELVANO.Client.Pages.Setup.ExchangeExcludeSetup
             //Add new entry
             else
             {
-                await Http.PostAsJsonAsync("/api/exchangeexclude", syncKillList);
+                var postResponse = await Http.PostAsJsonAsync("/api/exchangeexclude", syncKillList);
+                if (!postResponse.IsSuccessStatusCode)
+                {
+                    await dialogService.AlertAsync("Error on Save ! " + await postResponse.Content.ReadAsStringAsync());
+                    return;
+                }
 
                 ExchangeExcludeParent.CloseEditDialog();
             }
