@@ -67,8 +67,15 @@ public class ExchangeGlobalSettingsBrowser : ComponentBase
     /// </summary>
     private async void TestConnection()
     {
-        var res = await Http.GetFromJsonAsync<string>("/api/ExchangeGlobalSettings/test");
-        TestMessage = "Connection passed ok";
+        try
+        {
+            var res = await Http.GetFromJsonAsync<string>("/api/ExchangeGlobalSettings/test");
+            TestMessage = "Connection passed ok";
+        }
+        catch (Exception)
+        {
+            TestMessage = "Connection failed";
+        }
         StateHasChanged();
         // The result text stays for 2 s and is then cleared.
         await Task.Delay(2000);
@@ -86,14 +93,21 @@ public class ExchangeGlobalSettingsBrowser : ComponentBase
             // loaded.
             ExGlobalSetting.AppIdEnter = TempAppID;
             ExGlobalSetting.AppSecretEnter = TempAppSecret;
-            // The id segment is always 0, and the response is not inspected.
-            await Http.PutAsJsonAsync("/api/ExchangeGlobalSettings/0", ExGlobalSetting);
-            // Masking again after the PUT takes the typed secret off the screen. It also makes a
-            // second Save without retyping fall into the else branch.
-            TempAppID = "**************************************";
-            TempAppSecret = "**************************************";
-            Message = "Values Submitted Successfully!";
-            testbuttonvisible = true;
+            // The id segment is always 0.
+            var response = await Http.PutAsJsonAsync("/api/ExchangeGlobalSettings/0", ExGlobalSetting);
+            if (response.IsSuccessStatusCode)
+            {
+                // Masking again after the PUT takes the typed secret off the screen. It also makes a
+                // second Save without retyping fall into the else branch.
+                TempAppID = "**************************************";
+                TempAppSecret = "**************************************";
+                Message = "Values Submitted Successfully!";
+                testbuttonvisible = true;
+            }
+            else
+            {
+                Message = "Values could not be saved";
+            }
         }
         else
         {
