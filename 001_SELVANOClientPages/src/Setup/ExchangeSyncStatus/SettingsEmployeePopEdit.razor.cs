@@ -48,18 +48,20 @@ namespace SELVANO.Client.Pages.Setup.ExchangeSyncStatus
         public async Task ShowEditor(string id)
         {
             var se = await Http.GetFromJsonAsync<SettingsEmployee>("/api/settingsemployee/" + id);
-            // On a null result the previous employee's settings and name stay in place.
-            if (se != null)
+            // On a null result the dialog is not opened.
+            if (se == null)
             {
-                employeeSettings = se;
-                EmployeeName = employeeSettings.EmployeeNavigation.FullName;
+                return;
             }
 
             var st = await Http.GetFromJsonAsync<SyncState>("/api/syncstates/" + id);
-            if (st != null)
+            if (st == null)
             {
-                syncState = st;
+                return;
             }
+            employeeSettings = se;
+            EmployeeName = employeeSettings.EmployeeNavigation.FullName;
+            syncState = st;
             // GetFromJsonAsync throws on an error status, so the dialog opens only after both
             // loads succeed.
             IsVisible = true;
@@ -68,8 +70,16 @@ namespace SELVANO.Client.Pages.Setup.ExchangeSyncStatus
 
         protected async Task ValidSubmit()
         {
-            await Http.PutAsJsonAsync("/api/settingsemployee/" + employeeSettings.Employee.ToString(), employeeSettings);
-            await Http.PutAsJsonAsync("/api/syncstates/" + syncState.Employee.ToString(), syncState);
+            var seResponse = await Http.PutAsJsonAsync("/api/settingsemployee/" + employeeSettings.Employee.ToString(), employeeSettings);
+            var stResponse = seResponse.IsSuccessStatusCode
+                ? await Http.PutAsJsonAsync("/api/syncstates/" + syncState.Employee.ToString(), syncState)
+                : null;
+            if (stResponse == null || !stResponse.IsSuccessStatusCode)
+            {
+                ToastObj.Content = "Values could not be saved.";
+                await ToastObj!.ShowAsync();
+                return;
+            }
             ToastObj.Content = "Values Submitted Successfully!";
             await ToastObj!.ShowAsync();
             StateHasChanged();
