@@ -82,7 +82,7 @@ namespace SELVANO.Client.Pages.Setup.ExchangeUserSetup
               EmployeeSettings);
             // The message shows for two seconds and is then cleared; each change needs its own
             // StateHasChanged because the handler returns void.
-            Message = "Values Submitted Successfully!";
+            Message = response.IsSuccessStatusCode ? "Values Submitted Successfully!" : "Values could not be saved!";
             StateHasChanged();
             await Task.Delay(2000);
             Message =string.Empty;
@@ -107,7 +107,7 @@ namespace SELVANO.Client.Pages.Setup.ExchangeUserSetup
               Http.PutAsJsonAsync(
               $"/api/SettingsEmployee/{appData.CurrentEmployee.ID}",
               EmployeeSettings);
-            Message = "Values reset successfully!";
+            Message = response.IsSuccessStatusCode ? "Values reset successfully!" : "Values could not be reset!";
             StateHasChanged();
             await Task.Delay(2000);
             Message =string.Empty;
