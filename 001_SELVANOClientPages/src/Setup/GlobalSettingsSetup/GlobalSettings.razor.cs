@@ -38,8 +38,14 @@ namespace SELVANO.Client.Pages.Setup.GlobalSettingsSetup
         {
             // GetFromJsonAsync throws on a non-success status, so globalsettings keeps its
             // defaults if the load fails.
-            var response = await Http.GetFromJsonAsync<SettingsGlobal>("/api/settingsglobal");
-            globalsettings = response;
+            try
+            {
+                var response = await Http.GetFromJsonAsync<SettingsGlobal>("/api/settingsglobal");
+                globalsettings = response;
+            }
+            catch (Exception ex) when (ex is HttpRequestException || ex is TaskCanceledException)
+            {
+            }
 
            
         }
@@ -56,7 +62,21 @@ namespace SELVANO.Client.Pages.Setup.GlobalSettingsSetup
         private async void Save()
         {
            
-                await Http.PutAsJsonAsync<SettingsGlobal>("/api/settingsglobal", globalsettings);
+                HttpResponseMessage result;
+                try
+                {
+                    result = await Http.PutAsJsonAsync<SettingsGlobal>("/api/settingsglobal", globalsettings);
+                }
+                catch (Exception ex) when (ex is HttpRequestException || ex is TaskCanceledException)
+                {
+                    result = null;
+                }
+                if (result == null || !result.IsSuccessStatusCode)
+                {
+                    ToastObj.Content = "Values could not be saved.";
+                    await this.ToastObj.ShowAsync();
+                    return;
+                }
                 // This text is not passed through the localizer.
                 ToastObj.Content = "Values Submitted Successfully!";
                 await this.ToastObj.ShowAsync();
