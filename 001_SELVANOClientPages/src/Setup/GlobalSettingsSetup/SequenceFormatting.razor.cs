@@ -79,6 +79,20 @@ namespace SELVANO.Client.Pages.Setup.GlobalSettingsSetup
         /// </summary>
         private async void Save() 
         {
+            int projekt, opportunity, quote;
+            try
+            {
+                projekt = Convert.ToInt32(projektnumber);
+                opportunity = Convert.ToInt32(opportunitynumber);
+                quote = Convert.ToInt32(quotenumber);
+            }
+            catch (Exception ex) when (ex is FormatException || ex is OverflowException)
+            {
+                Message = "Next numbers must be whole numbers!";
+                StateHasChanged();
+                return;
+            }
+
             // The shared app state takes the switch values before either request is sent, and
             // keeps them whatever the server answers.
             appData.UseSequence.UseInProject = sf.UseProjectNumber;
@@ -97,23 +111,23 @@ namespace SELVANO.Client.Pages.Setup.GlobalSettingsSetup
             
             var currentnumber = cursequenceNumbers.FirstOrDefault(x => x.area.Equals("project"));
             // Convert.ToInt32 returns 0 for a null string but throws FormatException for empty or
-            // non-numeric text and OverflowException above int.MaxValue. The three next-number
-            // boxes must therefore hold plain integers when saving.
-            if (currentnumber.nextid != Convert.ToInt32(projektnumber)) 
+            // non-numeric text and OverflowException above int.MaxValue. A box that does not
+            // hold a plain integer stops the save with a message before anything is sent.
+            if (currentnumber.nextid != projekt) 
             {
-                currentnumber.nextid = Convert.ToInt32(projektnumber);
+                currentnumber.nextid = projekt;
             }
 
             currentnumber = cursequenceNumbers.FirstOrDefault(x => x.area.Equals("opportunity"));
-            if (currentnumber.nextid != Convert.ToInt32(opportunitynumber))
+            if (currentnumber.nextid != opportunity)
             {
-                currentnumber.nextid = Convert.ToInt32(opportunitynumber);
+                currentnumber.nextid = opportunity;
             }
 
             currentnumber = cursequenceNumbers.FirstOrDefault(x => x.area.Equals("quote"));
-            if (currentnumber.nextid != Convert.ToInt32(quotenumber))
+            if (currentnumber.nextid != quote)
             {
-                currentnumber.nextid = Convert.ToInt32(quotenumber);
+                currentnumber.nextid = quote;
             }
 
             await Http.PutAsJsonAsync($"/api/SequenceFormatting/PutSequenceFormat/{sf.ID}", sf);
