@@ -20,7 +20,7 @@ namespace SELVANO.Client.Pages.Setup.ImportSetup
     [Authorize(Roles = "Admin,Config,CampaignMgr")]
     [Route("/fileimport/browse")]
 
-    public class ImportBrowse : ComponentBase
+    public class ImportBrowse : ComponentBase, IDisposable
     {
         [Inject] IStringLocalizer<GlobalRes> Loc { get; set; }
         [Inject] AppData appData { get; set; }
@@ -121,6 +121,12 @@ namespace SELVANO.Client.Pages.Setup.ImportSetup
         public void Back()
         {
             navigationManager.NavigateTo($"/setup", false);
+        }
+
+        public void Dispose()
+        {
+            timer?.Dispose();
+            timer = null;
         }
 
 
