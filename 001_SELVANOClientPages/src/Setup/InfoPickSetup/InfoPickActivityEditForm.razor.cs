@@ -38,8 +38,8 @@ namespace SELVANO.Client.Pages.Setup.InfoPickSetup
             {
                 // The name is path-encoded so spaces and similar characters fit in one URL
                 // segment.
-                await Http.DeleteAsync($"/api/InfoPickActivities/" + HttpUtility.UrlPathEncode(Text));
-                await Http.DeleteAsync($"/api/InfoTags/" + HttpUtility.UrlPathEncode(Text));
+                await Http.DeleteAsync($"/api/InfoPickActivities/" + Uri.EscapeDataString(Text));
+                await Http.DeleteAsync($"/api/InfoTags/" + Uri.EscapeDataString(Text));
                 InfoPickBrowseParent.CloseActivityEditDialog();
             }
         }
