@@ -34,6 +34,7 @@ namespace SELVANO.Server.Api
             // Every infotag with the old text (the route) gets the new text (the body).
             api.MapPut("/InfoTags/PutInfoTags/{text}", async (string text, [FromBody] string newText, CrmStore store) =>
             {
+                text = text.Replace("%2F", "/", StringComparison.OrdinalIgnoreCase);
                 foreach (var tag in store.InfoTags.Where(t => t.Text == text))
                 {
                     tag.Text = newText;
@@ -45,6 +46,7 @@ namespace SELVANO.Server.Api
             // One infotag by its id, or every infotag with this text (a pick-list entry was deleted).
             api.MapDelete("/InfoTags/{key}", async (string key, CrmStore store) =>
             {
+                key = key.Replace("%2F", "/", StringComparison.OrdinalIgnoreCase);
                 bool isId = Guid.TryParse(key.Trim('{', '}'), out Guid id);
                 var tags = await store.InfoTags.Where(t => isId ? t.ID == id : t.Text == key).ToListAsync();
                 if (isId && tags.Count == 0)

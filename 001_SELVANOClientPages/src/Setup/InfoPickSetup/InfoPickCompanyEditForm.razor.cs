@@ -53,8 +53,8 @@ namespace SELVANO.Client.Pages.Setup.InfoPickSetup
             if (await dialogService.ConfirmAsync(Loc["Areyousureyouwanttodelete"] + " '" + InfoPickCompany.Text + "'?"))
             {
                 //obs må her tilsvarende Tags slettes
-                await Http.DeleteAsync("/api/InfoPickCompanies/" + HttpUtility.UrlPathEncode(Text));
-                await Http.DeleteAsync("/api/InfoTags/" + HttpUtility.UrlPathEncode(Text));
+                await Http.DeleteAsync("/api/InfoPickCompanies/" + Uri.EscapeDataString(Text));
+                await Http.DeleteAsync("/api/InfoTags/" + Uri.EscapeDataString(Text));
 
                 // Reached only after both requests are awaited. If the prompt is declined, nothing
                 // is sent and the dialog stays open.
@@ -78,8 +78,8 @@ namespace SELVANO.Client.Pages.Setup.InfoPickSetup
                 // The route carries the old key and the body the new values. The second call
                 // renames linked tags from the old key to the new text, so Text must stay
                 // unchanged until both are sent.
-                await Http.PutAsJsonAsync("/api/InfoPickCompanies/" + HttpUtility.UrlPathEncode(Text), InfoPickCompany);
-                await Http.PutAsJsonAsync("/api/InfoTags/PutInfoTags/" + HttpUtility.UrlPathEncode(Text), InfoPickCompany.Text);
+                await Http.PutAsJsonAsync("/api/InfoPickCompanies/" + Uri.EscapeDataString(Text), InfoPickCompany);
+                await Http.PutAsJsonAsync("/api/InfoTags/PutInfoTags/" + Uri.EscapeDataString(Text), InfoPickCompany.Text);
 
                 InfoPickBrowseParent.CloseCompanyEditDialog();
             }
