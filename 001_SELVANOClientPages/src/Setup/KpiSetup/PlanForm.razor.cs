@@ -75,7 +75,8 @@ namespace SELVANO.Client.Pages.Setup.KpiSetup
         /// </summary>
         protected async Task OnValidSubmitHandler()
         {
-            await http.PostAsJsonAsync("api/KpiRules", PlanRule);
+            var response = await http.PostAsJsonAsync("api/KpiRules", PlanRule);
+            if (!response.IsSuccessStatusCode) return;
             await Close();
         }
 
