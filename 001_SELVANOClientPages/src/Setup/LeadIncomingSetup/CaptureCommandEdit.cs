@@ -160,8 +160,12 @@ namespace SELVANO.Client.Pages.Setup.LeadIncomingSetup
 
                 form.OpenComponent<SfDropDownList<string, string>>(29);
                 form.AddAttribute(30, "PopupHeight", "230px");
-                // Position 2 preselects "contactphone" when the list first renders.
-                form.AddAttribute(31, "Index", (int?)2);
+                // Preselects the rule's own field; position 2 ("contactphone") when it has none yet.
+                int keyIndex = capturefields.IndexOf(captures.capturekey);
+                form.AddAttribute(31, "Index", (int?)(keyIndex >= 0 ? keyIndex : 2));
+                form.AddAttribute(58, "Value", captures.capturekey);
+                form.AddAttribute(59, "ValueChanged", EventCallback.Factory.Create<string>(this, value => { captures.capturekey = value; }));
+                form.AddAttribute(60, "ValueExpression", (Expression<Func<string>>)(() => captures.capturekey));
                 form.AddAttribute(32, "DataSource", (IEnumerable<string>)capturefields);
                 form.AddAttribute(33, "ChildContent", (RenderFragment)(settings =>
                 {
