@@ -255,7 +255,7 @@ namespace SELVANO.Client.Pages.Setup.LeadIncomingSetup
         }
 
         /// <summary>
-        /// Derives prefix and postfix from a sample value: the 4 characters before and after its
+        /// Derives prefix and postfix from a sample value: the 4 characters before and up to 4 after its
         /// first occurrence in the template. With template "Name: Jane Doe&lt;br&gt;" and value
         /// "Jane Doe" (found at 6), prefix becomes "me: " and postfix "&lt;br&gt;".
         /// </summary>
@@ -273,7 +273,7 @@ namespace SELVANO.Client.Pages.Setup.LeadIncomingSetup
                 if (Startindex > 4)
                 {
                     curcapture.prefix = emailtemplate.Substring(Startindex - 4, 4);
-                    curcapture.postfix = emailtemplate.Substring(Startindex + findstring.Length, 4);
+                    curcapture.postfix = emailtemplate.Substring(Startindex + findstring.Length, Math.Min(4, emailtemplate.Length - Startindex - findstring.Length));
                 }
                 StateHasChanged();
 
