@@ -45,9 +45,16 @@ namespace SELVANO.Client.Pages.Setup.Legal
         {
             Guid kid = args.RowData.ID;
             Contact c = new Contact();
-            c = await Http.GetFromJsonAsync<Contact>("/api/contacts/{" + kid.ToString() + "}");
-            string s1 = c.FirstNames;
-            string s2 = c.LastNames;
+            try
+            {
+                c = await Http.GetFromJsonAsync<Contact>("/api/contacts/{" + kid.ToString() + "}");
+                string s1 = c.FirstNames;
+                string s2 = c.LastNames;
+            }
+            catch (Exception)
+            {
+                return;
+            }
         }
 
         /// <summary>
