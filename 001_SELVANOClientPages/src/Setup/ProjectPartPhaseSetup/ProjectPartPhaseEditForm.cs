@@ -84,17 +84,27 @@ namespace SELVANO.Client.Pages.Setup.ProjectPartPhaseSetup
             if (ProjectPhaseId != "")
             {
                 // The route uses the ID of the loaded entity rather than ProjectPhaseId.
-                await Http.PutAsJsonAsync($"/api/ProjectPartPhase/{projectPartPhase.ID}", projectPartPhase);
-                ProjectPartPhaseBrowseParent.CloseEditDialog();
+                var putResponse = await Http.PutAsJsonAsync($"/api/ProjectPartPhase/{projectPartPhase.ID}", projectPartPhase);
+                if (!await ShowSaveError(putResponse)) ProjectPartPhaseBrowseParent.CloseEditDialog();
             }
             // POST
             else
             {
                 // This relative path resolves against the HttpClient base address.
                 var url = "api/ProjectPartPhase";
-                await Http.PostAsJsonAsync(url, projectPartPhase);
-                ProjectPartPhaseBrowseParent.CloseEditDialog();
+                var postResponse = await Http.PostAsJsonAsync(url, projectPartPhase);
+                if (!await ShowSaveError(postResponse)) ProjectPartPhaseBrowseParent.CloseEditDialog();
             }
+        }
+
+        // Shows the status of a failed save; returns true if the save failed
+        private async Task<bool> ShowSaveError(HttpResponseMessage response)
+        {
+            if (response.IsSuccessStatusCode) return false;
+            await dialogService.ShowDialog<string>(
+                "message-dialog",
+                $"{(int)response.StatusCode} {response.ReasonPhrase};{Loc["Error"]}");
+            return true;
         }
 
         // Cancel
