@@ -73,13 +73,17 @@ namespace SELVANO.Client.Pages.Setup.ProjectPartRoleSetup
             // SetProjectPartRole.
             if (ProjectPartRoleId != "")
             {
-                await Http.PutAsJsonAsync($"/api/ProjectPartRole/{ProjectPartRole.ID}", ProjectPartRole);
+                var putResponse = await Http.PutAsJsonAsync($"/api/ProjectPartRole/{ProjectPartRole.ID}", ProjectPartRole);
+                if (!putResponse.IsSuccessStatusCode)
+                    return;
                 ProjectPartRoleBrowseParent.CloseEditDialog();
 
             }
             else
             {
-                await Http.PostAsJsonAsync("/api/ProjectPartRole", ProjectPartRole);
+                var postResponse = await Http.PostAsJsonAsync("/api/ProjectPartRole", ProjectPartRole);
+                if (!postResponse.IsSuccessStatusCode)
+                    return;
                 ProjectPartRoleBrowseParent.CloseEditDialog();
             }
 
