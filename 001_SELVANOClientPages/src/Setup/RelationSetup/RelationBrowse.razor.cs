@@ -76,7 +76,10 @@ namespace SELVANO.Client.Pages.Setup.RelationSetup
         {
             Guid Id = args.RowData.Id;
             await RelationEditDlg.ShowAsync();
-            await Task.Delay(200);
+            do
+            {
+                await Task.Delay(200);
+            } while (relationEditForm == null);
             await relationEditForm.SetRelation(Id.ToString());
         }
 
