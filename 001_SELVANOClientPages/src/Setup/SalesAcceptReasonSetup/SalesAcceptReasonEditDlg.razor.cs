@@ -58,7 +58,11 @@ public partial class SalesAcceptReasonEditDlg
         // that record's URL.
         if (SalesAcceptReasonId != "new")
         {
-            await Http.PutAsJsonAsync("/api/opportunityacceptreasons/" + SalesAcceptReasonId.ToUpper(), salesAcceptReason);
+            var response = await Http.PutAsJsonAsync("/api/opportunityacceptreasons/" + SalesAcceptReasonId.ToUpper(), salesAcceptReason);
+            if (!response.IsSuccessStatusCode)
+            {
+                return;
+            }
             // The parent reloads its grid from this callback, so it fires only after the request
             // has been awaited.
             await DataChanged.InvokeAsync();
@@ -66,7 +70,11 @@ public partial class SalesAcceptReasonEditDlg
         else
         {
             string target = "api/opportunityacceptreasons";
-            await Http.PostAsJsonAsync(target, salesAcceptReason);
+            var response = await Http.PostAsJsonAsync(target, salesAcceptReason);
+            if (!response.IsSuccessStatusCode)
+            {
+                return;
+            }
             await DataChanged.InvokeAsync();
         }
         IsVisible = false;
@@ -85,7 +93,11 @@ public partial class SalesAcceptReasonEditDlg
             {
                 return;
             }
-            await Http.DeleteAsync("/api/opportunityacceptreasons/" + SalesAcceptReasonId.ToUpper());
+            var response = await Http.DeleteAsync("/api/opportunityacceptreasons/" + SalesAcceptReasonId.ToUpper());
+            if (!response.IsSuccessStatusCode)
+            {
+                return;
+            }
             await DataChanged.InvokeAsync();
             IsVisible = false;
         }
