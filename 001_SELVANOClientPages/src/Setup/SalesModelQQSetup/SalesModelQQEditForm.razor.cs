@@ -55,15 +55,17 @@ namespace SELVANO.Client.Pages.Setup.SalesModelQQSetup
             // created by POST.
             if (SalesModelQQId != "")
             {
-                await Http.PutAsJsonAsync("/api/salesmodelqqs/" + salesModelQQ.ID.ToString().ToUpper(), salesModelQQ);
-                SalesModelQQBrowseParent.CloseEditDialog();
+                var response = await Http.PutAsJsonAsync("/api/salesmodelqqs/" + salesModelQQ.ID.ToString().ToUpper(), salesModelQQ);
+                if (response.IsSuccessStatusCode)
+                    SalesModelQQBrowseParent.CloseEditDialog();
 
             }
             else
             {
                 string apiUrl = $"api/salesmodelqqs";
-                await Http.PostAsJsonAsync(apiUrl, salesModelQQ);
-                SalesModelQQBrowseParent.CloseEditDialog();
+                var response = await Http.PostAsJsonAsync(apiUrl, salesModelQQ);
+                if (response.IsSuccessStatusCode)
+                    SalesModelQQBrowseParent.CloseEditDialog();
             }
         }
 
