@@ -65,12 +65,20 @@ namespace SELVANO.Client.Pages.Setup.SalesRejectReasonSetup
         {
             if (CopportunityRejectReasonId != "new")
             {
-                await Http.PutAsJsonAsync("/api/opportunityRejectReasons/" + CopportunityRejectReasonId.ToUpper(), opportunityRejectReason);
+                var response = await Http.PutAsJsonAsync("/api/opportunityRejectReasons/" + CopportunityRejectReasonId.ToUpper(), opportunityRejectReason);
+                if (!response.IsSuccessStatusCode)
+                {
+                    return;
+                }
                 await DataChanged.InvokeAsync();
             }
             else
             {
                 var response = await Http.PostAsJsonAsync("api/opportunityRejectReasons", opportunityRejectReason);
+                if (!response.IsSuccessStatusCode)
+                {
+                    return;
+                }
                 await DataChanged.InvokeAsync();
             }
 
