@@ -91,17 +91,19 @@ namespace SELVANO.Client.Pages.Setup.SalesStageSetup
             if (SalesStageId != "")
             {
                 // The URL takes the key from the loaded model, not from SalesStageId.
-                await Http.PutAsJsonAsync<SalesModelStage>($"/api/salesmodelstages/{salesStage.ID}", salesStage);
-                salesStageBrowseParent.CloseEditDialog();
+                var response = await Http.PutAsJsonAsync<SalesModelStage>($"/api/salesmodelstages/{salesStage.ID}", salesStage);
+                if (response.IsSuccessStatusCode)
+                    salesStageBrowseParent.CloseEditDialog();
             }
             else
             {
                 // This path has no leading slash, so HttpClient resolves it against the base
                 // address path rather than the host root.
                 var _RequestURI = $"api/salesmodelstages";
-                await Http.PostAsJsonAsync<SalesModelStage>(_RequestURI, salesStage);
+                var response = await Http.PostAsJsonAsync<SalesModelStage>(_RequestURI, salesStage);
 
-                salesStageBrowseParent.CloseEditDialog();
+                if (response.IsSuccessStatusCode)
+                    salesStageBrowseParent.CloseEditDialog();
             }
         }
 
