@@ -161,7 +161,7 @@ namespace SELVANO.Client.Pages.Editors.LeadViews
         }
         private void cvrSearch()
         {
-            navigationManager.NavigateTo("/cvrvirksomhed/browse/" + lead.companyname);
+            navigationManager.NavigateTo("/cvrvirksomhed/browse/" + Uri.EscapeDataString(lead.companyname ?? ""));
         }
 
         /// <summary>
