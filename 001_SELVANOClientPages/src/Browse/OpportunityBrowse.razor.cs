@@ -396,7 +396,9 @@ namespace SELVANO.Client.Pages.Browse
             var url = new Url(GetOdataAddress())
                 .SetQueryParam("SearchText", SearchText, Flurl.NullValueHandling.Remove)
                 .SetQueryParam("SearchInfoText", SearchInfoText, Flurl.NullValueHandling.Remove)
-                .SetQueryParam("SearchMine", SearchMine, Flurl.NullValueHandling.Remove);
+                .SetQueryParam("SearchMine", SearchMine, Flurl.NullValueHandling.Remove)
+                .SetQueryParam("SalesPhase", selectedsalesstageid)
+                .SetQueryParam("SearchClosed", SearchClosed ? (bool?)true : null, Flurl.NullValueHandling.Remove);
 
             // Selected rows take precedence over a server query. Null search values are dropped
             // from the URL.
