@@ -200,16 +200,9 @@ namespace SELVANO.Client.Pages.Browse
                     UdefValuesList = udefvalues.ToList();
                 }
             }
-            catch 
+            catch (Exception e)
             {
-                var newUdef = new CompanyUdef();
-                var response = await Http.PostAsJsonAsync("api/companyudef", newUdef);
-                var udef = await Http.GetFromJsonAsync<CompanyUdef>("api/companyudef/" + newUdef.CompanyId.ToString());
-                if (udef is not null)
-                {
-                    CompanyUdefValues = udef;
-                    this.CompanyCustomFieldsWithValues = Fields.GetUdefValues(this.CompanyUdefValues, this.CompanyCustomFields);                   
-                }                
+                Console.WriteLine(e.Message);
             }
             // Set even when the loading above failed, so the grid still renders, without custom
             // columns when CompanyCustomFields is null.

@@ -70,19 +70,9 @@ namespace SELVANO.Client.Pages.Browse
                     udefValuesList = udefResult.ToList();
                 }
             }
-            catch
+            catch (Exception e)
             {
-                var newUdef = new ContractUdef();
-                await Http.PostAsJsonAsync("api/contractudef", newUdef);
-
-                var result = await Http.GetFromJsonAsync<ContractUdef>("api/contractudef/" + newUdef.ContractId.ToString());
-                if (result != null)
-                {
-                    contractUdefValues = result;
-
-                    // Assign the values to the fields
-                    contractCustomFieldsWithValues = fields.GetUdefValues(contractUdefValues, ContractCustomFields);
-                }
+                Console.WriteLine(e.Message);
             }
 
             // This is reached after the catch as well, so the grid is shown whether or not the

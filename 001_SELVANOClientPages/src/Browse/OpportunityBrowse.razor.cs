@@ -76,7 +76,6 @@ namespace SELVANO.Client.Pages.Browse
             appData.AddPageToHistory(navigationManager.Uri);
 
             opportunityCustomFieldsWithValues = new List<Field>();
-            var get_opportunity_fields_failed = 0;
             try
             {
                 var allfields = await Http.GetFromJsonAsync<CustomFields[]>("api/customfields");
@@ -87,23 +86,9 @@ namespace SELVANO.Client.Pages.Browse
                 if (allUdefs != null)
                     udefValuesList = allUdefs.ToList();
             }
-            catch
+            catch (Exception e)
             {
-                get_opportunity_fields_failed = 1;
-            }
-
-            // Runs only when one of the two fetches above threw.
-            if (get_opportunity_fields_failed == 1)
-            {
-                var newUdef = new OpportunityUdef();
-                await Http.PostAsJsonAsync("api/opportunityudef", newUdef);
-
-                var udef = await Http.GetFromJsonAsync<OpportunityUdef>("api/opportunityudef/" + newUdef.OpportunityId.ToString());
-                if (udef != null)
-                {
-                    opportunityUdefValues = udef;
-                    opportunityCustomFieldsWithValues = fields.GetUdefValues(opportunityUdefValues, OpportunityCustomFields);
-                }
+                Console.WriteLine(e.Message);
             }
 
             // The grid is rendered only once this is true, so the custom-field columns built from
