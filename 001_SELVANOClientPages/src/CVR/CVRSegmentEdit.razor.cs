@@ -388,9 +388,12 @@ namespace SELVANO.Client.Pages.CVR
 
             if (CVRSegmentId != "new")
             {
-                // The update result is ignored, so the import is queued even if the save failed.
-                await Http.PutAsJsonAsync($"/api/cvrsegments/{cvrSegment.ID}", cvrSegment);
-                SegmentID = cvrSegment.ID;
+                // The import is queued only when the update succeeded.
+                response = await Http.PutAsJsonAsync($"/api/cvrsegments/{cvrSegment.ID}", cvrSegment);
+                if (response.IsSuccessStatusCode)
+                {
+                    SegmentID = cvrSegment.ID;
+                }
             }
             else
             {
@@ -425,7 +428,7 @@ namespace SELVANO.Client.Pages.CVR
             }
             else
             {
-                // Reached only when creating a new segment failed.
+                // Reached when saving the segment failed.
                 await dialogService.ShowDialog<string>("alert-dialog", $"{@Loc["SomethingHappendedTryAgain"]}.;{@Loc["Alert"]}");
             }
             // Always returns to the browse page, whatever the outcome above.
