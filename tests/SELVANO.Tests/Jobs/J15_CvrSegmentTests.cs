@@ -49,6 +49,25 @@ namespace SELVANO.Tests.Jobs
             Assert.Empty(server.ReadStore(s => s.CVRSegments.ToArray()));
         }
 
+        [Fact]
+        public async Task J15_CvrSegments_a_refused_update_keeps_the_edits_on_the_page_and_says_so()
+        {
+            using var server = new ServerFixture();
+            var aarhus = new CVRSegment { ID = Guid.NewGuid(), Name = "Aarhus", Zip1From = "8000", Zip1To = "8999" };
+            server.ChangeStore(s => s.CVRSegments.Add(aarhus));
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("cvrsegment/edit/" + aarhus.ID);
+            app.WaitForAssertion(() => Assert.Equal("Aarhus", app.Find("#name").GetAttribute("value")), Wait);
+
+            // Removed meanwhile, so the server refuses the update.
+            server.ChangeStore(s => s.CVRSegments.Remove(s.CVRSegments.Find(aarhus.ID)));
+            Change(app, "#name", "Aarhus C");
+            Click(app, "button[type='submit']");
+
+            app.WaitForAssertion(() => Assert.Contains("SomethingHappendedTryAgain", app.Find("#alert-dialog").TextContent), Wait);
+            Assert.Equal("Aarhus C", app.Find("#name").GetAttribute("value"));
+        }
+
         [Theory]
         // The register stand-in's six companies: zips 8000, 5000, 2900, 8200, 9000, 1165; no phone at 2900; Byens
         // Café without an employee figure; updated before 2026 at 5000 and 8200.
