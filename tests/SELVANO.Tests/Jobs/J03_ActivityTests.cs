@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Threading.Tasks;
 using Bunit;
@@ -96,6 +98,33 @@ namespace SELVANO.Tests.Jobs
 
             Click(app, "button.dropdown-item", "Export to Excel");
             app.WaitForAssertion(() => Assert.Equal("Activities.xlsx", grid.Invocations["download"].Single().Arguments[0]), Wait);
+        }
+
+        [Fact]
+        public async Task J03_Activities_the_export_holds_only_the_chosen_owners_activities()
+        {
+            using var server = new ServerFixture();
+            var ole = new Employee { ID = Guid.NewGuid(), FirstNames = "Ole", LastNames = "Hansen", FullName = "Ole Hansen", IsVisible = true };
+            server.ChangeStore(s =>
+            {
+                s.Employees.Add(ole);
+                s.Activities.Add(new Activity { ID = Guid.NewGuid(), Subject = "Kickoff Acme", Owner = Kim, Start = DateTime.UtcNow, Finish = DateTime.UtcNow.AddHours(1), Type = 1 });
+                s.Activities.Add(new Activity { ID = Guid.NewGuid(), Subject = "Visit Beta", Owner = ole.ID, Start = DateTime.UtcNow, Finish = DateTime.UtcNow.AddHours(1), Type = 1 });
+            });
+            await using ClientContext client = await SignInAsync(server);
+            BunitJSModuleInterop grid = client.JSInterop.SetupModule("./_content/Syncfusion.Blazor/sfgrid.js");
+            IRenderedComponent<App> app = client.OpenPage("activity/browse");
+            app.WaitForAssertion(() => Assert.Contains("Kickoff Acme", app.Find("#GridActivityBrowse").TextContent), Wait);
+
+            OrganisationSteps.PickEmployee(app, 0, "Ole Hansen");
+            app.WaitForAssertion(() => Assert.DoesNotContain("Kickoff Acme", app.Find("#GridActivityBrowse").TextContent), Wait);
+            Click(app, "button.dropdown-item", "Export to Excel");
+
+            app.WaitForAssertion(() => Assert.Single(grid.Invocations["download"]), Wait);
+            using var xlsx = new ZipArchive(new MemoryStream((byte[])grid.Invocations["download"].Single().Arguments[2]));
+            string cells = string.Concat(xlsx.Entries.Select(e => new StreamReader(e.Open()).ReadToEnd()));
+            Assert.Contains("Visit Beta", cells);
+            Assert.DoesNotContain("Kickoff Acme", cells);
         }
     }
 }
