@@ -504,6 +504,7 @@ namespace SELVANO.Client.Pages.CampaignViews
             SearchTitleText = null;
             SearchRelation = null;
             SearchTradeCode = null;
+            SearchAdProtect = null;
 
             SetGridQuery();
             Grid.ClearFilteringAsync();
