@@ -317,7 +317,7 @@ namespace SELVANO.Client.Pages.Editors.ActivityViews
         /// </summary>
         protected async Task GotoCompany()
         {
-            await Save();
+            if (!await TrySave()) return;
             navigationManager.NavigateTo("company/view/" + activity.Company.Value.ToString().ToUpper());
         }
         /// <summary>
@@ -355,11 +355,23 @@ namespace SELVANO.Client.Pages.Editors.ActivityViews
         /// </summary>
         protected async Task Save()
         {
+            await TrySave();
+        }
+
+        private async Task<bool> TrySave()
+        {
             if (ISsaveNew)
             { IsLoadingSave = true; }
             if (ActivityId != "new")
             {
-                await Http.PutAsJsonAsync("/api/activities/" + $"{activity.ID}", activity);
+                var response = await Http.PutAsJsonAsync("/api/activities/" + $"{activity.ID}", activity);
+                if (!response.IsSuccessStatusCode)
+                {
+                    IsLoadingSave = false;
+                    var ex = await response.Content.ReadAsStringAsync();
+                    await dialogService.ShowDialog<string>("alert-dialog", ex + ";" + "Error on save");
+                    return false;
+                }
                 // Reloads the activity after the PUT so that server-set fields such as ChangedOn
                 // are shown.
                 activity = await Http.GetFromJsonAsync<Activity>("/api/activities/{" + ActivityId + "}");
@@ -382,6 +394,7 @@ namespace SELVANO.Client.Pages.Editors.ActivityViews
             }
             appData.newContractActivity = null;
             IsLoadingSave = false;
+            return true;
         }
         /// <summary>
         /// Passing true shows the spinner on the header button, and false shows it on the
@@ -493,19 +506,19 @@ namespace SELVANO.Client.Pages.Editors.ActivityViews
                     await SaveAndAddParty();
                     break;
                 case "navigatecompany":
-                    await Save();
+                    if (!await TrySave()) break;
                     navigationManager.NavigateTo("company/view/" + activity.Company.Value.ToString().ToUpper());
                     break;
                 case "navigatecontact":
-                    await Save();
+                    if (!await TrySave()) break;
                     navigationManager.NavigateTo("contact/view/" + activity.Contact.Value.ToString().ToUpper());
                     break;
                 case "navigateproject":
-                    await Save();
+                    if (!await TrySave()) break;
                     navigationManager.NavigateTo("project/view/" + activity.Project.Value.ToString().ToUpper());
                     break;
                 case "navigateopportunity":
-                    await Save();
+                    if (!await TrySave()) break;
                     navigationManager.NavigateTo("opportunity/view/" + activity.Opportunity.Value.ToString().ToUpper());
                     break;
                 case "pp-now":
@@ -580,22 +593,22 @@ namespace SELVANO.Client.Pages.Editors.ActivityViews
         /// </summary>
         public async Task NavigateToCompany()
         {
-            await Save();
+            if (!await TrySave()) return;
             navigationManager.NavigateTo("company/view/" + activity.Company.Value.ToString().ToUpper());
         }
         public async Task NavigateToContact()
         {
-            await Save();
+            if (!await TrySave()) return;
             navigationManager.NavigateTo("contact/view/" + activity.Contact.Value.ToString().ToUpper());
         }
         public async Task NavigateToProject()
         {
-            await Save();
+            if (!await TrySave()) return;
             navigationManager.NavigateTo("project/view/" + activity.Project.Value.ToString().ToUpper());
         }
         public async Task NavigateToOpportunity()
         {
-            await Save();
+            if (!await TrySave()) return;
             navigationManager.NavigateTo("opportunity/view/" + activity.Opportunity.Value.ToString().ToUpper());
         }
         /// <summary>
