@@ -163,7 +163,8 @@ namespace SELVANO.Client.Pages.Editors.ActivityViews
             // dialog still closes.
             if (ActivityId != "")
             {
-                await Http.PutAsJsonAsync($"/api/Activities/{activity.ID}", activity);
+                var response = await Http.PutAsJsonAsync($"/api/Activities/{activity.ID}", activity);
+                if (!response.IsSuccessStatusCode) return;
                 await DataChanged.InvokeAsync();
             }
 
