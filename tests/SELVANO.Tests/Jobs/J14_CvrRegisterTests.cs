@@ -43,6 +43,27 @@ namespace SELVANO.Tests.Jobs
         }
 
         [Fact]
+        public async Task J14_CvrRegister_a_person_with_a_one_word_name_is_imported_as_a_contact()
+        {
+            using var server = new ServerFixture();
+            server.ChangeStore(s => s.CvrDeltagere.Add(new cvrDeltager { Virksomhed = Nordlys, deltagernummer = 4000100099, oplysninger_deltagertype = "person", oplysninger_navn = "Madonna", rolle = "Direktør" }));
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("cvrvirksomhed/browse/nordlys");
+
+            app.WaitForAssertion(() => Assert.Single(app.FindAll("#GridCvrBrowse tbody tr")), Wait);
+            CvrVirksomhedBrowse page = app.FindComponent<CvrVirksomhedBrowse>().Instance;
+            await app.InvokeAsync(async () =>
+            {
+                var hit = ((System.Collections.Generic.List<object>)await page.Grid.GetFilteredRecordsAsync()).Cast<cvrFindCompaniesResult>().Single();
+                await page.popup.ShowView(hit, new Company(), false);
+            });
+            await ClickAndWaitAsync(app, "input[value='ImportCompany']");
+
+            Assert.NotNull(server.ReadStore(s => s.Companies.Find(Nordlys)));
+            Assert.Contains(("Madonna", "Direktør"), server.ReadStore(s => s.Contacts.Where(c => c.EmployingCompany == Nordlys).Select(c => new { c.FirstNames, c.Title }).ToArray()).Select(c => (c.FirstNames, c.Title)));
+        }
+
+        [Fact]
         public async Task J14_CvrRegister_a_company_is_imported_once_and_a_combine_overwrites_the_chosen_one()
         {
             using var server = new ServerFixture();
