@@ -85,6 +85,27 @@ namespace SELVANO.Tests.Jobs
         }
 
         [Fact]
+        public async Task J03_Activities_a_file_over_the_size_limit_is_refused_and_no_empty_document_is_stored()
+        {
+            using var server = new ServerFixture();
+            var activity = new Activity { ID = Guid.NewGuid(), Subject = "Offer meeting", Start = DateTime.UtcNow, Finish = DateTime.UtcNow.AddHours(1), Type = 1 };
+            server.ChangeStore(s => s.Activities.Add(activity));
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("activity/edit/" + activity.ID);
+            app.WaitForAssertion(() => Assert.Equal("Offer meeting", app.Find("#name").GetAttribute("value")), Wait);
+
+            Click(app, "a.dropdown-item", "Upload");
+            var upload = app.FindComponent<UploadDocumentDlg>();
+            upload.WaitForAssertion(() => upload.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(new byte[8000001], "scan.pdf")), Wait);
+            upload.WaitForAssertion(() => Assert.Equal("scan.pdf", upload.Find("input.form-control").GetAttribute("value")), Wait);
+            await upload.InvokeAsync(() => upload.Find("button[type='submit']").ClickAsync(new MouseEventArgs()));
+
+            Assert.Empty(server.ReadStore(s => s.Documents.ToArray()));
+            Assert.Empty(server.ReadStore(s => s.DocumentStores.ToArray()));
+            Assert.NotEmpty(client.JSInterop.Invocations["alert"]);
+        }
+
+        [Fact]
         public async Task J03_Activities_the_export_downloads_as_Activities_xlsx()
         {
             using var server = new ServerFixture();
