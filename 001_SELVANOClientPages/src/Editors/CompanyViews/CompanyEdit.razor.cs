@@ -296,7 +296,7 @@ namespace SELVANO.Client.Pages.Editors.CompanyViews
                 }
             }
 
-            if (await Http.PutAsJsonAsync<CompanyUdef>("/api/companyudef/" + company.ID.ToString(), companyUdefValues) == null)
+            if (!(await Http.PutAsJsonAsync<CompanyUdef>("/api/companyudef/" + company.ID.ToString(), companyUdefValues)).IsSuccessStatusCode)
             {
                 await Http.PostAsJsonAsync<CompanyUdef>("/api/companyudef", companyUdefValues);
             }

@@ -136,7 +136,7 @@ namespace SELVANO.Client.Pages.Editors.OpportunityViews
                     }
                 }
                 var response = await this.Http.PutAsJsonAsync($"/api/opportunityudef/{{{OpportunityId}}}", opportunityUdefValues);
-                if (response == null)
+                if (!response.IsSuccessStatusCode)
                     await this.Http.PostAsJsonAsync($"/api/opportunityudef", opportunityUdefValues);
 
                 // Opdater Opportunitygrid

@@ -385,7 +385,7 @@ namespace SELVANO.Client.Pages.Editors.OpportunityViews
             }
 
             // update udef values in case they were changed
-            if (await Http.PutAsJsonAsync<OpportunityUdef>("/api/opportunityudef/" + opportunity.ID.ToString(), opportunityUdefValues) == null)
+            if (!(await Http.PutAsJsonAsync<OpportunityUdef>("/api/opportunityudef/" + opportunity.ID.ToString(), opportunityUdefValues)).IsSuccessStatusCode)
                 await Http.PostAsJsonAsync("/api/opportunityudef", opportunityUdefValues);;
 
             // Existing records are updated in place with PUT. New ones are created with POST, and

@@ -221,9 +221,8 @@ namespace SELVANO.Client.Pages.Editors.ProjectViews
                 }
             }
 
-            // PutAsJsonAsync returns a response message, not null, so this POST branch is only
-            // reached if that call yields null.
-            if (await Http.PutAsJsonAsync("/api/projectpartudef/" + ppart.ID.ToString(), projectPartUdefValues) == null)
+            // A record the server does not have is created instead.
+            if (!(await Http.PutAsJsonAsync("/api/projectpartudef/" + ppart.ID.ToString(), projectPartUdefValues)).IsSuccessStatusCode)
             {
                 await Http.PostAsJsonAsync("/api/projectpartudef", projectPartUdefValues);
             }
