@@ -6,6 +6,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.DependencyInjection;
 using SELVANO.Client;
+using SELVANO.Client.Services;
 using SELVANO.Shared.Models;
 using SELVANO.Tests.Support;
 using Xunit;
@@ -118,6 +119,41 @@ namespace SELVANO.Tests.Jobs
 
             app.WaitForAssertion(() => Assert.Equal(new[] { "Acme A/S", "Gamma" },
                 server.ReadStore(s => s.Companies.Where(c => c.RelationPrim == partner).Select(c => c.Name).OrderBy(n => n).ToArray())), Wait);
+        }
+    
+        [Fact]
+        public async Task J01_Companies_a_company_from_a_lead_opens_with_its_custom_fields_and_saves()
+        {
+            using var server = new ServerFixture();
+            server.ChangeStore(s => s.CustomFields.Add(new CustomFields { FieldID = 1, FieldName = "Size", FieldPlacement = "Firma", FieldType = "String01", FieldList = "" }));
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("company/browse");
+            client.Services.GetRequiredService<AppData>().comFromLeads.Name = "Nordlys ApS";
+            await app.InvokeAsync(() => client.Services.GetRequiredService<NavigationManager>().NavigateTo("company/edit/lead"));
+
+            app.WaitForAssertion(() => Assert.Equal("Nordlys ApS", app.Find("#companyname").GetAttribute("value")), Wait);
+            app.WaitForAssertion(() => Assert.Contains("Additional Information", app.Find("form").TextContent), Wait);
+            await ClickAndWaitAsync(app, "button[type='submit']");
+
+            app.WaitForAssertion(() => Assert.Equal("Nordlys ApS", server.ReadStore(s => s.Companies.Single().Name)), Wait);
+        }
+
+        [Fact]
+        public async Task J01_Companies_the_parent_company_link_shows_the_parent()
+        {
+            using var server = new ServerFixture();
+            Guid parent = CompanySteps.AddCompany(server, "Nordlys Holding");
+            Guid child = CompanySteps.AddCompany(server, "Nordlys ApS");
+            server.ChangeStore(s => s.Companies.Find(child).ParentCompany = parent);
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("company/view/" + child);
+            AppData appData = client.Services.GetRequiredService<AppData>();
+            app.WaitForAssertion(() => Assert.Equal(child, appData.crmContext.company?.ID), Wait);
+
+            // The link stays on the same page, which only gets the new id.
+            await app.InvokeAsync(() => client.Services.GetRequiredService<NavigationManager>().NavigateTo("company/view/" + parent));
+
+            app.WaitForAssertion(() => Assert.Equal(parent, appData.crmContext.company?.ID), Wait);
         }
     }
 }
