@@ -112,6 +112,57 @@ namespace SELVANO.Tests.Jobs
             Assert.Equal(2, server.ReadStore(s => s.ProjectParts.Count(p => p.Project == project && p.Company != null)));
         }
 
+        [Fact]
+        public async Task J09_Projects_participants_keep_their_company_after_a_refresh()
+        {
+            using var server = new ServerFixture();
+            Guid project = Guid.NewGuid(), customer = Guid.NewGuid();
+            server.ChangeStore(s =>
+            {
+                s.Companies.Add(new Company { ID = customer, Name = "Nordlys ApS" });
+                s.Projects.Add(new Project { ID = project, Name = "Alpha build" });
+                s.ProjectParts.Add(new ProjectPart { ID = Guid.NewGuid(), Project = project, Company = customer });
+            });
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("project/view/" + project);
+            app.WaitForAssertion(() => Assert.Equal(new[] { "Nordlys ApS" }, Participants(app)), Wait * 3);
+
+            // A participant added elsewhere meanwhile; Refresh shows both, each with its company.
+            server.ChangeStore(s => s.ProjectParts.Add(new ProjectPart { ID = Guid.NewGuid(), Project = project, Company = customer }));
+            Click(app, "#participant-tab-pane button", "Refresh");
+            app.WaitForAssertion(() => Assert.Equal(new[] { "Nordlys ApS", "Nordlys ApS" }, Participants(app)), Wait);
+        }
+
+        [Fact]
+        public async Task J09_Projects_another_project_opened_from_a_project_shows_its_own_additional_values()
+        {
+            using var server = new ServerFixture();
+            Guid alpha = Guid.NewGuid(), beta = Guid.NewGuid();
+            server.ChangeStore(s =>
+            {
+                s.CustomFields.Add(new CustomFields { FieldID = 1, FieldName = "Site", FieldPlacement = "Projekt", FieldType = "String01" });
+                s.Projects.AddRange(new Project { ID = alpha, Name = "Alpha build" }, new Project { ID = beta, Name = "Beta rollout" });
+                s.ProjectUdefs.AddRange(new ProjectUdef { ProjectId = alpha, String01 = "Aarhus" }, new ProjectUdef { ProjectId = beta, String01 = "Odense" });
+            });
+            await using ClientContext client = await SignInAsync(server);
+            NavigationManager navigation = client.Services.GetRequiredService<NavigationManager>();
+            IRenderedComponent<App> app = client.OpenPage("project/view/" + alpha);
+            app.WaitForAssertion(() => Assert.Contains("Aarhus", Additional(app)), Wait);
+
+            await app.InvokeAsync(() => navigation.NavigateTo("project/view/" + beta));
+            app.WaitForAssertion(() => Assert.Contains("Beta rollout", app.Find("h4").TextContent), Wait);
+            app.WaitForAssertion(() => Assert.Contains("Odense", Additional(app)), Wait);
+            Assert.DoesNotContain("Aarhus", Additional(app));
+        }
+
+        /// <summary>
+        /// The text of the project card that shows the custom-field values.
+        /// </summary>
+        private static string Additional(IRenderedComponent<App> app)
+        {
+            return app.FindAll(".card-body").First(c => c.QuerySelector("h6.card-title")?.TextContent.Contains("Additional") == true).TextContent;
+        }
+
         /// <summary>
         /// The participant grid's rows as "company contact role phase ..." (empty cells left out).
         /// </summary>
