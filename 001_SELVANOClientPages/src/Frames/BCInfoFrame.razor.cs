@@ -114,8 +114,8 @@ namespace SELVANO.Client.Pages.Frames
         {
             try
             {
-                // Any other failure status leaves companyAccount unchanged, as does an
-                // HttpRequestException; only a 404 clears it.
+                // Any other failure status leaves companyAccount unchanged; a 404 or an
+                // HttpRequestException clears it.
                 var response = await Http.GetAsync("api/companyaccount/" + ParentId);
 
                 if (response.IsSuccessStatusCode)
@@ -130,13 +130,16 @@ namespace SELVANO.Client.Pages.Frames
             }
             catch (HttpRequestException ex)
             {
+                companyAccount = null;
             }
 
             if (companyAccount != null)
             {
-                // Rebuilt only when an account is present, so after a 404 the previous debtor
-                // filter stays in place.
                 InvoiceQuery = new Syncfusion.Blazor.Data.Query().AddParams("DebtorNumber", System.Web.HttpUtility.UrlEncode(companyAccount.DebtorNumber));
+            }
+            else
+            {
+                InvoiceQuery = new Syncfusion.Blazor.Data.Query().AddParams("DebtorNumber", string.Empty);
             }
             erpsystemname = "Business Central ERP data";
 
