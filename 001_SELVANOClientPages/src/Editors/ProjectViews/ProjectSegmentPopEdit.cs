@@ -103,7 +103,11 @@ namespace SELVANO.Client.Pages.Editors.ProjectViews
             // The PUT and the parent notification happen only when ProjectId is not the empty
             // string. The route uses project.ID from the loaded model, not ProjectId.
             if (ProjectId != "") {
-                await Http.PutAsJsonAsync<Project>($"/api/projects/{project.ID}", project);
+                var response = await Http.PutAsJsonAsync<Project>($"/api/projects/{project.ID}", project);
+                if (!response.IsSuccessStatusCode) {
+                    IsLoadingBasicSave = false;
+                    return;
+                }
                 // The parent is notified only after the PUT has completed, so it reloads the saved
                 // state.
                 await DataChanged.InvokeAsync();
