@@ -290,9 +290,9 @@ namespace SELVANO.Client.Pages.Setup.LeadIncomingSetup
             int endindex = 0;
             string maildoc = emailtemplate!;
             findindex=maildoc.IndexOf(curcapture.prefix);
-            // The check is > 0, so a prefix at the very start of the template counts as not found.
-            // If prefix or postfix is missing, value keeps its old content.
-            if(findindex>0)
+            // A negative index means the prefix was not found. If prefix or postfix is missing,
+            // value keeps its old content.
+            if(findindex>=0)
             {
 				maildoc = maildoc.Substring(findindex+curcapture.prefix.Length);
                 endindex = maildoc.IndexOf(curcapture.postfix);
