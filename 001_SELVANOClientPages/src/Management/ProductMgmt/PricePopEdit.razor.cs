@@ -44,6 +44,7 @@ namespace SELVANO.Client.Pages.Management.ProductMgmt
                 catch (Exception ex)
                 {
                     await dialogService.AlertAsync(" Error: " + ex.ToString());
+                    return;
                 }
 
             }
@@ -79,7 +80,12 @@ namespace SELVANO.Client.Pages.Management.ProductMgmt
             // replaced by PUT at its own id.
             if (PriceId != "new")
             {
-                await Http.PutAsJsonAsync<SELVANO.Shared.Models.Price>($"/api/prices/{ PriceId }", price);
+                var putResponse = await Http.PutAsJsonAsync<SELVANO.Shared.Models.Price>($"/api/prices/{ PriceId }", price);
+                if (!putResponse.IsSuccessStatusCode)
+                {
+                    await dialogService.AlertAsync("Error on Save !");
+                    return;
+                }
 
                 await DataChanged.InvokeAsync();
             }
@@ -93,7 +99,10 @@ namespace SELVANO.Client.Pages.Management.ProductMgmt
                     IsVisible = false;
                 }
                 else
+                {
                     await dialogService.AlertAsync("Error on Save !");
+                    return;
+                }
             }
             IsVisible = false;
             StateHasChanged();
