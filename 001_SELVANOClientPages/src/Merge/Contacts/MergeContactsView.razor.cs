@@ -41,9 +41,11 @@ public partial class MergeContactsView
         {
             // The triple braces put literal braces around the ID, so ID 42 gives
             // "api/Contacts/{42}".
-            await http.PutAsJsonAsync($"api/Contacts/{{{StayingContact.ID}}}", StayingContact);
+            var saveResponse = await http.PutAsJsonAsync($"api/Contacts/{{{StayingContact.ID}}}", StayingContact);
+            if (!saveResponse.IsSuccessStatusCode) return;
             var url = new Url("api/Companies/MergeContacts").SetQueryParam("stayingContact", StayingContact.ID).SetQueryParam("redundantContact", RedundantContact.ID);
-            await http.DeleteAsync((string)url);
+            var mergeResponse = await http.DeleteAsync((string)url);
+            if (!mergeResponse.IsSuccessStatusCode) return;
             // StayingContact still holds the ID, so clearing the list before navigating keeps the
             // target route valid.
             appData.ContactsToMerge.Clear();
