@@ -36,6 +36,27 @@ namespace SELVANO.Tests.Jobs
         }
 
         [Fact]
+        public async Task J26_Remove_all_prices_after_picking_another_list_empties_the_picked_list()
+        {
+            using var server = new ServerFixture();
+            Guid pricelist = server.AddPricelist();
+            server.ChangeStore(s => s.Pricelists.Add(new Pricelist { ID = Guid.NewGuid(), Identifier = "PL-EUR", Description = "Export", Currency = "EUR", Active = true }));
+            server.ChangeStore(s => s.Prices.Add(new Price { ID = Guid.NewGuid(), Pricelist = s.Pricelists.Single(p => p.Identifier == "PL-EUR").ID, Product = s.Products.First().ID, Price1 = 1600 }));
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("price/browse/" + pricelist);
+
+            app.WaitForAssertion(() => Assert.Contains("12,000.00", app.Markup), Wait);
+            Click(app, "button.btn-arrow");
+            ClickCell(app, "#GridPricelistPick", "PL-EUR");
+            app.WaitForAssertion(() => Assert.Contains("1,600.00", app.Markup), Wait);
+            Click(app, "button", "Remove all prices");
+            Click(app, ".e-dlg-container .btn-primary");
+
+            app.WaitForAssertion(() => Assert.All(server.ReadStore(s => s.Prices.ToArray()), p => Assert.Equal(pricelist, p.Pricelist)), Wait);
+            Assert.Equal(2, server.ReadStore(s => s.Prices.Count()));
+        }
+
+        [Fact]
         public async Task J26_price_import_sets_the_known_products_prices_and_names_the_rows_it_cannot_read()
         {
             using var server = new ServerFixture();
