@@ -50,6 +50,7 @@ namespace SELVANO.Client.Pages.Selectors
         };
 
         private SfGrid<SELVANO.Shared.Models.InfoPickActivity> GridInfoPick;
+        private readonly Query ActiveQuery = new Query().Where("IsActive", "equal", true);
 
         bool IsInitialRender { get; set; }
         bool IsInitialized { get; set; }
@@ -102,9 +103,9 @@ namespace SELVANO.Client.Pages.Selectors
 
         string GetOdataAddress()
         {
-            // The server filter keeps only active tags; paging, sorting and column filters are
+            // The grid query keeps only active tags; paging, sorting and column filters are
             // added by the ODataV4 adaptor as further query options on top of this address.
-            return Http.BaseAddress.AbsoluteUri + $"odata/odinfopickactivities?$filter=IsActive eq true";
+            return Http.BaseAddress.AbsoluteUri + $"odata/odinfopickactivities";
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
@@ -174,6 +175,7 @@ namespace SELVANO.Client.Pages.Selectors
                     content.AddAttribute(37, "AllowPaging", true);
                     content.AddAttribute(38, "AllowFiltering", true);
                     content.AddAttribute(39, "AllowSorting", true);
+                    content.AddAttribute(96, "Query", ActiveQuery);
                     content.AddAttribute(40, "ChildContent", (RenderFragment)(grid =>
                     {
                         // The data manager is only emitted once the drop-down button has set

@@ -48,6 +48,8 @@ namespace SELVANO.Client.Pages.Selectors
         private AppData appData { get; set; }
 
         private SfGrid<Pricelist> GridPricelistPick { get; set; }
+        private readonly Query ActiveQuery = new Query().Where("Active", "equal", true);
+        private readonly Query AllQuery = new Query();
 
         [Parameter]
         public string Currency { get; set; }
@@ -158,15 +160,11 @@ namespace SELVANO.Client.Pages.Selectors
 
         public string GetOdataAddress()
         {
-            // Without ShowClosedAsWell, only active price lists are requested. The path is
-            // appended to BaseAddress as it is, so BaseAddress must be set and should end with a
+            // Without ShowClosedAsWell, the grid query requests only active price lists. The path
+            // is appended to BaseAddress as it is, so BaseAddress must be set and should end with a
             // slash.
-            if (ShowClosedAsWell)
-                return Http.BaseAddress.AbsoluteUri +
-                   $"odata/odpricelists?$expand=companynavigation,currencynavigation";
-            else
-                return Http.BaseAddress.AbsoluteUri +
-                    $"odata/odpricelists?$expand=companynavigation,currencynavigation&$filter=Active eq true";
+            return Http.BaseAddress.AbsoluteUri +
+               $"odata/odpricelists?$expand=companynavigation,currencynavigation";
         }
         public void SetDisplayName(string name)
         {
@@ -260,6 +258,7 @@ namespace SELVANO.Client.Pages.Selectors
             builder.AddAttribute(55, "AllowPaging", true);
             builder.AddAttribute(56, "AllowSorting", true);
             builder.AddAttribute(57, "AllowFiltering", true);
+            builder.AddAttribute(126, "Query", ShowClosedAsWell ? AllQuery : ActiveQuery);
             builder.AddAttribute(58, "ChildContent", (RenderFragment)(gridContent =>
             {
                 // The data manager is only rendered once IsInitialRender is set, so the first
@@ -267,8 +266,8 @@ namespace SELVANO.Client.Pages.Selectors
                 if (IsInitialRender)
                 {
                     gridContent.OpenComponent<SfDataManager>(59);
-                    // The Url is read on every render, so a change to ShowClosedAsWell takes
-                    // effect the next time the component renders.
+                    // The Url and the grid query are read on every render, so a change to
+                    // ShowClosedAsWell takes effect the next time the component renders.
                     gridContent.AddAttribute(60, "Url", GetOdataAddress());
                     gridContent.AddAttribute(61, "Adaptor", Adaptors.ODataV4Adaptor);
                     gridContent.CloseComponent();
