@@ -120,7 +120,7 @@ namespace SELVANO.Tests.Jobs
             app.WaitForAssertion(() => Assert.Equal(new[] { "Acme A/S", "Gamma" },
                 server.ReadStore(s => s.Companies.Where(c => c.RelationPrim == partner).Select(c => c.Name).OrderBy(n => n).ToArray())), Wait);
         }
-    
+
         [Fact]
         public async Task J01_Companies_a_company_from_a_lead_opens_with_its_custom_fields_and_saves()
         {
@@ -154,6 +154,25 @@ namespace SELVANO.Tests.Jobs
             await app.InvokeAsync(() => client.Services.GetRequiredService<NavigationManager>().NavigateTo("company/view/" + parent));
 
             app.WaitForAssertion(() => Assert.Equal(parent, appData.crmContext.company?.ID), Wait);
+        }
+
+        [Fact]
+        public async Task J01_Companies_the_parent_picker_recent_tab_lists_only_companies()
+        {
+            using var server = new ServerFixture();
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("company/edit/new");
+            app.WaitForAssertion(() => Assert.Equal("Kim Berg", app.Find("#employeefullnameid").GetAttribute("value")), Wait);
+
+            // The history is shared by every picker: a contact visited before sits beside the company.
+            AppData appData = client.Services.GetRequiredService<AppData>();
+            appData.AddToHistory("contact", Guid.NewGuid(), "Ann Olsen");
+            appData.AddToHistory("company", Guid.NewGuid(), "Acme A/S");
+            Click(app, "#companyField button.btn-arrow");
+            Click(app, "#recent-tab");
+
+            app.WaitForAssertion(() => Assert.Contains("Acme A/S", app.Find("#GridRecentPick").TextContent), Wait);
+            Assert.DoesNotContain("Ann Olsen", app.Find("#GridRecentPick").TextContent);
         }
     }
 }
