@@ -34,6 +34,26 @@ namespace SELVANO.Tests.Jobs
         }
 
         [Fact]
+        public async Task J33_InfoPicks_a_name_with_a_slash_or_question_mark_is_renamed_and_deleted_with_its_infotags()
+        {
+            using var server = new ServerFixture();
+            server.ChangeStore(s =>
+            {
+                foreach (string text in new[] { "A/B", "C?D", "Other" })
+                {
+                    s.InfoTags.Add(new InfoTag { ID = Guid.NewGuid(), Text = text });
+                }
+            });
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("infopick/browse");
+
+            await AddEditDeleteAsync(app, "input[value='Add Infotag']", new[] { "A/B", "C?D" }, "Key account", grid: "#GridCompany", confirm: ".e-dlg-container .btn-primary");
+
+            Assert.Equal(new[] { "Key account" }, server.ReadStore(s => s.InfoPickCompanies.Select(p => p.Text).ToArray()));
+            Assert.Equal(new[] { "Key account", "Other" }, server.ReadStore(s => s.InfoTags.Select(t => t.Text).OrderBy(t => t).ToArray()));
+        }
+
+        [Fact]
         public async Task J33_InfoPicks_each_other_list_adds_through_its_own_tab()
         {
             using var server = new ServerFixture();
