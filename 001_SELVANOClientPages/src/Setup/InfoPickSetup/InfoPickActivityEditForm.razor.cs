@@ -58,10 +58,10 @@ namespace SELVANO.Client.Pages.Setup.InfoPickSetup
             }
             else
             {
-                await Http.PutAsJsonAsync<InfoPickActivity>($"/api/InfoPickActivities/" + HttpUtility.UrlPathEncode(Text), InfoPickActivity);
+                await Http.PutAsJsonAsync<InfoPickActivity>($"/api/InfoPickActivities/" + Uri.EscapeDataString(Text), InfoPickActivity);
                 // Tags stored under the old name (Text) are renamed to the edited name, sent as
                 // the JSON body.
-                await Http.PutAsJsonAsync<string>($"/api/InfoTags/PutInfoTags/" + HttpUtility.UrlPathEncode(Text), InfoPickActivity.Text);
+                await Http.PutAsJsonAsync<string>($"/api/InfoTags/PutInfoTags/" + Uri.EscapeDataString(Text), InfoPickActivity.Text);
                 InfoPickBrowseParent.CloseActivityEditDialog();
             }
         }

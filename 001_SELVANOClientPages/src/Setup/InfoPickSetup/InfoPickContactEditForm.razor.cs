@@ -37,8 +37,8 @@ namespace SELVANO.Client.Pages.Setup.InfoPickSetup
             {
                 // Both deletions are keyed by Text rather than InfoPickContact.Text, because the
                 // latter is bound to the input and may already hold an unsaved edit.
-                await Http.DeleteAsync("/api/InfoPickContacts/" + System.Web.HttpUtility.UrlPathEncode(Text));
-                await Http.DeleteAsync("/api/InfoTags/" + System.Web.HttpUtility.UrlPathEncode(Text));
+                await Http.DeleteAsync("/api/InfoPickContacts/" + Uri.EscapeDataString(Text));
+                await Http.DeleteAsync("/api/InfoTags/" + Uri.EscapeDataString(Text));
                 InfoPickBrowseParent.CloseContactEditDialog();
             }
         }
@@ -51,10 +51,10 @@ namespace SELVANO.Client.Pages.Setup.InfoPickSetup
             }
             else
             {
-                await Http.PutAsJsonAsync("api/InfoPickContacts/" + System.Web.HttpUtility.UrlPathEncode(Text), InfoPickContact);
+                await Http.PutAsJsonAsync("api/InfoPickContacts/" + Uri.EscapeDataString(Text), InfoPickContact);
                 // The path carries the name the option had when the dialog opened, and the body
                 // carries the edited name, so the tag endpoint receives both old and new.
-                await Http.PutAsJsonAsync("/api/InfoTags/PutInfoTags/" + System.Web.HttpUtility.UrlPathEncode(Text), InfoPickContact.Text);
+                await Http.PutAsJsonAsync("/api/InfoTags/PutInfoTags/" + Uri.EscapeDataString(Text), InfoPickContact.Text);
                 InfoPickBrowseParent.CloseContactEditDialog();
             }
         }

@@ -28,9 +28,9 @@ namespace SELVANO.Client.Pages.Setup.InfoPickSetup
           if (await dialogService.ConfirmAsync(Loc["Areyousureyouwanttodelete"] + " '" + InfoPickOpportunity.Text + "'?"))
           {
               //correct for potential special character in text
-              await Http.DeleteAsync("/api/InfoPickOpportunities/" + HttpUtility.UrlPathEncode(Text));
+              await Http.DeleteAsync("/api/InfoPickOpportunities/" + Uri.EscapeDataString(Text));
               // Tags are removed by the same original key as the label.
-              await Http.DeleteAsync("/api/InfoTags/" + HttpUtility.UrlPathEncode(Text));
+              await Http.DeleteAsync("/api/InfoTags/" + Uri.EscapeDataString(Text));
               InfoPickBrowseParent.CloseOpportunityEditDialog();
           }
       }
@@ -61,9 +61,9 @@ namespace SELVANO.Client.Pages.Setup.InfoPickSetup
         // Text is the key the label had when the form opened; InfoPickOpportunity.Text is bound to
         // the input and may be edited, so the old key goes in the path and the edited record in
         // the body.
-        await Http.PutAsJsonAsync("/api/InfoPickOpportunities/" + HttpUtility.UrlPathEncode(Text), InfoPickOpportunity);
+        await Http.PutAsJsonAsync("/api/InfoPickOpportunities/" + Uri.EscapeDataString(Text), InfoPickOpportunity);
             // Tags holding the old text are then renamed to the new text, sent as a JSON string.
-            await Http.PutAsJsonAsync("/api/InfoTags/PutInfoTags/" + HttpUtility.UrlPathEncode(Text), InfoPickOpportunity.Text);
+            await Http.PutAsJsonAsync("/api/InfoTags/PutInfoTags/" + Uri.EscapeDataString(Text), InfoPickOpportunity.Text);
         
               InfoPickBrowseParent.CloseOpportunityEditDialog();
       }
