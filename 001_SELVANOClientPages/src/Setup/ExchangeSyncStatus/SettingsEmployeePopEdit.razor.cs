@@ -98,7 +98,13 @@ namespace SELVANO.Client.Pages.Setup.ExchangeSyncStatus
         protected async Task reset()
         {
             // Sends the in-memory settings, including edits that were never saved.
-            await Http.PutAsJsonAsync("/api/settingsemployee/reset/" + employeeSettings.Employee.ToString(), employeeSettings);
+            var response = await Http.PutAsJsonAsync("/api/settingsemployee/reset/" + employeeSettings.Employee.ToString(), employeeSettings);
+            if (!response.IsSuccessStatusCode)
+            {
+                ToastObj.Content = "Reset command could not be sent.";
+                await ToastObj!.ShowAsync();
+                return;
+            }
             ToastObj.Content = "Reset command sent to Exchange Sync server!";
             await ToastObj!.ShowAsync();
             IsVisible = false;
