@@ -57,7 +57,10 @@ namespace SELVANO.Client.Pages.Setup.ActTaskCategorySetup
         {
             ShowEditDialog = true;
             // Gives the dialog time to render, so the form reference is set before it is used.
-            await Task.Delay(200);
+            do
+            {
+                await Task.Delay(200);
+            } while (actTaskCategoryEditForm == null);
             // An empty id makes the form start a new record.
             await actTaskCategoryEditForm.SetActTaskCategory("");
         }
@@ -65,7 +68,10 @@ namespace SELVANO.Client.Pages.Setup.ActTaskCategorySetup
         {
             var Id = args.RowData.ID;
             ShowEditDialog = true;
-            await Task.Delay(200);
+            do
+            {
+                await Task.Delay(200);
+            } while (actTaskCategoryEditForm == null);
             await actTaskCategoryEditForm.SetActTaskCategory(Id.ToString());
         }
         protected override async Task OnInitializedAsync()

@@ -108,7 +108,10 @@ namespace SELVANO.Client.Pages.Setup.ActivityCategorySetup
             // The form sits inside the dialog content, so this pause lets the dialog render and
             // set the form reference before it is used. An empty id makes the form start a new
             // category.
-            await Task.Delay(200);
+            do
+            {
+                await Task.Delay(200);
+            } while (activityCategoryEditForm == null);
             await activityCategoryEditForm.SetActivityCategory("");
         }
 
@@ -117,7 +120,10 @@ namespace SELVANO.Client.Pages.Setup.ActivityCategorySetup
         {
             var Id = args.RowData.Id;
             ShowEditDialog = true;
-            await Task.Delay(200);
+            do
+            {
+                await Task.Delay(200);
+            } while (activityCategoryEditForm == null);
             await activityCategoryEditForm.SetActivityCategory(Id.ToString());
         }
 

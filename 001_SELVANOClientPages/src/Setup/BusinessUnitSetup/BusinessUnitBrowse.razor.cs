@@ -63,7 +63,10 @@ namespace SELVANO.Client.Pages.Setup.BusinessUnitSetup
             // The delay yields so the page re-renders with the dialog visible and the reference
             // capture on the edit form runs before it is used. Without it, businessUnitEditForm
             // can still be unset on the first open.
-            await System.Threading.Tasks.Task.Delay(200);
+            do
+            {
+                await System.Threading.Tasks.Task.Delay(200);
+            } while (businessUnitEditForm == null);
             // An empty string is passed here, where a row click passes the unit's Guid as a
             // string.
             await businessUnitEditForm.SetBusinessUnit("");
@@ -80,7 +83,10 @@ namespace SELVANO.Client.Pages.Setup.BusinessUnitSetup
             ShowEditDialog = true;
             // Same yield as in addBusinessUnit, so the edit form reference is captured before the
             // clicked unit is loaded into it.
-            await Task.Delay(200);
+            do
+            {
+                await Task.Delay(200);
+            } while (businessUnitEditForm == null);
             await businessUnitEditForm.SetBusinessUnit(Id.ToString());
         }
 

@@ -57,7 +57,10 @@ namespace SELVANO.Client.Pages.Setup.EmployeeSetup
             // The dialog body, and so EmployeeRoleEditForm, is rendered only after this flag takes
             // effect. The form reference is set by the capture in dialogBody, not before.
             ShowEditDialog = true;
-            await Task.Delay(200);  // delay to allow time for EditForm component created, else gets NullReference error
+            do
+            {
+                await Task.Delay(200);  // delay to allow time for EditForm component created, else gets NullReference error
+            } while (EmployeeRoleEditForm == null);
             // An empty id tells the form this is a new role.
             await EmployeeRoleEditForm.SetEmployeeRole("");
         }
@@ -69,7 +72,10 @@ namespace SELVANO.Client.Pages.Setup.EmployeeSetup
             // path.
             int Id = args.RowData.ID;
             ShowEditDialog = true;
-            await Task.Delay(200);  // delay to allow time for EditForm component created, else gets NullReference error
+            do
+            {
+                await Task.Delay(200);  // delay to allow time for EditForm component created, else gets NullReference error
+            } while (EmployeeRoleEditForm == null);
             await EmployeeRoleEditForm.SetEmployeeRole(Id.ToString());
         }
 

@@ -64,7 +64,10 @@ public class ExchangeExcludeBrowse : ComponentBase
     public async Task addExchangeExclude()
     {
         ShowEditDialog = true;
-        await Task.Delay(200);
+        do
+        {
+            await Task.Delay(200);
+        } while (ExchangeExcludeEditForm == null);
         await ExchangeExcludeEditForm.SetExchangeExclude("");
     }
     public void Back()
@@ -78,7 +81,10 @@ public class ExchangeExcludeBrowse : ComponentBase
     {
         var Id = args.RowData.ID;
         ShowEditDialog = true;
-        await Task.Delay(200);
+        do
+        {
+            await Task.Delay(200);
+        } while (ExchangeExcludeEditForm == null);
         await ExchangeExcludeEditForm.SetExchangeExclude(Id.ToString());
     }
 

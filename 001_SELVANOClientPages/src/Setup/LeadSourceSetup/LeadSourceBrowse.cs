@@ -80,7 +80,10 @@ namespace SELVANO.Client.Pages.Setup.LeadSourceSetup
             // Gives the dialog a render pass after becoming visible, so leadsourceEditForm is
             // captured before it is called. Without the wait the reference can still be null the
             // first time the dialog opens.
-            await Task.Delay(200);
+            do
+            {
+                await Task.Delay(200);
+            } while (leadsourceEditForm == null);
             await leadsourceEditForm.SetLeadSource("");
         }
 
@@ -96,7 +99,10 @@ namespace SELVANO.Client.Pages.Setup.LeadSourceSetup
             //opens the lead source editor when a record is clicked
             Guid Id = args.RowData.id;
             ShowEditDialog = true;
-            await Task.Delay(200);
+            do
+            {
+                await Task.Delay(200);
+            } while (leadsourceEditForm == null);
             // A Guid string is never empty, so a clicked row always opens the form in edit mode.
             await leadsourceEditForm.SetLeadSource(Id.ToString());
         }

@@ -73,7 +73,10 @@ namespace SELVANO.Client.Pages.Setup.MergeTemplateCategorySetup
             // Setting ShowEditDialog does not render the dialog or create the form right away. The
             // delay lets a render happen so the form reference below is set. If it is still null
             // after 200 ms, the call throws.
-            await Task.Delay(200);
+            do
+            {
+                await Task.Delay(200);
+            } while (templateCategoryEditForm == null);
             await templateCategoryEditForm.SetTemplateCategory("");
         }
 
@@ -85,7 +88,10 @@ namespace SELVANO.Client.Pages.Setup.MergeTemplateCategorySetup
         {
             var Id = args.RowData.ID;
             this.ShowEditDialog = true;
-            await Task.Delay(200);
+            do
+            {
+                await Task.Delay(200);
+            } while (templateCategoryEditForm == null);
             await templateCategoryEditForm.SetTemplateCategory(Id.ToString());
         }
 

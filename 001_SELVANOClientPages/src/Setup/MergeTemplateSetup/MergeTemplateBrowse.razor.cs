@@ -81,7 +81,10 @@ namespace SELVANO.Client.Pages.Setup.MergeTemplateSetup
             // The edit form lives inside the dialog content, and its reference is captured only
             // when that content renders. The await lets the component re-render with the dialog
             // shown, and the delay gives the form time to exist before it is called.
-            await Task.Delay(200);
+            do
+            {
+                await Task.Delay(200);
+            } while (mergeTemplateEditForm == null);
             // New templates pass an empty string where a row click passes the record's ID.
             await mergeTemplateEditForm.SetMergeTemplate("");
         }
@@ -92,7 +95,10 @@ namespace SELVANO.Client.Pages.Setup.MergeTemplateSetup
             // is hidden.
             Guid Id = args.RowData.ID;
             ShowEditDialog = true;
-            await Task.Delay(200);
+            do
+            {
+                await Task.Delay(200);
+            } while (mergeTemplateEditForm == null);
             await mergeTemplateEditForm.SetMergeTemplate(Id.ToString());
         }
 

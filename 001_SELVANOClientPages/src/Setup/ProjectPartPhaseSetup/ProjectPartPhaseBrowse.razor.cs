@@ -48,7 +48,10 @@ namespace SELVANO.Client.Pages.Setup.ProjectPartPhaseSetup {
             ShowEditDialog = true;
             // The edit form inside the dialog gets its @ref only once the now-visible dialog has
             // rendered, and this wait lets that render happen before the form is called.
-            await Task.Delay(200);
+            do
+            {
+                await Task.Delay(200);
+            } while (projectPartPhaseEditForm == null);
             await projectPartPhaseEditForm.SetProjectPartPhase("");
         }
         public void Back() {
@@ -58,7 +61,10 @@ namespace SELVANO.Client.Pages.Setup.ProjectPartPhaseSetup {
             int Id = args.RowData.ID;
             ShowEditDialog = true;
             // Same wait as when adding, so the form's @ref is set before it is used.
-            await Task.Delay(200);
+            do
+            {
+                await Task.Delay(200);
+            } while (projectPartPhaseEditForm == null);
             await projectPartPhaseEditForm.SetProjectPartPhase(Id.ToString());
         }
 

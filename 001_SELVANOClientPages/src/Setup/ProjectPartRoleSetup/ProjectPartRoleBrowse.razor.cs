@@ -55,7 +55,10 @@ namespace SELVANO.Client.Pages.Setup.ProjectPartRoleSetup
             ShowEditDialog = true;
             // Setting ShowEditDialog takes effect only on the next render; the pause yields so the
             // dialog can render and set projectPartRoleEditForm before it is called.
-            await Task.Delay(200);
+            do
+            {
+                await Task.Delay(200);
+            } while (projectPartRoleEditForm == null);
             await projectPartRoleEditForm.SetProjectPartRole("");
         }
 
@@ -65,7 +68,10 @@ namespace SELVANO.Client.Pages.Setup.ProjectPartRoleSetup
 
             ShowEditDialog = true;
             // Same pause as in addProjectRole, for the same reason.
-            await Task.Delay(200);
+            do
+            {
+                await Task.Delay(200);
+            } while (projectPartRoleEditForm == null);
             await projectPartRoleEditForm.SetProjectPartRole(Id.ToString());
         }
 

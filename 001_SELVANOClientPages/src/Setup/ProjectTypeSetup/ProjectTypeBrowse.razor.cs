@@ -70,7 +70,10 @@ namespace SELVANO.Client.Pages.Setup.ProjectTypeSetup
             // The edit form sits inside the dialog content. Its reference is captured only once
             // that content renders. The wait gives the dialog time to render so
             // projectTypeEditForm is set before it is used.
-            await Task.Delay(200);
+            do
+            {
+                await Task.Delay(200);
+            } while (projectTypeEditForm == null);
             // An empty id puts the form into add mode with a fresh record.
             await projectTypeEditForm.SetProjectType("");
         }
@@ -86,7 +89,10 @@ namespace SELVANO.Client.Pages.Setup.ProjectTypeSetup
             // takes a string id.
             var Id = args.RowData.ID;
             ShowEditDialog = true;
-            await Task.Delay(200);
+            do
+            {
+                await Task.Delay(200);
+            } while (projectTypeEditForm == null);
             await projectTypeEditForm.SetProjectType(Id.ToString());
         }
 

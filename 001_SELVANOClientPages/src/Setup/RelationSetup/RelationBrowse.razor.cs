@@ -67,7 +67,10 @@ namespace SELVANO.Client.Pages.Setup.RelationSetup
             // The dialog content is created only once the dialog is shown, so this pause gives
             // relationEditForm time to be assigned before it is used. Without it the form
             // reference can still be null.
-            await Task.Delay(200);
+            do
+            {
+                await Task.Delay(200);
+            } while (relationEditForm == null);
             // An empty id makes the form start a new relation rather than load an existing one.
             await relationEditForm.SetRelation("");
         }

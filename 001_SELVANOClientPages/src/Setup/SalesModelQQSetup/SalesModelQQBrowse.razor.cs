@@ -42,7 +42,10 @@ namespace SELVANO.Client.Pages.Setup.SalesModelQQSetup
             ShowEditDialog = true;
             // Gives the dialog time to render its content so the form reference is set before it
             // is called.
-            await Task.Delay(200);//To avoid race condition       
+            do
+            {
+                await Task.Delay(200);//To avoid race condition
+            } while (salesModelQQEditForm == null);
             await salesModelQQEditForm.SetSalesModelQQ("");
         }
 
@@ -50,7 +53,10 @@ namespace SELVANO.Client.Pages.Setup.SalesModelQQSetup
         {
             Guid Id = args.RowData.ID;
             ShowEditDialog = true;
-            await Task.Delay(200);//To avoid race condition       
+            do
+            {
+                await Task.Delay(200);//To avoid race condition
+            } while (salesModelQQEditForm == null);
             await salesModelQQEditForm.SetSalesModelQQ(Id.ToString());
         }
         protected override async Task OnInitializedAsync()

@@ -71,7 +71,10 @@ namespace SELVANO.Client.Pages.Setup.SalesStageSetup
             ShowEditDialog = true;
             // The form sits inside the dialog content, so its reference is only set after the
             // dialog has rendered; this pause lets that render happen before the form is used.
-            await Task.Delay(200);
+            do
+            {
+                await Task.Delay(200);
+            } while (salesStageEditForm == null);
             await salesStageEditForm.SetSalesStage("");
         }
 
@@ -83,7 +86,10 @@ namespace SELVANO.Client.Pages.Setup.SalesStageSetup
 
             Guid Id = args.RowData.ID;
             ShowEditDialog = true;
-            await Task.Delay(200);
+            do
+            {
+                await Task.Delay(200);
+            } while (salesStageEditForm == null);
             await salesStageEditForm.SetSalesStage(Id.ToString());
 
         }
