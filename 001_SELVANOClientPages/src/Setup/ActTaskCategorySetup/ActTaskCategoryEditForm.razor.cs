@@ -65,7 +65,7 @@ namespace SELVANO.Client.Pages.Setup.ActTaskCategorySetup
             if (ActTaskCategoryId != "")
             {
 
-                await Http.PutAsJsonAsync($"/api/ActTaskCategories/{actTaskCategory.ID}", actTaskCategory);
+                if (!(await Http.PutAsJsonAsync($"/api/ActTaskCategories/{actTaskCategory.ID}", actTaskCategory)).IsSuccessStatusCode) return;
                 // Closing the dialog lets the browse page reload the list.
                 ActTaskCategoryBrowseParent.CloseEditDialog();
             }
@@ -73,7 +73,7 @@ namespace SELVANO.Client.Pages.Setup.ActTaskCategorySetup
             {
                 
                 string endpoint = "api/ActTaskCategories";
-                await Http.PostAsJsonAsync(endpoint, actTaskCategory);
+                if (!(await Http.PostAsJsonAsync(endpoint, actTaskCategory)).IsSuccessStatusCode) return;
                 ActTaskCategoryBrowseParent.CloseEditDialog();
             }
         }

@@ -98,13 +98,13 @@ namespace SELVANO.Client.Pages.Setup.ActivityCategorySetup
             // replaced with PUT on its own id, and a new one is created with POST.
             if (ActivityCategoryId != "")
             {
-                await Http.PutAsJsonAsync($"/api/ActivityCategories/{activityCategory.Id}", activityCategory);
+                if (!(await Http.PutAsJsonAsync($"/api/ActivityCategories/{activityCategory.Id}", activityCategory)).IsSuccessStatusCode) return;
                 ActivityCategoryBrowseParent.CloseEditDialog();
             }
             else
             {
                 var url = "api/ActivityCategories";
-                await Http.PostAsJsonAsync(url, activityCategory);
+                if (!(await Http.PostAsJsonAsync(url, activityCategory)).IsSuccessStatusCode) return;
                 ActivityCategoryBrowseParent.CloseEditDialog();
             }
         }

@@ -62,13 +62,13 @@ namespace SELVANO.Client.Pages.Setup.BusinessUnitSetup
             if (BusinessUnitId != "")
             {
 
-                await Http.PutAsJsonAsync($"/api/BusinessUnits/{businessUnit.ID}", businessUnit);
+                if (!(await Http.PutAsJsonAsync($"/api/BusinessUnits/{businessUnit.ID}", businessUnit)).IsSuccessStatusCode) return;
                 businessUnitBrowseParent.CloseEditDialog();
             }
             else
             {
                 var url = $"api/BusinessUnits";
-                await Http.PostAsJsonAsync(url, businessUnit);
+                if (!(await Http.PostAsJsonAsync(url, businessUnit)).IsSuccessStatusCode) return;
                 businessUnitBrowseParent.CloseEditDialog();
             }
         }

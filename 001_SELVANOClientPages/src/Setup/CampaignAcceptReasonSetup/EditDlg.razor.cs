@@ -77,13 +77,13 @@ namespace SELVANO.Client.Pages.Setup.CampaignAcceptReasonSetup
         {
             if (CampaignAcceptReasonId != "new")
             {
-                await Http.PutAsJsonAsync("/api/campaignacceptreasons/" + CampaignAcceptReasonId.ToUpper(), campaignAcceptReason);
+                if (!(await Http.PutAsJsonAsync("/api/campaignacceptreasons/" + CampaignAcceptReasonId.ToUpper(), campaignAcceptReason)).IsSuccessStatusCode) return;
                 await DataChanged.InvokeAsync();
             }
             else
             {
                 var url = $"api/campaignacceptreasons";
-                await Http.PostAsJsonAsync(url, campaignAcceptReason);
+                if (!(await Http.PostAsJsonAsync(url, campaignAcceptReason)).IsSuccessStatusCode) return;
                 await DataChanged.InvokeAsync();
             }
 

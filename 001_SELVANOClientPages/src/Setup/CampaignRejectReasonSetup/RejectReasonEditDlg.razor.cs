@@ -72,14 +72,14 @@ namespace SELVANO.Client.Pages.Setup.CampaignRejectReasonSetup
         {
             if (CampaignRejectReasonId != "new")
             {
-                await Http.PutAsJsonAsync("/api/campaignrejectreasons/" + CampaignRejectReasonId.ToUpper(), campaignRejectReason);
+                if (!(await Http.PutAsJsonAsync("/api/campaignrejectreasons/" + CampaignRejectReasonId.ToUpper(), campaignRejectReason)).IsSuccessStatusCode) return;
                 // The parent reloads its list before the dialog is hidden.
                 await DataChanged.InvokeAsync();
             }
             else
             {
                 var url = $"api/campaignrejectreasons";
-                await Http.PostAsJsonAsync(url, campaignRejectReason);
+                if (!(await Http.PostAsJsonAsync(url, campaignRejectReason)).IsSuccessStatusCode) return;
                 await DataChanged.InvokeAsync();
             }
             IsVisible = false;

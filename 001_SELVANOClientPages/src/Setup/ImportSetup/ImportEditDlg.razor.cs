@@ -78,13 +78,13 @@ public partial class ImportEditDlg : ComponentBase
 
         if (FileImportId != -1)
         {
-            await Http.PutAsJsonAsync("/api/fileimports/" + FileImportId.ToString(), fileImport);
+            if (!(await Http.PutAsJsonAsync("/api/fileimports/" + FileImportId.ToString(), fileImport)).IsSuccessStatusCode) return;
             await DataChanged.InvokeAsync();
         }
         else
         {
             string url = $"api/fileimports";
-            await Http.PostAsJsonAsync(url, fileImport);
+            if (!(await Http.PostAsJsonAsync(url, fileImport)).IsSuccessStatusCode) return;
             await DataChanged.InvokeAsync();
         }
 

@@ -30,9 +30,8 @@
 
             protected async Task OnValidSubmitHandler()
             {
-                // The response status is not checked; the dialog closes and the list refreshes
-                // regardless of the outcome.
-                await http.PutAsJsonAsync("api/KpiRules", KpiRule);
+                // A rejected save returns early and keeps the dialog open with the entered values.
+                if (!(await http.PutAsJsonAsync("api/KpiRules", KpiRule)).IsSuccessStatusCode) return;
                 await Close();
             }
             protected async Task OnCloseHandler()

@@ -64,7 +64,7 @@ namespace SELVANO.Client.Pages.Setup.KpiSetup
         }
         protected async Task OnValidSubmitHandler()
         {
-            await http.PostAsJsonAsync("api/KpiRules", KpiRule);
+            if (!(await http.PostAsJsonAsync("api/KpiRules", KpiRule)).IsSuccessStatusCode) return;
             await Close();
         }
 

@@ -31,7 +31,7 @@ namespace SELVANO.Client.Pages.Setup.KpiSetup
         private bool HasCompanyRelation { get; set; }
         protected async Task OnValidSubmitHandler()
         {
-            await http.PutAsJsonAsync("api/KpiRules", PlanRule);
+            if (!(await http.PutAsJsonAsync("api/KpiRules", PlanRule)).IsSuccessStatusCode) return;
             // Hiding the dialog fires OnCloseHandler, which refreshes the parent list.
             await Close();
         }

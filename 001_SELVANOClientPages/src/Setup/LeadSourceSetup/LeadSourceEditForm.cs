@@ -87,13 +87,13 @@ namespace SELVANO.Client.Pages.Setup.LeadSourceSetup
             if (LeadSourceId != "")
             {
                 //save lead source
-                await Http.PutAsJsonAsync($"/api/leadsource/{leadsource.id}", leadsource);
+                if (!(await Http.PutAsJsonAsync($"/api/leadsource/{leadsource.id}", leadsource)).IsSuccessStatusCode) return;
                 LeadSourceBrowseParent.CloseEditDialog();
             }
             else
             {
                 //add new lead source
-                await Http.PostAsJsonAsync("/api/leadsource", leadsource);
+                if (!(await Http.PostAsJsonAsync("/api/leadsource", leadsource)).IsSuccessStatusCode) return;
                 LeadSourceBrowseParent.CloseEditDialog();
             }
         }

@@ -93,12 +93,12 @@ public class TemplateCategoryEditForm : ComponentBase
         {
             // The URL uses mergeTemplateCategory.ID, not TemplateCategoryId, so it relies on the
             // loaded model to carry the matching ID.
-            await Http.PutAsJsonAsync($"/api/MergeTemplateCategories/{mergeTemplateCategory.ID}", mergeTemplateCategory);
+            if (!(await Http.PutAsJsonAsync($"/api/MergeTemplateCategories/{mergeTemplateCategory.ID}", mergeTemplateCategory)).IsSuccessStatusCode) return;
             TemplateCategoryBrowseParent.CloseEditDialog();
 
         }else {
             var url = "api/MergeTemplateCategories";
-            await Http.PostAsJsonAsync(url, mergeTemplateCategory);
+            if (!(await Http.PostAsJsonAsync(url, mergeTemplateCategory)).IsSuccessStatusCode) return;
             TemplateCategoryBrowseParent.CloseEditDialog();
         }
     }

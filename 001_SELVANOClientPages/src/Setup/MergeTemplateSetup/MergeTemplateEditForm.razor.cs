@@ -137,13 +137,13 @@ namespace SELVANO.Client.Pages.Setup.MergeTemplateSetup
             if (MergeTemplateId != "")
             {
                 // The PUT address uses the loaded model's ID, not the MergeTemplateId parameter.
-                await Http.PutAsJsonAsync($"/api/mergetemplates/{mergeTemplate.ID}", mergeTemplate);
+                if (!(await Http.PutAsJsonAsync($"/api/mergetemplates/{mergeTemplate.ID}", mergeTemplate)).IsSuccessStatusCode) return;
                 mergeTemplateBrowseParent.CloseEditDialog();
             }
             else
             {
                 string url = "api/mergetemplates";
-                await Http.PostAsJsonAsync(url, mergeTemplate);
+                if (!(await Http.PostAsJsonAsync(url, mergeTemplate)).IsSuccessStatusCode) return;
                 mergeTemplateBrowseParent.CloseEditDialog();
             }
         }

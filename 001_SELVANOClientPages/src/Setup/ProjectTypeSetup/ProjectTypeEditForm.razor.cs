@@ -86,13 +86,13 @@ namespace SELVANO.Client.Pages.Setup.ProjectTypeSetup
         {
             if (ProjectTypeId != "")
             {
-                await Http.PutAsJsonAsync($"/api/ProjectTypes/{projectType.ID}", projectType);
+                if (!(await Http.PutAsJsonAsync($"/api/ProjectTypes/{projectType.ID}", projectType)).IsSuccessStatusCode) return;
                 ProjectTypeBrowseParent.CloseEditDialog();
             }
             else
             {
                 string url = "api/ProjectTypes";
-                await Http.PostAsJsonAsync(url, projectType);
+                if (!(await Http.PostAsJsonAsync(url, projectType)).IsSuccessStatusCode) return;
                 ProjectTypeBrowseParent.CloseEditDialog();
             }
         }

@@ -102,12 +102,12 @@ namespace SELVANO.Client.Pages.Setup.RelationSetup
         {
             if (RelationId != "")
             {
-                await Http.PutAsJsonAsync($"/api/Relations/{relation.Id}", relation);
+                if (!(await Http.PutAsJsonAsync($"/api/Relations/{relation.Id}", relation)).IsSuccessStatusCode) return;
             }
             else
             {
                 string url = "api/relations";
-                await Http.PostAsJsonAsync(url, relation);
+                if (!(await Http.PostAsJsonAsync(url, relation)).IsSuccessStatusCode) return;
             }
             await relationBrowseParent.CloseEditDialog();
         }

@@ -74,13 +74,13 @@ public class TeamEditForm : ComponentBase
     {
         if (EmployeeId != "")
         {
-            await Http.PutAsJsonAsync($"/api/Employees/{employee.ID}", employee);
+            if (!(await Http.PutAsJsonAsync($"/api/Employees/{employee.ID}", employee)).IsSuccessStatusCode) return;
             teamBrowseParent.CloseEditDialog();
         }
         else
         {
             string url = "api/employees";
-            await Http.PostAsJsonAsync(url, employee);
+            if (!(await Http.PostAsJsonAsync(url, employee)).IsSuccessStatusCode) return;
             teamBrowseParent.CloseEditDialog();
         }
     }
