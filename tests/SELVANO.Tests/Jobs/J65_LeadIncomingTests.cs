@@ -87,5 +87,24 @@ namespace SELVANO.Tests.Jobs
             Assert.Null(lead.owner);
             Assert.Equal("Web", lead.leadsource);
         }
+
+        [Fact]
+        public async Task J65_LeadIncoming_find_on_a_value_at_the_end_of_a_plain_text_mail_takes_the_rest_as_postfix()
+        {
+            using var server = new ServerFixture();
+            server.ChangeStore(s => s.LeadIncomingMails.Add(new LeadIncomingMail { Id = 1, TenantId = 1, Emailhandle = "lead1-1", EmailTemplate = "Name: Jane Doe\n" }));
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("leadincoming/edit/1");
+            app.WaitForAssertion(() => Assert.Contains("E-mail is: lead1-1@mail.inbox.example", app.Markup), Wait);
+
+            await ClickAndWaitAsync(app, "input[value='Add']");
+            Change(app, ".e-dialog input[role='combobox']", "contactname", 0);
+            Change(app, ".e-dialog input[role='combobox']", "Search", 1);
+            Change(app, ".e-dialog input.e-input:not([role])", "Jane Doe", 0);
+            Click(app, ".e-dialog input[value='Find']");
+
+            app.WaitForAssertion(() => Assert.Equal("me: ", app.FindAll(".e-dialog input.e-input:not([role])")[1].GetAttribute("value")), Wait);
+            Assert.Equal("\n", app.FindAll(".e-dialog input.e-input:not([role])")[2].GetAttribute("value"));
+        }
     }
 }
