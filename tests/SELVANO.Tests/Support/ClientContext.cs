@@ -66,7 +66,7 @@ namespace SELVANO.Tests.Support
             {
                 folder = folder.Parent;
             }
-            return System.IO.Path.Combine(folder.FullName, "001_SELVANOClientPages", "wwwroot", "appsettings.json");
+            return System.IO.Path.Combine(folder.FullName, "SELVANO.Client", "wwwroot", "appsettings.json");
         }
 
         /// <summary>
