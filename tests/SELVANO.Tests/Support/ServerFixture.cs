@@ -7,9 +7,11 @@ using System.Net.Http.Json;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
+using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.AspNetCore.Mvc.Testing.Handlers;
 using Microsoft.AspNetCore.WebUtilities;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
@@ -106,13 +108,28 @@ namespace SELVANO.Tests.Support
         }
 
         /// <summary>
-        /// A client for the API as the app has it: base address http://localhost/, the bearer token on every call.
+        /// A client for the API as the app has it: base address http://localhost/, the bearer token on every call,
+        /// each answer given on a later turn as a browser's fetch gives it.
         /// </summary>
         public HttpClient CreateApiClient(string token)
         {
-            HttpClient client = CreateClient(new WebApplicationFactoryClientOptions { BaseAddress = BaseAddress });
+            HttpClient client = CreateDefaultClient(BaseAddress, new LaterTurnHandler(), new RedirectHandler(), new CookieContainerHandler());
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
             return client;
+        }
+
+        /// <summary>
+        /// The in-process server may answer before the caller awaits, and the page would then go on without
+        /// rendering in between, which a browser never does (e.g. LeadIncomingBrowser's grid reference).
+        /// </summary>
+        private sealed class LaterTurnHandler : DelegatingHandler
+        {
+            protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+            {
+                HttpResponseMessage response = await base.SendAsync(request, cancellationToken);
+                await Task.Yield();
+                return response;
+            }
         }
 
         /// <summary>
