@@ -28,6 +28,8 @@ namespace SELVANO.Tests.Jobs
             // The contact's name shows once the list has read everything it reads.
             app.WaitForAssertion(() => Assert.Contains("Anna Holm", app.Find("#ContractGrid tbody").TextContent), Wait);
             Click(app, "button", "Add");
+            // Typed once the page has made the new contract and stored its custom-field row.
+            StoreWait.Until(() => Assert.True(server.ReadStore(s => s.ContractUdefs.Any(u => !s.Contracts.Any(c => c.Id == u.ContractId)))));
             Change(app, "input.e-input", "Service agreement 2027");
             await ClickAndWaitAsync(app, "button.e-info");
 
