@@ -116,9 +116,9 @@ public partial class OpportunityLineEdit
     }
     void SetGridQuery()
     {
-        // The query is rebuilt from nothing, so only SearchText is sent, and empty search text
-        // sends no parameters.
-        Query query = new Query();
+        // The query is rebuilt with the line's price list, as ShowEditor builds it, and SearchText
+        // is added only for a non-empty search text.
+        Query query = new Query().AddParams("PricelistId", opportunityLine.Pricelist);
         if (pricesearchValue != null && pricesearchValue != "")
             query = query.AddParams("SearchText", Uri.EscapeDataString(pricesearchValue));
 
