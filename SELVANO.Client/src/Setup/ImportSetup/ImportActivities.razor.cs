@@ -76,11 +76,20 @@ namespace SELVANO.Client.Pages.Setup.ImportSetup
             navigationManager.NavigateTo("/setup", false, false);
         }
 
-        private async void StartImport()
+        private async Task StartImport()
         {
             Importing = true;
-            var response = await Http.PostAsJsonAsync("api/activities/import", fileImport);
-            string result = await response.Content.ReadAsStringAsync();
+            string result;
+            try
+            {
+                var response = await Http.PostAsJsonAsync("api/activities/import", fileImport);
+                result = await response.Content.ReadAsStringAsync();
+            }
+            catch (Exception ex)
+            {
+                // A request that gets no answer is shown as the import error as well.
+                result = ex.Message;
+            }
 
             Importing = false;
             // The server answers with an empty body on success, so any text at all is shown as the
