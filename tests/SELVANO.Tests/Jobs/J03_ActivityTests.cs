@@ -57,6 +57,19 @@ namespace SELVANO.Tests.Jobs
         }
 
         [Fact]
+        public async Task J03_Activities_a_new_activity_opened_without_an_owner_is_saved_with_the_signed_in_employee_as_owner()
+        {
+            using var server = new ServerFixture();
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("activity/edit/new");
+            app.WaitForAssertion(() => Assert.NotEmpty(app.Find("input.e-datetimepicker").GetAttribute("value") ?? ""), Wait);
+            Change(app, "#name", "Call Beta");
+            await ClickAndWaitAsync(app, "#activities-tab-pane button[type='submit']");
+
+            Assert.Equal(("Call Beta", (Guid?)Kim), server.ReadStore(s => s.Activities.Select(a => new { a.Subject, a.Owner }).ToArray()).Select(a => (a.Subject, a.Owner)).Single());
+        }
+
+        [Fact]
         public async Task J03_Activities_a_document_uploaded_to_an_activity_is_stored_with_it_and_the_form_refuses_a_too_long_subject()
         {
             using var server = new ServerFixture();

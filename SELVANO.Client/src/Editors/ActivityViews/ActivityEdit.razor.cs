@@ -279,6 +279,10 @@ namespace SELVANO.Client.Pages.Editors.ActivityViews
 
         protected async Task ValidSubmit()
         {
+            if (activity.Owner == null)
+            {
+                activity.Owner = appData.CurrentEmployee.ID;
+            }
             IsLoadingSaveMain = true;
             if (ActivityId != "new")
             {
@@ -305,10 +309,6 @@ namespace SELVANO.Client.Pages.Editors.ActivityViews
                 string ss = "api/activities";
                 await Http.PostAsJsonAsync(ss, activity);
                 navigationManager.NavigateTo(appData.GetGoBackPage(true));
-            }
-            if (activity.Owner == null)
-            {
-                activity.Owner = appData.CurrentEmployee.ID;
             }
             IsLoadingSaveMain = false;
         }
