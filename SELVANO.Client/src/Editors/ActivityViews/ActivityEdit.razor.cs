@@ -391,6 +391,13 @@ namespace SELVANO.Client.Pages.Editors.ActivityViews
                     activity = await Http.GetFromJsonAsync<Activity>("/api/activities/{" + ActivityId + "}");
                     StateHasChanged();
                 }
+                else
+                {
+                    IsLoadingSave = false;
+                    var ex = await httpResponse.Content.ReadAsStringAsync();
+                    await dialogService.ShowDialog<string>("alert-dialog", ex + ";" + "Error on save");
+                    return false;
+                }
             }
             appData.newContractActivity = null;
             IsLoadingSave = false;
