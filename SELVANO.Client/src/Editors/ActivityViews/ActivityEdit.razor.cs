@@ -279,6 +279,10 @@ namespace SELVANO.Client.Pages.Editors.ActivityViews
 
         protected async Task ValidSubmit()
         {
+            if (activity.Owner == null)
+            {
+                activity.Owner = appData.CurrentEmployee.ID;
+            }
             IsLoadingSaveMain = true;
             if (ActivityId != "new")
             {
@@ -305,10 +309,6 @@ namespace SELVANO.Client.Pages.Editors.ActivityViews
                 string ss = "api/activities";
                 await Http.PostAsJsonAsync(ss, activity);
                 navigationManager.NavigateTo(appData.GetGoBackPage(true));
-            }
-            if (activity.Owner == null)
-            {
-                activity.Owner = appData.CurrentEmployee.ID;
             }
             IsLoadingSaveMain = false;
         }
@@ -390,6 +390,13 @@ namespace SELVANO.Client.Pages.Editors.ActivityViews
                     ActivityId = activity.ID.ToString();
                     activity = await Http.GetFromJsonAsync<Activity>("/api/activities/{" + ActivityId + "}");
                     StateHasChanged();
+                }
+                else
+                {
+                    IsLoadingSave = false;
+                    var ex = await httpResponse.Content.ReadAsStringAsync();
+                    await dialogService.ShowDialog<string>("alert-dialog", ex + ";" + "Error on save");
+                    return false;
                 }
             }
             appData.newContractActivity = null;
