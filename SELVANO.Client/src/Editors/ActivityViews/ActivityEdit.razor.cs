@@ -425,10 +425,10 @@ namespace SELVANO.Client.Pages.Editors.ActivityViews
             }
             // Clears the flag so that this save does not show the "Save and Stay" spinner.
             ISsaveNew = false;
-            // Saving first gives a new activity its ID. new Guid(ActivityId) below throws if
-            // ActivityId is still "new".
-            await Save();
-            await partyPopEdit.ShowEditor("new", new Guid(ActivityId), activity.Type);
+            // Saving first gives a new activity its ID. A refused save leaves ActivityId "new",
+            // so the party editor is not opened.
+            if (await TrySave())
+                await partyPopEdit.ShowEditor("new", new Guid(ActivityId), activity.Type);
             IsLoadingSaveParty = false;
             IsLoadingSavePartyAgain = false;
             
@@ -583,7 +583,7 @@ namespace SELVANO.Client.Pages.Editors.ActivityViews
                 case "upload":
                     if (ActivityId == "new")
                     {
-                        await Save();
+                        if (!await TrySave()) break;
                     }
                     await UploadDlg.ShowDlg(activity.ID, activity.Company, activity.Contact, activity.Project, activity.Opportunity, null, activity.Contract);
                     break;
@@ -631,7 +631,7 @@ namespace SELVANO.Client.Pages.Editors.ActivityViews
             // A new activity is saved first so that the upload has an activity ID to attach to.
             if (ActivityId == "new")
             {
-                await Save();
+                if (!await TrySave()) return;
             }
             await UploadDlg.ShowDlg(activity.ID, null, null, null, null, null, null);
 
