@@ -109,7 +109,7 @@ public partial class OnboardingSetup : ComponentBase
 		var businessunits = await Http.GetFromJsonAsync<BusinessUnit[]>("api/businessunits");
 		// Only the first business unit returned is edited; step 2 tells the user there is just one
 		// at the start.
-		businessUnit = businessunits.FirstOrDefault();
+		businessUnit = businessunits.FirstOrDefault() ?? new BusinessUnit();
 		baseurl = navigationmanager.BaseUri;
 
 		// Step 3 edits the signed-in user's own employee record.

@@ -38,5 +38,21 @@ namespace SELVANO.Tests.Jobs
             Assert.Equal("Kim Berg CEO", server.ReadStore(s => s.Employees.Select(e => e.FullName + " " + e.JobTitle).Single()));
             Assert.Equal("Customer True", server.ReadStore(s => s.Relations.Select(r => r.Name + " " + r.IsCustomer).Single()));
         }
+
+        [Fact]
+        public async Task J62_Onboarding_with_no_business_unit_yet_stores_the_one_typed_in()
+        {
+            using var server = new ServerFixture();
+            server.ChangeStore(s => s.BusinessUnits.RemoveRange(s.BusinessUnits));
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("onboarding");
+
+            Click(app, "button.e-btn", "Next");
+            Change(app, "#name", "Head office");
+            await ClickAndWaitAsync(app, "button.e-btn:last-child");
+
+            app.WaitForAssertion(() => Assert.Equal("Kim", app.Find("#fname").GetAttribute("value")), Wait);
+            Assert.Equal("Head office", server.ReadStore(s => s.BusinessUnits.Select(u => u.UnitName).Single()));
+        }
     }
 }
