@@ -77,25 +77,25 @@ public partial class OnboardingSetup : ComponentBase
 	{
 		if (BusinessUnitId != "")
 		{
-			await Http.PutAsJsonAsync($"/api/BusinessUnits/{businessUnit.ID}", businessUnit);
+			if (!(await Http.PutAsJsonAsync($"/api/BusinessUnits/{businessUnit.ID}", businessUnit)).IsSuccessStatusCode) return;
 			businessUnitBrowseParent.CloseEditDialog();
 		}
 		else
 		{
 			string url = "api/BusinessUnits";
-			await Http.PostAsJsonAsync(url, businessUnit);
+			if (!(await Http.PostAsJsonAsync(url, businessUnit)).IsSuccessStatusCode) return;
 			businessUnitBrowseParent.CloseEditDialog();
 		}
 
 		if (EmployeeId != "")
 		{
-			await Http.PutAsJsonAsync($"/api/Employees/{employee.ID}", employee);
+			if (!(await Http.PutAsJsonAsync($"/api/Employees/{employee.ID}", employee)).IsSuccessStatusCode) return;
 			employeeBrowseParent.CloseEditDialog();
 		}
 		else
 		{
 			string url = "api/Employees";
-			await Http.PostAsJsonAsync(url, employee);
+			if (!(await Http.PostAsJsonAsync(url, employee)).IsSuccessStatusCode) return;
 			employeeBrowseParent.CloseEditDialog();
 		}
 	}
@@ -133,12 +133,12 @@ public partial class OnboardingSetup : ComponentBase
 			// POST; otherwise it is updated with PUT at its own ID.
 			if (businessUnit.ID != Guid.Empty)
 			{
-				await Http.PutAsJsonAsync($"/api/BusinessUnits/{businessUnit.ID}", businessUnit);
+				if (!(await Http.PutAsJsonAsync($"/api/BusinessUnits/{businessUnit.ID}", businessUnit)).IsSuccessStatusCode) return;
 			}
 			else
 			{
 				string url = "api/BusinessUnits";
-				await Http.PostAsJsonAsync(url, businessUnit);
+				if (!(await Http.PostAsJsonAsync(url, businessUnit)).IsSuccessStatusCode) return;
 			}
 		}
 
@@ -146,12 +146,12 @@ public partial class OnboardingSetup : ComponentBase
 		{
 			if (employee.ID != Guid.Empty)
 			{
-				await Http.PutAsJsonAsync($"/api/Employees/{employee.ID}", employee);
+				if (!(await Http.PutAsJsonAsync($"/api/Employees/{employee.ID}", employee)).IsSuccessStatusCode) return;
 			}
 			else
 			{
 				string url = "api/employees";
-				await Http.PostAsJsonAsync(url, employee);
+				if (!(await Http.PostAsJsonAsync(url, employee)).IsSuccessStatusCode) return;
 			}
 		}
 

@@ -54,5 +54,22 @@ namespace SELVANO.Tests.Jobs
             app.WaitForAssertion(() => Assert.Equal("Kim", app.Find("#fname").GetAttribute("value")), Wait);
             Assert.Equal("Head office", server.ReadStore(s => s.BusinessUnits.Select(u => u.UnitName).Single()));
         }
+
+        [Fact]
+        public async Task J62_Onboarding_stays_on_the_step_when_the_business_unit_is_refused()
+        {
+            using var server = new ServerFixture();
+            server.ChangeStore(s => s.BusinessUnits.RemoveRange(s.BusinessUnits));
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("onboarding");
+
+            Click(app, "button.e-btn", "Next");
+            Change(app, "#city", "Aarhus");
+            await ClickAndWaitAsync(app, "button.e-btn:last-child");
+
+            Assert.Contains("Step 2 of 4", app.Markup);
+            Assert.Equal("Aarhus", app.Find("#city").GetAttribute("value"));
+            Assert.False(server.ReadStore(s => s.BusinessUnits.Any()));
+        }
     }
 }
