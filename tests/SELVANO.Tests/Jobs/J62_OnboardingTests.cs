@@ -38,5 +38,38 @@ namespace SELVANO.Tests.Jobs
             Assert.Equal("Kim Berg CEO", server.ReadStore(s => s.Employees.Select(e => e.FullName + " " + e.JobTitle).Single()));
             Assert.Equal("Customer True", server.ReadStore(s => s.Relations.Select(r => r.Name + " " + r.IsCustomer).Single()));
         }
+
+        [Fact]
+        public async Task J62_Onboarding_with_no_business_unit_yet_stores_the_one_typed_in()
+        {
+            using var server = new ServerFixture();
+            server.ChangeStore(s => s.BusinessUnits.RemoveRange(s.BusinessUnits));
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("onboarding");
+
+            Click(app, "button.e-btn", "Next");
+            Change(app, "#name", "Head office");
+            await ClickAndWaitAsync(app, "button.e-btn:last-child");
+
+            app.WaitForAssertion(() => Assert.Equal("Kim", app.Find("#fname").GetAttribute("value")), Wait);
+            Assert.Equal("Head office", server.ReadStore(s => s.BusinessUnits.Select(u => u.UnitName).Single()));
+        }
+
+        [Fact]
+        public async Task J62_Onboarding_stays_on_the_step_when_the_business_unit_is_refused()
+        {
+            using var server = new ServerFixture();
+            server.ChangeStore(s => s.BusinessUnits.RemoveRange(s.BusinessUnits));
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("onboarding");
+
+            Click(app, "button.e-btn", "Next");
+            Change(app, "#city", "Aarhus");
+            await ClickAndWaitAsync(app, "button.e-btn:last-child");
+
+            Assert.Contains("Step 2 of 4", app.Markup);
+            Assert.Equal("Aarhus", app.Find("#city").GetAttribute("value"));
+            Assert.False(server.ReadStore(s => s.BusinessUnits.Any()));
+        }
     }
 }
