@@ -236,12 +236,12 @@ public partial class OnboardingSetup : ComponentBase
 	{
 		if (relation.Id != Guid.Empty)
 		{
-			await Http.PutAsJsonAsync($"/api/Relations/{relation.Id}", relation);
+			if (!(await Http.PutAsJsonAsync($"/api/Relations/{relation.Id}", relation)).IsSuccessStatusCode) return;
 		}
 		else
 		{
 			var url = "api/relations";
-			var result = await Http.PostAsJsonAsync(url, relation);
+			if (!(await Http.PostAsJsonAsync(url, relation)).IsSuccessStatusCode) return;
 		}
 
 		ShowRelationEditDlg = false;

@@ -71,5 +71,22 @@ namespace SELVANO.Tests.Jobs
             Assert.Equal("Aarhus", app.Find("#city").GetAttribute("value"));
             Assert.False(server.ReadStore(s => s.BusinessUnits.Any()));
         }
+
+        [Fact]
+        public async Task J62_Onboarding_a_relation_the_server_refuses_keeps_its_dialog_open()
+        {
+            using var server = new ServerFixture();
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("onboarding");
+            for (int step = 1; step < 4; step++)
+                await ClickAndWaitAsync(app, "button.e-btn:last-child");
+
+            await ClickAndWaitAsync(app, "input[value='AddRelation']");
+            Change(app, "#iscustomer", true);
+            await ClickAndWaitAsync(app, "input[value='Save']");
+
+            Assert.True(app.Find("#iscustomer").HasAttribute("checked"));
+            Assert.False(server.ReadStore(s => s.Relations.Any()));
+        }
     }
 }
