@@ -155,6 +155,17 @@ namespace SELVANO.Tests.Jobs
             Assert.DoesNotContain("Aarhus", Additional(app));
         }
 
+        [Fact]
+        public async Task J09_Projects_a_new_participant_opened_without_a_project_shows_its_form()
+        {
+            using var server = new ServerFixture();
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("projectpart/edit/new");
+
+            // The form shows the new participant's owner, the current employee.
+            app.WaitForAssertion(() => Assert.Contains(app.FindAll("input"), i => i.GetAttribute("value") == "Kim Berg"), Wait);
+        }
+
         /// <summary>
         /// The text of the project card that shows the custom-field values.
         /// </summary>

@@ -252,17 +252,17 @@ namespace SELVANO.Client.Pages.Editors.ProjectViews
         }
 
         /// <summary>
-        /// This reads the project header from the loaded participant. It throws if
-        /// ProjectNavigation is null, which happens for a new participant created without a CRM
-        /// project context.
+        /// This reads the project header from the loaded participant. ProjectNavigation is null
+        /// for a new participant created without a CRM project context, and the header is then
+        /// left empty.
         /// </summary>
         protected override void OnParametersSet()
         {
             // ShowProjectNumber comes from the sequence settings. BuildRenderTree does not read
             // it.
             ShowProjectNumber = appData.UseSequence.UseInProject;
-            this.projectName = ppart.ProjectNavigation.Name;
-            this.projectNumber = ppart.ProjectNavigation.ProjectNumber;
+            this.projectName = ppart.ProjectNavigation?.Name;
+            this.projectNumber = ppart.ProjectNavigation?.ProjectNumber;
         }
 
         protected async Task delete()
