@@ -215,7 +215,7 @@ namespace SELVANO.Client.Pages.Selectors
             builder.OpenElement(19, "button");
             builder.AddAttribute(20, "type", "button");
             builder.AddAttribute(21, "class", "btn-close");
-            builder.AddAttribute(22, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, CloseModal));
+            builder.AddAttribute(22, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, onCloseButtonClick));
             builder.AddAttribute(23, "aria-label", "Close");
             builder.CloseElement();
             builder.CloseElement();
