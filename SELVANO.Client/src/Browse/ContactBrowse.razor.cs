@@ -552,7 +552,7 @@ namespace SELVANO.Client.Pages.Browse
             {
                 if (await dialogService!.ConfirmAsync("Are you sure you want to add contacts to the companign ?", "") == true)
                 {
-                    KAMSelectDialog!.ShowPickDialog = false;
+                    CampaignSelectDlg!.ShowPickDialog = false;
                     var selectedrows = await Grid!.GetSelectedRecordsAsync();
 
                     await AddContactsToCampaign(guid, selectedrows);
