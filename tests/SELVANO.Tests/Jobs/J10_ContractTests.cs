@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Bunit;
 using SELVANO.Client;
@@ -50,6 +51,24 @@ namespace SELVANO.Tests.Jobs
 
             app.WaitForAssertion(() => Assert.Contains("Error code: BadRequest", app.Markup), Wait);
             Assert.Empty(server.ReadStore(s => s.Contracts.ToArray()));
+        }
+
+        [Fact]
+        public async Task J10_Contracts_a_subject_typed_while_the_custom_fields_load_is_saved()
+        {
+            using var server = new ServerFixture();
+            server.ChangeStore(s => s.CustomFields.Add(new CustomFields { FieldID = 1, FieldName = "Level", FieldPlacement = "Kontrakt", FieldType = "String01" }));
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("contract/edit/new");
+
+            // Typed as soon as the page has stored the new contract's custom-field row, before it has read it back.
+            app.WaitForAssertion(() => app.Find("input.e-input"), Wait);
+            SpinWait.SpinUntil(() => server.ReadStore(s => s.ContractUdefs.Any()), Wait);
+            Change(app, "input.e-input", "Service agreement 2027");
+            app.WaitForAssertion(() => app.Find("input[placeholder='Level']"), Wait);
+            await ClickAndWaitAsync(app, "button.e-info");
+
+            app.WaitForAssertion(() => Assert.Equal("Service agreement 2027", app.Find("h3").TextContent), Wait);
         }
     }
 }

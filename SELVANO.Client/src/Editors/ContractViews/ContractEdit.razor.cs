@@ -541,8 +541,9 @@ namespace SELVANO.Client.Pages.Editors.ContractViews
                     form.AddAttribute(226, "class", "col-4");
                     form.OpenElement(227, "div");
                     form.AddAttribute(228, "class", "form-floating form-floating-outline");
-                    // Only definitions that have a matching value get a bound input. The branch
-                    // below handles the unmatched case.
+                    // Only definitions that have a matching value get a bound input. An unmatched
+                    // one, e.g. when the user types before the custom-field row has loaded, gets
+                    // only the label.
                     if (fieldValue != null)
                     {
                         // FieldType picks the editor by prefix: "String", "Int" or "Float". Any
@@ -592,6 +593,7 @@ namespace SELVANO.Client.Pages.Editors.ContractViews
                             form.CloseComponent();
                         }
                     }
+                    else if (fieldValue == null) { }
                     else if (customField.FieldType.StartsWith("String"))
                     {
                         form.OpenComponent<InputText>(256);
