@@ -70,5 +70,24 @@ namespace SELVANO.Tests.Jobs
 
             app.WaitForAssertion(() => Assert.Equal("Service agreement 2027", app.Find("h3").TextContent), Wait);
         }
+        [Fact]
+        public async Task J10_Contracts_saving_a_contract_deleted_meanwhile_shows_the_error_code()
+        {
+            using var server = new ServerFixture();
+            Guid support = Guid.NewGuid();
+            server.ChangeStore(s => s.Contracts.Add(new Contract { Id = support, Subject = "Support 2026", Active = true, Tstamp = new byte[0] }));
+            await using ClientContext client = await SignInAsync(server);
+            IRenderedComponent<App> app = client.OpenPage("contract/edit/" + support);
+            app.WaitForAssertion(() => Assert.Equal("Support 2026", app.Find("input.e-input").GetAttribute("value")), Wait);
+
+            // Someone else deletes the contract while it is open here.
+            server.ChangeStore(s => s.Contracts.Remove(s.Contracts.Find(support)));
+            Change(app, "input.e-input", "Support 2027");
+            await ClickAndWaitAsync(app, "button.e-info");
+
+            app.WaitForAssertion(() => Assert.Contains("Error code: NotFound", app.Markup), Wait);
+            Assert.DoesNotContain("Updated contract", app.Markup);
+            Assert.Empty(server.ReadStore(s => s.Contracts.ToArray()));
+        }
     }
 }

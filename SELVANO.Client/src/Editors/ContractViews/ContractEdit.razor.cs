@@ -203,11 +203,11 @@ namespace SELVANO.Client.Pages.Editors.ContractViews
             contract.Active = true;
             contract.Tstamp = new byte[0];
 
-            // The edit branch shows "Updated contract" without looking at the PUT response status.
+            // The edit branch says "Updated contract" only if the PUT succeeds, else its error code.
             if (ContractId != "new")
             {
-                await Http.PutAsJsonAsync<Contract>("api/contracts/" + ContractId, contract);
-                options.Content = "Updated contract";
+                var response1 = await Http.PutAsJsonAsync<Contract>("api/contracts/" + ContractId, contract);
+                options.Content = response1.IsSuccessStatusCode ? "Updated contract" : "Error code: " + response1.StatusCode;
                 toastService.ShowToast(options);
 
             }
