@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Bunit;
 using SELVANO.Client;
+using SELVANO.Client.Pages.Setup;
 using SELVANO.Tests.Support;
 using Xunit;
 using static SELVANO.Tests.Support.ClientContext;
@@ -46,6 +47,8 @@ namespace SELVANO.Tests.Jobs
             server.ChangeStore(s => s.BusinessUnits.RemoveRange(s.BusinessUnits));
             await using ClientContext client = await SignInAsync(server);
             IRenderedComponent<App> app = client.OpenPage("onboarding");
+            // Rendered again once it has read the (empty) business-unit list.
+            app.WaitForAssertion(() => Assert.True(app.FindComponent<OnboardingSetup>().RenderCount > 1), Wait);
 
             Click(app, "button.e-btn", "Next");
             Change(app, "#name", "Head office");
@@ -62,6 +65,8 @@ namespace SELVANO.Tests.Jobs
             server.ChangeStore(s => s.BusinessUnits.RemoveRange(s.BusinessUnits));
             await using ClientContext client = await SignInAsync(server);
             IRenderedComponent<App> app = client.OpenPage("onboarding");
+            // Rendered again once it has read the (empty) business-unit list.
+            app.WaitForAssertion(() => Assert.True(app.FindComponent<OnboardingSetup>().RenderCount > 1), Wait);
 
             Click(app, "button.e-btn", "Next");
             Change(app, "#city", "Aarhus");
@@ -78,8 +83,10 @@ namespace SELVANO.Tests.Jobs
             using var server = new ServerFixture();
             await using ClientContext client = await SignInAsync(server);
             IRenderedComponent<App> app = client.OpenPage("onboarding");
-            for (int step = 1; step < 4; step++)
-                await ClickAndWaitAsync(app, "button.e-btn:last-child");
+            Click(app, "button.e-btn", "Next");
+            app.WaitForAssertion(() => Assert.Equal("Head office", app.Find("#name").GetAttribute("value")), Wait);
+            await ClickAndWaitAsync(app, "button.e-btn:last-child");
+            await ClickAndWaitAsync(app, "button.e-btn:last-child");
 
             await ClickAndWaitAsync(app, "input[value='AddRelation']");
             Change(app, "#iscustomer", true);
